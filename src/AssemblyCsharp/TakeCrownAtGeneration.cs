@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[RequireComponent(typeof(CrownCarrier))]
+public class TakeCrownAtGeneration : MonoBehaviour
+{
+    
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class QuitAtAwake : MonoBehaviour
+{
+    private void Awake()
+    {
+        Application.Quit();
+    }
+}

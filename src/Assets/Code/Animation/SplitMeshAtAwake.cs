@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SplitMeshAtAwake : MonoBehaviour
+{
+    [SerializeField]
+    private MeshSplitter _meshSplitter;
+
+	private void Awake()
+	{
+        _meshSplitter.Split();
+    }
+}

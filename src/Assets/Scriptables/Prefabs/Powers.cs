@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "Powers", menuName = "ScriptableObjects/Prefabs/Powers")]
+public class PowerPrefabs : ScriptableObject
+{
+    [SerializeField] public GameObject[] AllPrefabs;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "Drone", menuName = "ScriptableObjects/Ameliorations/Drone")]
+public class DroneAmelioration : PetAmelioration
+{
+}

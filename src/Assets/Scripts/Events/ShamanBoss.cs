@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DoNothingAI : BossAttackAI<ShamanBoss>
+{
+    public override bool CanBeInterrupted() => true;
+}

@@ -1,0 +1,7 @@
+namespace GlobalGameStats
+{
+    public class GlobalGameStatsInstancier
+    {
+        public static GlobalGameStatsAPI Instance = new GlobalGameStatsSteamAPI();
+    }
+}

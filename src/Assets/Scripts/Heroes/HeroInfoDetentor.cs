@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class HeroInfoDetentor : MonoBehaviour
+{
+    [SerializeField] public HeroInfo HeroInfo;
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ShouldDisplayQuitButton : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using Steamworks;
+using UnityEngine;
+
+#region Steam
+
+public class SteamHandler : MonoBehaviour
+{
+	void Update()
+	{
+		SteamClient.RunCallbacks();
+	}
+}
+
+#endregion

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SaveWritterFactory
+{
+    public static SaveWritter GetSaveWritter(string filename)
+    {
+        Debug.Log("Use filesystem save writter");
+        return new FileSystemSaveWritter(filename);
+    }
+}

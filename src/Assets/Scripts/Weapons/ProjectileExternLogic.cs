@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class ProjectileExternLogic : MonoBehaviour
+{
+    public Action<Projectile> OnCollision;
+}

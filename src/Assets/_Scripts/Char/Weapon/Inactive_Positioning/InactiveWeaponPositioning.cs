@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class InactiveWeaponPositioning : MonoBehaviour
+{
+    [SerializeField]
+    public InactiveWeaponPositioningType WeaponPositioningType;
+}

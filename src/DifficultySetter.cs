@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DifficultySetter : MonoBehaviour
+{
+    [SerializeField] private GameDifficulty _gameDifficulty = null;
+
+    private void Awake()
+    {
+        GlobalSettings.GameDifficulty = _gameDifficulty;
+    }
+}

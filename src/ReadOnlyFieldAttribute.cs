@@ -1,0 +1,4 @@
+using UnityEngine;
+
+[System.AttributeUsage(System.AttributeTargets.Field)]
+public class ReadOnlyFieldAttribute : PropertyAttribute { }

@@ -1,0 +1,8 @@
+using TMPro;
+using UnityEngine;
+
+public class SelectionCosmeticPanel : MonoBehaviour
+{
+    [SerializeField] public TMP_Text Title;
+    [SerializeField] public TMP_Text Name;
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+public static class EnumerableUtils
+{
+    public static IEnumerable<T> YieldCount<T>(int count, T value)
+    {
+        for (int i = 0; i < count; i++)
+            yield return value;
+    }
+}

@@ -1,0 +1,31 @@
+using System.Linq;
+using UnityEngine;
+
+public class TutorialStepEnemies : TutorialStep
+{
+    [SerializeField]
+    private EnemySpawner[] _enemySpawners;
+
+    public override void StartStep()
+    {
+        base.StartStep();
+        foreach (var enemySpawner in _enemySpawners)
+        {
+            if (enemySpawner.GetSpawnAt() == HeroDetector.State.None)
+                enemySpawner.DoSpawn();
+        }
+    }
+
+    void Update()
+    {
+        if (!IsStarted || IsFinished)
+        {
+            return;
+        }
+
+        if (!_enemySpawners.Any(e => e.GetSpawnedEnemies().Any()))
+        {
+            FinishStep();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CreditPanel : MonoBehaviour
+{
+    private void OnEnable()
+    {
+        SavedInfo.Instance.SetSawCredits();
+    }
+}
