@@ -1,3 +1,4 @@
+using MapGenerator;
 using UnityEngine;
 
 public static class DirectionExtension

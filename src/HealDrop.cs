@@ -2,7 +2,7 @@ using System;
 using DG.Tweening;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using static Modifiers;
+using Modifiers;
 
 public class HealDrop : MonoBehaviour, IDropableChangeDropChangeRatio
 {

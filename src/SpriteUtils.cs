@@ -42,7 +42,7 @@ public static class SpriteUtils
         return Sprite.Create(sprite.texture, sprite.textureRect, pivotVector, 1.0f);
     }
 
-    public static Color[] GetPixelsForSprite(Sprite sprite)
+    public static Color[] GetPixelsForSprite(this Sprite sprite)
     {
         return sprite.texture.GetPixels((int)sprite.textureRect.x, (int)sprite.textureRect.y, (int)sprite.textureRect.width, (int)sprite.textureRect.height);
     }

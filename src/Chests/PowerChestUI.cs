@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Settings;
 using UnityEngine.UI;
-using UnityUtils;
 
 public class PowerChestUI : MonoBehaviour, IChestUISpawnableObject
 {

@@ -79,7 +79,7 @@ public class PayFloorButton : MonoBehaviour
             return;
         }
         bool canPay = Globals.Instance.Wallet.CanPay(_coinValue);
-        _floorButton.SetState(canPay ? FloorButton.State.On : FloorButton.State.Useless);
+        _floorButton.SetState(canPay ? FloorButton.State.Activable : FloorButton.State.Disable);
         Color color = canPay ? ColorPalette.OK : ColorPalette.NotOK;
         _floorButton.SetTextColor(color);
         _outlinable.OutlineParameters.Color = color.Multiply(1.5f);
@@ -115,7 +115,7 @@ public class PayFloorButton : MonoBehaviour
         _floorButton.SetState(FloorButton.State.Disable);
         GameObjectFactory.Destroy(this);
         GameObjectFactory.Destroy(_outlinable);
-        GamepadShakersManager.Instance.ShakeAll(lowFrequency: 0f, highFrequency: 0.5f, duration: 0.5f);
+        GamepadShakersManager.Instance.ShakeAll(low: 0f, high: 0.5f, duration: 0.5f);
         _hasPaid = true;
     }
 

@@ -30,7 +30,7 @@ public class Drone : MonoBehaviour, IPet, IHaveColorInfo, IHaveColorInfoData, St
         transform.position = hero.transform.position;
         transform.localRotation = Quaternion.identity;
         transform.localPosition = Vector3.right * 0.15f;
-        transform.position = transform.position.WithY(_hero.GetWeapon().GetShootStartPosition().y);
+        transform.position = transform.position.WithY(_hero.GetRangeWeapon().GetShootStartPosition().y);
         _rangeWeapon.Initialize(gameObject);
         _rangeWeapon.DamageModifier.AddLink(hero.GetRangeWeapon().DamageModifier);
         _rangeWeapon.AttackSpeedModifier.AddLink(hero.GetRangeWeapon().AttackSpeedModifier);

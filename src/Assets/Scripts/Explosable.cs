@@ -206,7 +206,7 @@ public class Explosable : MonoBehaviour, IHaveStatsContainer
             }
         }
         
-        Globals.Instance.CurrentLevel.SoundPlayer.PlaySound(_explosionSound, this.transform.position, volumeScale: _volume);
+        Globals.Instance.CurrentLevel.SoundPlayer.PlaySound(_explosionSound, this.transform.position, volume: _volume);
 
         Vector3? center = Globals.Instance.GetAliveHeroesCenterPosition();
         // ReSharper disable once PossibleInvalidOperationException

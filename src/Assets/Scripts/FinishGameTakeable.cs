@@ -30,7 +30,7 @@ public class FinishGameTakeable : TakeableWithCollider
 
     protected override void OnHeroOutOfCollider(Hero hero)
     {
-        if (_heroDetector.HeroesState == HeroDetector.HeroesStateType.None)
+        if (_heroDetector.HeroesState == HeroDetector.State.NoHero)
         {
             _tooltip.gameObject.SetActive(false);
         }

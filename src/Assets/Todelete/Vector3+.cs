@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class Vector3Utils
 {
-    public static Vector3 MultiplyVectors(Vector3 a, Vector3 b)
+    public static Vector3 MultiplyVectors(this Vector3 a, Vector3 b)
     {
         return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
     }
@@ -11,7 +11,7 @@ public static class Vector3Utils
     {
         return new Vector3(a.x / b.x, a.y / b.y, a.z / b.z);
     }
-    public static Vector3 Multiply(Vector3 a, float factor)
+    public static Vector3 Multiply(this Vector3 a, float factor)
     {
         return new Vector3(a.x * factor, a.y * factor, a.z * factor);
     }

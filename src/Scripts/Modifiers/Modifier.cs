@@ -22,6 +22,12 @@ namespace Modifiers
 
     public abstract class Modifier<T> : Modifier
     {
+        public class Args
+        {
+            public T Value;
+            public T InitialValue;
+        }
+
         internal ModifierStack<T> _modifierStack;
         public ModifierStack<T> ModifierStack => _modifierStack;
 

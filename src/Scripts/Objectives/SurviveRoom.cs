@@ -49,7 +49,7 @@ namespace ObjectiveRooms
                 _waves = null;
             }
 
-            if(_enemySpawners.Any(e=>e.GetSpawnAt() != EnemySpawner.SpawnAt.Manually))
+            if(_enemySpawners.Any(e=>e.GetSpawnAt() != EnemySpawner.SpawnAt.Manual))
             {
                 Debug.LogWarning($"({name}) Enemy spawner given doesn't spawn manually ?");
             }

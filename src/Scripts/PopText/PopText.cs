@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using ExtensionMethods;
 using UnityEngine.UI;
 
 public class PopText : MonoBehaviour

@@ -69,7 +69,7 @@ public class GlobalGameUIs : MonoBehaviour
         _roomUISelecter.Hide();
 
         _gameOverlayCanvas.VisibilityStack.AddSet(false, key: nameof(SelectMenu));
-        Globals.Instance.TimeScaler.TimeModifiers.AddSet(0f, modifier: _timeModifier);
+        Globals.Instance.TimeScaler.TimeModifiers.AddSet(0f, modifiersKeeper: _timeModifier);
         _playerActions.AdvancedUIActions.Disable();
     }
 

@@ -21,7 +21,7 @@ public class GameOverRecapHeroCard : MonoBehaviour
 
         _portraitImage.sprite = hero.HeroInfo.PortraitImage;
 
-        _totalPoints.GetLocalizedString().AddOrSetParameter("count", hero.AllLevelsScore.GetSmallNumberAfterCommaString(droppedDigitsCount:25));
+        _totalPoints.GetLocalizedString().AddOrSetParameter("count", hero.AllLevelsScore.GetSmallNumberAfterCommaString(smallFontSize:25));
 
         string medalsString = "";
         if (hero.GottenMedals[0] > 0)

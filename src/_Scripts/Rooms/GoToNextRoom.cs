@@ -33,7 +33,7 @@ public class GoToNextRoom : MonoBehaviour
 
     private void OnHeroEnter(Hero hero)
     {
-        hero.PlayerInputHandler.EnableModifiers.AddSet(false, keeper: _modifiersKeeper);
+        hero.PlayerInputHandler.EnableModifiers.AddSet(false, modifiersKeeper: _modifiersKeeper);
 
         if (!_enteredHeroes.Any(e => e.Hero == hero))
         {

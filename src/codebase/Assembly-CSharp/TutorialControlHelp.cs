@@ -1,4 +1,3 @@
-using Localization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;

@@ -1,5 +1,4 @@
 using AYellowpaper.SerializedCollections;
-using Localization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Localization;

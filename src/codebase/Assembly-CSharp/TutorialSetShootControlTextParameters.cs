@@ -1,4 +1,3 @@
-using Localization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Localization;

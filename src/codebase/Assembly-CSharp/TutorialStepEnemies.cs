@@ -11,7 +11,7 @@ public class TutorialStepEnemies : TutorialStep
         base.StartStep();
         foreach (var enemySpawner in _enemySpawners)
         {
-            if (enemySpawner.GetSpawnAt() == HeroDetector.State.None)
+            if (enemySpawner.GetSpawnAt() == EnemySpawner.SpawnAt.Manual)
                 enemySpawner.DoSpawn();
         }
     }

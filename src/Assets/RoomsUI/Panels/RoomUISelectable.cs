@@ -16,7 +16,7 @@ public class RoomUISelectable : MonoBehaviour
 
     protected virtual void OnDestroy()
     {
-        if (_heroDetector && Globals.Instance && _heroDetector.HeroesState != HeroDetector.State.Outside)
+        if (_heroDetector && Globals.Instance && _heroDetector.HeroesState != HeroDetector.State.NoHero)
         {
             // If heroes are in while the room UI has been destroyed because of floor reload, we don't want enable old object ->
             // So we only notify that we remove this room when all hero are out which leads to no action here

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Utils;
 
 [CreateAssetMenu(fileName = "Ameliorations", menuName = "ScriptableObjects/Prefabs/Ameliorations")]
 public class AmeliorationPrefabs : ScriptableObject

@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.UI;
-using UnityUtils;
 using DG.Tweening;
 using UnityEngine.VFX;
 using EPOOutline;
@@ -420,7 +419,7 @@ public abstract class Chest : TakeableWithCollider, IUnlockable
 
     protected void UpdateTooltipText()
     {
-        if (_heroDetector.HeroesState != HeroHopStack.StackState.Empty && DetectorContainsCorrectHero())
+        if (_heroDetector.HeroesState != HeroDetector.State.NoHero && DetectorContainsCorrectHero())
         {
             SetClosedHeroCloseText();
         }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityUtils;
 
 public class PowerChest : Chest
 {

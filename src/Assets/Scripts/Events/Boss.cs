@@ -7,7 +7,6 @@ using UnityEngine.Events;
 using UnityEngine.Localization;
 using UnityEngine.VFX;
 using Random = UnityEngine.Random;
-using AI.NavMesh;
 using EPOOutline;
 using UnityEngine.AI;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Localization;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Tables;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Localization;
 using UnityEngine;
 using UnityEngine.Localization;
 using UnityEngine.Localization.Tables;

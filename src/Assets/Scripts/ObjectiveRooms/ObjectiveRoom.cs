@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using Localization;
 using ObjectiveRooms;
 using UnityEngine;
 using UnityEngine.Localization;

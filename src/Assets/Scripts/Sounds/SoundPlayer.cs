@@ -71,7 +71,7 @@ public class SoundPlayer : MonoBehaviour
         }
 
         AudioSourceWrapper audioSource = InstanciateAudioSource("Ephemeral audio player: " + audioClip.name);
-        GameObjectFactory.Destroy(audioSource.gameObject, audioClip.length + 0.25f, withSuffixe: false);
+        GameObjectFactory.Destroy(audioSource.gameObject, audioClip.length + 0.25f);
 
         return PlaySound(audioSource, audioClip, position, volume, pitch);
     }

@@ -7,7 +7,7 @@ public class ControlsPanel : MonoBehaviour
 
     void OnEnable()
     {
-        var controlStringFetcher = Globals.Instance.GetControlString;
+        System.Func<PlayerInputHandler.InputActionType, string> controlStringFetcher = Globals.Instance.GetControlString;
         string[] controlStrings = {
             controlStringFetcher(PlayerInputHandler.InputActionType.Move),
             controlStringFetcher(PlayerInputHandler.InputActionType.Target),

@@ -487,7 +487,7 @@ public class Hero : MonoBehaviour, IAnimatorDetainer, IHaveColorInfo, IHaveColor
             Globals.GetAttackableEnemiesOption.OrderByKind order = Globals.GetAttackableEnemiesOption.OrderByKind.Distance;
             float? angleBetweenPoint = null;
             var enemies = Globals.Instance.GetAttackableCloseEnemies(position, this._lastLookAtDirection, range,
-                opt: new Globals.GetAttackableEnemiesOption { OnlyAwake = false, NoWall = true,
+                options: new Globals.GetAttackableEnemiesOption { OnlyAwake = false, NoWall = true,
                     UnderAngle = angleBetweenPoint, OrderBy = order, NoImune = true,
                     IsNotImuneTo = gameObject, ColorShieldInPriority = this});
 

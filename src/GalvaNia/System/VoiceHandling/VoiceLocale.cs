@@ -1,5 +1,11 @@
 using UnityEngine.Localization;
 
+public enum VoiceLocale
+{
+    English,
+    French
+}
+
 public static class VoiceLocaleUtils
 {
     public static string GetLocalizedString(this VoiceLocale voiceLocale)

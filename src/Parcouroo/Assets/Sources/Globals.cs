@@ -331,7 +331,7 @@ public class Globals : MonoBehaviour
         return _heroes;
     }
 
-    public IEnumerable<Hero> GetHeroes(bool includeDead)
+    public IEnumerable<Hero> GetHeroes(bool includeDead = false)
     {
         if (includeDead)
             return GetAllHeroes();

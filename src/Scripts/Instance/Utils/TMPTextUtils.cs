@@ -8,7 +8,7 @@ public static class TMPTextUtils
     {
         return text.spriteAsset.spriteGlyphTable.IndexOf(s=>s.sprite==sprite);
     }
-    public static string GetBaliseForSprite(TMP_Text text,Sprite sprite,bool tint=false)
+    public static string GetBaliseForSprite(this TMP_Text text,Sprite sprite,bool tint=false)
     {
         string tintValue = tint ?"1":"0";
         int index=GetSpriteIndexOnAtlas(text,sprite);
@@ -45,7 +45,7 @@ public static class TMPTextUtils
         return $"<size={s}>";
     }
 
-    public static string GetSmallNumberAfterCommaString(float number,float smallFontSize,string formatString="0.#")
+    public static string GetSmallNumberAfterCommaString(this float number,float smallFontSize,string formatString="0.#")
     {
         int floor = Mathf.FloorToInt(number);
         float afterComma = number - floor;

@@ -44,7 +44,7 @@ public static class TransformExtension
         {
             if (immediate)
             {
-                GameObjectFactory.Destroy(child.gameObject, immediate: true);
+                GameObjectFactory.Destroy(child.gameObject, immediately: true);
             }
             else
             {
@@ -53,7 +53,7 @@ public static class TransformExtension
         }
     }
 
-    public static float GetForwardDeltaYSignedAngleWith(Vector3 thisPosition, Vector3 thisForward, Vector3 otherPosition)
+    public static float GetForwardDeltaYSignedAngleWith(this Vector3 thisPosition, Vector3 thisForward, Vector3 otherPosition)
     {
         return Vector3.SignedAngle(thisForward, Vector3Utils.GetVectorToOtherWithSameY(thisPosition, otherPosition),
                 Vector3.up);

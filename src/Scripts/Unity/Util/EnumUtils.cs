@@ -58,7 +58,7 @@ public static class EnumUtils
         return (int)(object)enumValue;
     }
 
-    public static T GetEnumValueFromInt<T>(int intValue) where T : Enum
+    public static T GetEnumValueFromInt<T>(this int intValue) where T : Enum
     {
         return (T)(object)intValue;
     }
@@ -71,7 +71,7 @@ public static class EnumUtils
         return GetEnumValueFromInt<T>(Math.Clamp(temp, mini, maxi));
     }
 
-    public static T GetEnumValueLoop<T>(T value, int offset) where T : Enum
+    public static T GetEnumValueLoop<T>(this T value, int offset = 1) where T : Enum
     {
         return GetEnumValueLoop<T>(GetIntValue(value) + offset);
     }

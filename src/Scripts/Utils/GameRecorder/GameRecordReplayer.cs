@@ -1,4 +1,3 @@
-using PixelAdventure.Core;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -117,7 +116,7 @@ namespace GameRecorders
 
 
                 // Add it to instanciated ones
-                _instanciatedGameObjects.AddRecorder(recorder, applyStateOnParentIfPossible: false);
+                _instanciatedGameObjects.AddRecorder(recorder, toUpdateEveryFrame: false);
             }
 
         }

@@ -1,4 +1,3 @@
-using PixelAdventure.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -115,7 +114,7 @@ namespace GameRecorders
 
             GameRecorderLogger.Log($"Record new object: {go.name} ({go.GetInstanceID()})", Logger.Level.Verbose);
             var recorder = new GameObjectRecorder(go, e.Original);
-            _gameObjectRecorders.AddRecorder(recorder, applyStateOnParentIfPossible: true);
+            _gameObjectRecorders.AddRecorder(recorder, toUpdateEveryFrame: true);
             recorder.FillRecordersMapping(_recordersById);
 
         }

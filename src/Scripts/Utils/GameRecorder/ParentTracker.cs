@@ -72,7 +72,7 @@ namespace GameRecorders
             }
 
             // We take childs
-            var childs = gameObject.transform.GetChildren(recursive: true);
+            var childs = gameObject.transform.GetChildren(includeInactive: true);
 
             foreach (var child in childs)
             {

@@ -46,6 +46,8 @@ namespace GameRecorders
 
         bool KeepInitialState { get; }
 
+        bool WantToStopUpdate { get; }
+
         void SetAdditionalParams(params object[] parameters);
 
         void AddDisposeMethod(Action<GameObject> method);

@@ -5,7 +5,7 @@ public static class ParentSetter
 {
     public static event EventHandler<ChangeParentEventArgs> OnParentChanged;
 
-    public static void SetParentTriggerRecordEvent(Transform target, Transform newParent, bool worldPositionStays = true)
+    public static void SetParentTriggerRecordEvent(this Transform target, Transform newParent, bool worldPositionStays = true)
     {
         Transform oldParent = target.parent;
         target.SetParent(newParent, worldPositionStays);

@@ -347,7 +347,7 @@ public class PlayerInputHandler : MonoBehaviour
         _devices[index] = device;
         _playerActions.devices = new ReadOnlyArray<InputDevice>(_devices);
         GamepadShaker.SetDevice(_devices);
-        GamepadShaker.Shake(0.25f);
+        GamepadShaker.Shake(0.25f, 0.25f, 0.25f);
         OnDeviceChanged?.Invoke(this);
         return true;
     }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using AYellowpaper.SerializedCollections;
 using Graphs;
+using MapGenerator;
 using NaughtyAttributes;
 using Unity.AI.Navigation;
 using Unity.Profiling;

@@ -85,7 +85,7 @@ public class DebriefHeroPanel : MonoBehaviour
     {
         var heroStats = _hero.GetComponent<Stats.HeroStats>();
         var pointsComparers = Stats.AllStatsComparer.StatsComparers.Where((s) => s.HavePointsMultiplier).ToArray();
-        Stats.ComparersExtension.ComputeTotal(pointsComparers, heroStats);
+        Stats.ComparersExtension.ComputeTotal(pointsComparers, heroStats, false);
 
         if (heroStats.HaveCrown)
         {

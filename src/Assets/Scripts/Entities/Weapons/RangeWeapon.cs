@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Modifiers;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -1250,7 +1251,7 @@ public abstract class RangeWeapon : Weapon
         {
             closestEnemies = Array.Empty<GameObject>();
         }
-        else if (team == Team.Enemies)
+        else if (team == Team.Enemy)
         {
             closestEnemies = Globals.Instance.GetAttackableCloseEnemies(projectileSpawnPosition,
                     Vector3.zero,

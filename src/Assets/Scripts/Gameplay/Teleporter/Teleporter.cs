@@ -114,7 +114,7 @@ public class Teleporter : MonoBehaviour, ITakeable
 
     private void UpdateTooltipText()
     {
-        if (CanBeUse && IsLock == false && _heroDetector.HeroesState != HeroExtension.TakeableTakingState.Takeable)
+        if (CanBeUse && IsLock == false && _heroDetector.HeroesState != HeroDetector.State.NoHero)
         {
             (string controlText, Color color) = Globals.Instance.GetControlStringAndColor(_heroDetector.GetHeroesIn(), PlayerInputHandler.InputActionType.Take);
 
@@ -141,7 +141,7 @@ public class Teleporter : MonoBehaviour, ITakeable
             return;
         }
 
-        GameUIs globalGameUIs = Globals.Instance.CurrentLevel.GlobalGameUIs;
+        GlobalGameUIs globalGameUIs = Globals.Instance.CurrentLevel.GlobalGameUIs;
         globalGameUIs.DisplayMinimap(true, hero);
     }
 

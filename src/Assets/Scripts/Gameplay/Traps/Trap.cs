@@ -1,5 +1,4 @@
 using Stats;
-using Timeflow;
 using UnityEngine;
 
 public abstract class Trap : MonoBehaviour

@@ -1,4 +1,3 @@
-using AudioSystem;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;

@@ -8,7 +8,7 @@ namespace MeshSplitters
 {
     public static class MeshSplitterHelper
     {
-        public static IEnumerable<MeshContainer> Slice(MeshContainer mesh, Plane cuttingPlane, bool fillIntersection)
+        public static IEnumerable<MeshContainer> Slice(this MeshContainer mesh, Plane cuttingPlane, bool fillIntersection)
         {
             var plane = cuttingPlane;
             var ids = mesh.Triangles;
@@ -268,7 +268,7 @@ namespace MeshSplitters
             yield break;
         }
 
-        public static GameObject CreateSlicedObject(Mesh mesh, Material material, float? destroyIfUnderYLimit = -0.5f)
+        public static GameObject CreateSlicedObject(this Mesh mesh, Material material, float? destroyIfUnderYLimit = -0.5f)
         {
             var gameObject = GameObjectFactory.Instantiate("Sliced", new System.Type[]
             {

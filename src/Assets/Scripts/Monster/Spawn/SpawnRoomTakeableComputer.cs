@@ -22,7 +22,7 @@ public class SpawnRoomTakeableComputer : TakeableWithCollider
     private void UpdateTooltip()
     {
         LocalizedString tooltip;
-        if (_heroDetector.HeroesState == HeroDetector.HeroesStateEnum.NoHero)
+        if (_heroDetector.HeroesState == HeroDetector.State.NoHero)
             tooltip = null;
         else
         {

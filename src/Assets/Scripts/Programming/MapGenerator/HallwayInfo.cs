@@ -58,7 +58,7 @@ namespace MapGenerator
             }
         }
 
-        public void DestroyLinkersInDirection(Direction d, bool immediately)
+        public void DestroyLinkersInDirection(Direction d, bool immediately = false)
         {
             var linkers = GetLinkersInDirection(d);
 

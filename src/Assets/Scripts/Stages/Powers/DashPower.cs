@@ -36,7 +36,7 @@ public class DashPower : Power
             pajama = Hero.transform.forward;
         movable.Move(pajama.normalized);
         movable.LockedModifierStack.AddSet(true, null, 0, _modifiersKeeper);
-        movable.MoveSpeedModifierStack.AddMultiply(_movespeedRatio, modifierKeeper: _modifiersKeeper);
+        movable.MoveSpeedModifierStack.AddMultiply(_movespeedRatio, modifiersKeeper: _modifiersKeeper);
         var rotatinoable = Hero.GetComponent<Rotationable>();
         rotatinoable.LookAtDelta(movable.GetMoveVector());
         rotatinoable.LockedModifiers.AddSet(true, null, 0, _modifiersKeeper);

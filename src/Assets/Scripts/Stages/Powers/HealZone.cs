@@ -29,9 +29,9 @@ public class HealZone : MonoBehaviour, IHaveColor, IPowerInstance
                 {
                     if (EvenIfDead && hero.Health.IsDead)
                     {
-                        HeroRezZone.OnHeroRezBy(hero, PowerParent.GetComponent<Hero>());
+                        HeroRezZone.OnHeroRezBy(hero, new[] { PowerParent.GetComponent<Hero>() });
                     }
-                    hero.Health.AddLife(_time * _healPerSecond, onlyIsDead : EvenIfDead);
+                    hero.Health.AddLife(_time * _healPerSecond, evenIfDead : EvenIfDead);
                 }
             }
             _time = 0;

@@ -96,7 +96,7 @@ public class HeroPointsUI : MonoBehaviour
 	void SetDisplayedPoint(float value)
 	{
 		var locString = _points.GetLocalizedString();
-		var str = TMPTextUtils.GetSmallNumberAfterCommaString(value);
+		var str = TMPTextUtils.GetSmallNumberAfterCommaString(value, _points.fontSize * 0.5f);
 		locString.AddOrSetParameter("count", str);
 		_currentDisplayedPoint = value;
 	}

@@ -149,7 +149,7 @@ public class ShopElementUI : MonoBehaviour
     {
         if(!_unlockable.IsUnlocked() && _unlockable.CanUnlock())
         {
-            _unlockable.Unlock(autoEquip: false);
+            _unlockable.Unlock();
             SetAsUnlocked();
             PlayBuyAnimation();
             OnBuyed?.Invoke(this);

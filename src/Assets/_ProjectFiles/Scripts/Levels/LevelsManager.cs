@@ -248,7 +248,7 @@ public class LevelsManager : MonoBehaviour
         int levelSeed = _seedGenerator.Next();
         UnityEngine.Debug.Log($"Generating level (seed #{levelSeed})...");
 
-        var enumerator = CurrentLevel.Generate(index, levelGenerator, levelSeed, noMusic: false);
+        var enumerator = CurrentLevel.Generate(index, levelGenerator, levelSeed);
 
         while (enumerator.MoveNext())
             yield return enumerator.Current;
@@ -271,7 +271,7 @@ public class LevelsManager : MonoBehaviour
             heroComponent.CrownCarrier.Drop(true);
 
             UnityEngine.Debug.Log("Rez and heal...");
-            heroComponent.Health.AddLife(9999f, isHealing: true);
+            heroComponent.Health.AddLife(9999f, evenIfDead: true);
         }
 
         UnityEngine.Debug.Log("Activating heroes...");

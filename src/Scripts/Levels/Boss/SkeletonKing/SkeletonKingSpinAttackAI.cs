@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityUtils;
 
 public class SkeletonKingSpinAttackAI : BossAttackAI<SkeletonKingBoss>
 {
@@ -43,7 +42,7 @@ public class SkeletonKingSpinAttackAI : BossAttackAI<SkeletonKingBoss>
         _time = 0f;
         _modelToSpin
             .GetComponent<PositionStaysAt>()
-            .OverwriteRotationModifiers.Add(PositionStaysAt.OverwriteKind.None, "SkelKingSpin");
+            .OverwriteRotationModifiers.Add<Modifiers.SetOverwriteKindModifier>(PositionStaysAt.OverwriteKind.None, "SkelKingSpin");
     }
 
     private void PlaySpinSoundIfWanted()

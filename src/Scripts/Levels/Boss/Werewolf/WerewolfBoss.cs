@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityUtils;
 
 public class WerewolfBoss : BossWithAttackAI<WerewolfBoss>
 {

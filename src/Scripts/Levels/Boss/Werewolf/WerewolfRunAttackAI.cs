@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityUtils;
 
 public class WerewolfRunAttackAI : BossAttackAI<WerewolfBoss>
 {
@@ -73,7 +72,7 @@ public class WerewolfRunAttackAI : BossAttackAI<WerewolfBoss>
                 _vfxSpawnPosition.position,
                 _vfxSpawnPosition.rotation * _vfxPrefab.transform.rotation,
                 transform.parent);
-            Globals.Instance.CurrentLevel.SoundPlayer.PlaySound(_hitGroundSound, transform.position, ratio: .5f);
+            Globals.Instance.CurrentLevel.SoundPlayer.PlaySound(_hitGroundSound, transform.position, volume: .5f);
 
             Globals.Instance.CameraShaker?.ShakeSmallTransition(1.5f, 0.5f);
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class MeshUtils
 {
-    public static bool TryGetMesh(GameObject gameObject, out Mesh mesh)
+    public static bool TryGetMesh(this GameObject gameObject, out Mesh mesh)
     {
         mesh = null;
         if (gameObject.TryGetComponent(out MeshFilter meshFilter))

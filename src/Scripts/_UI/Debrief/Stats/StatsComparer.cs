@@ -51,6 +51,8 @@ namespace Stats
             _getStats = getStats;
         }
 
+        public override string GetValueString(HeroStats h) => _getStats(h).ToString();
+
         public override string GetMultipliedDetailsValueString(HeroStats h)
         {
             string color = _pointsMultipler > 0 ? "green" : "red";

@@ -59,13 +59,13 @@ public class ParabolicShooterAI : EnemyAI
 				}
 				else if (distance >= _rangeMax)
 				{
-					_enemy.MoveInDirectionOf(target, predictMove: true);
+					_enemy.MoveInDirectionOf(target, withMovementPrediction: true);
                     _enemy.LookAtWalkingDirection();
 				}
 				else
 				{
 					_time = 0;
-					_enemy.GetAnimator().SetTrigger(_animationTriggerName, enableWarning: true);
+					_enemy.GetAnimator().SetTrigger(_animationTriggerName);
 					_isThrowing = true;
 
 					if (_inactiveProjectileDisplay)

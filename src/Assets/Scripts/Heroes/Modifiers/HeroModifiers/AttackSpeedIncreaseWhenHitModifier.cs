@@ -27,7 +27,7 @@ public class AttackSpeedIncreaseWhenHitModifier : HeroModifier
         else
         {
             _modifiers = new ModifiersKeeper();
-            _hero.GetRangeWeapon().AttackSpeedModifier.AddPercentageBase(_ratio, modifierList: _modifiers);
+            _hero.GetRangeWeapon().AttackSpeedModifier.AddPercentageBase(_ratio, modifiersKeeper: _modifiers);
         }
         
         CoroutineUtils.StartCoroutineDoAfterXSec(this, _duration, RemoveModifier);

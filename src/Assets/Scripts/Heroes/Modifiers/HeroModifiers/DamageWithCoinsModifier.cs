@@ -1,4 +1,3 @@
-using DataPersistenceSystem;
 using DG.Tweening;
 using Modifiers;
 using UnityEngine;

@@ -72,7 +72,7 @@ public abstract class Unlockable : ScriptableObject
 
 
     public bool LockedAndCanUnlock() => !IsUnlocked() && CanUnlock();
-    public void Unlock(bool force = false, bool payTheCost = true)
+    public void Unlock(bool force = false, bool giveCrystals = true)
     {
         if (IsUnlocked())
         {
@@ -92,7 +92,7 @@ public abstract class Unlockable : ScriptableObject
             if (_linkedAchievement != null && _linkedAchievement)
                 _linkedAchievement!.Unlock();
 
-            if (payTheCost)
+            if (giveCrystals)
                 SavedInfo.Instance.AddCrystals(-_cost);
 
             InternalOnUnlock();

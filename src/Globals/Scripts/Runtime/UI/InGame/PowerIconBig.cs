@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using static Modifiers;
+using Modifiers;
 using static Modifiers.ModifierStack<int>;
 using TMPro;
 using UnityEngine.Localization;

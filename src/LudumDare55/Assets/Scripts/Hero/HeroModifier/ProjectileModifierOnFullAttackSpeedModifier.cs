@@ -1,4 +1,3 @@
-using ProjectileModifiers;
 using UnityEngine;
 
 public class ProjectileModifierOnFullAttackSpeedModifier: HeroModifier

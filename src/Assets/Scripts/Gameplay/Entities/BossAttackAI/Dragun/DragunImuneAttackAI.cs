@@ -64,7 +64,7 @@ public class DragunImuneAttackAI : BossAttackAI<DragunBoss>
             Vector3 wishedPosition = this.transform.position + (Vector2Utils.ToVector3WithY0(UnityEngine.Random.insideUnitCircle) * 1.5f);
             Vector3 validPosition = NavMeshUtils.GetValidClosestPosition(wishedPosition, 2f) ?? wishedPosition;
             GameObject enemyGO = GameObjectFactory.Instantiate(enemy, validPosition, Quaternion.identity, Globals.Instance.CurrentLevel.EnemyAwakeParent);
-            enemyGO.GetComponent<Enemy>().WakeUp(livingSound: false);
+            enemyGO.GetComponent<Enemy>().WakeUp();
             _spawnedEnemies.Add(enemyGO);
         }
         ++_waveIndex;

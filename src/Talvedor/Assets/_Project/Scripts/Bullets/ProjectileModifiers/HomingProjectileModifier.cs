@@ -36,7 +36,7 @@ public class HomingProjectileModifier : ProjectileModifier
     {
         float distance = _projectile.GetDistanceLeftToDo();
 
-        if ((int)_projectile.GetComponent<HaveTeam>().Team == (int)Globals.Team.Ally)
+        if ((int)_projectile.GetComponent<HaveTeam>().Team == (int)Team.Hero)
         {
             GameObject owner = null;
 

@@ -1,0 +1,15 @@
+namespace Highlights
+{
+    public enum HighlightKind
+    {
+        ForceKept,
+        LastHeroKilled,
+        BossKill,
+        CrownChanged,
+        ObjectiveRoomFailed,
+        ObjectiveRoomSuccess,
+        Kill,
+        Damage,
+        HeroKilled
+    }
+}

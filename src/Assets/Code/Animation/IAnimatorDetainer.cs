@@ -1,0 +1,5 @@
+public interface IAnimatorDetainer
+{
+    AnimatorWrapper GetAnimator();
+    AnimationStateEventManager GetAnimationStateEventManager();
+}

@@ -1,0 +1,4 @@
+public interface ITakeable
+{
+    void HeroTake(Hero hero);
+}

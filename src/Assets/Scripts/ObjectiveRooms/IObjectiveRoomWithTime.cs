@@ -1,0 +1,9 @@
+namespace ObjectiveRooms
+{
+    public interface IObjectiveRoomWithTime
+    {
+        float MaxTime { get; }
+
+        float? TimeLeft { get; }
+    }
+}

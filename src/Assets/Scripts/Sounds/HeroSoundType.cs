@@ -1,0 +1,28 @@
+public enum HeroSoundType
+{
+    Selected,
+    Unselected,
+    Start,
+    Die,
+    StartResuscitate,
+    EndResuscitate,
+    BackToLife,
+    StartBoss,
+    DefeatBoss,
+    StartObjectiveRoom,
+    WinObjectiveRoom,
+    LoseObjectiveRoom,
+    Win,
+    Lose,
+    WaveTriggered,
+    WaveFinished,
+    GotCrown,
+    LoseCrown,
+    TookUpgrade,
+    OpenPowerChest,
+    PowerHeal,
+    PowerFence,
+    PowerTurret,
+    PowerDecoy,
+    FindHiddenRoom
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IHaveIcon
+{
+    Sprite Icon { get; }
+}

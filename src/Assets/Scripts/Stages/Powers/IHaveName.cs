@@ -1,0 +1,4 @@
+public interface IHaveName
+{
+    string Name { get; }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IPowerInstance
+{
+    GameObject PowerParent { get; }
+
+    void SetPowerParent(GameObject parent);
+}

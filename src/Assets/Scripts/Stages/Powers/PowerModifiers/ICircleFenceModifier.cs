@@ -1,0 +1,4 @@
+public interface ICircleFenceModifier
+{
+    void Initialize(CircleFence parent);
+}

@@ -1,0 +1,7 @@
+namespace Stats
+{
+    public interface IGetableStatsContainer
+    {
+        StatsContainer StatsContainer { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Stats
+{
+    public interface IHaveStatsContainer : IGetableStatsContainer, ISetableStatsContainer
+    {
+        new StatsContainer StatsContainer { get; set; }
+    }
+}

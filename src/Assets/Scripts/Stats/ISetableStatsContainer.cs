@@ -1,0 +1,7 @@
+namespace Stats
+{
+    public interface ISetableStatsContainer
+    {
+        StatsContainer StatsContainer { set; }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ActiveWeaponPositioning : MonoBehaviour
+{
+    [SerializeField]
+    public ActiveWeaponPositioningType WeaponPositioningType;
+}

@@ -1,0 +1,6 @@
+public enum ActiveWeaponPositioningType
+{
+    None,
+    RightHand,
+    LeftHand
+}

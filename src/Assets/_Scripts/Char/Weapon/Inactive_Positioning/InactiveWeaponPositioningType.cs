@@ -1,0 +1,6 @@
+public enum InactiveWeaponPositioningType
+{
+    None,
+    Back,
+    Hip
+}

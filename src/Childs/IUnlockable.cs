@@ -1,0 +1,6 @@
+public interface IUnlockable
+{
+    bool IsLocked { get; }
+
+    void Unlock();
+}

@@ -1,0 +1,4 @@
+public interface IDropableChangeDropChangeRatio
+{
+    float GetChangeDropChangeRatio();
+}

@@ -1,0 +1,6 @@
+public enum GameDoneStateStateKind
+{
+    Victory,
+    Defeat,
+    DefeatTimesUp
+}

@@ -1,0 +1,4 @@
+public interface IPet
+{
+    void SetHero(Hero hero);
+}

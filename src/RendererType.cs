@@ -1,0 +1,6 @@
+public enum RendererType
+{
+    Mesh,
+    SkinnedMesh,
+    Trail,
+}

@@ -1,0 +1,6 @@
+public enum InputDeviceKind
+{
+    None,
+    KeyboardMouse,
+    Gamepad
+}

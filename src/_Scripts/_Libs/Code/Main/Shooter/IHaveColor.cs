@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IHaveColor
+{
+    void SetColor(ColorInfoData colorInfo);
+    Color GetColor();
+}

@@ -1,0 +1,4 @@
+public interface IHaveColorInfoData
+{
+    ColorInfoData GetColorInfoData();
+}

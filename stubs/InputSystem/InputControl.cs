@@ -1,0 +1,118 @@
+// Stand-in for UnityEngine.InputSystem.InputControl (Input System): a named control of a device, holding the value a test sets.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine.InputSystem.Utilities;
+
+namespace UnityEngine.InputSystem
+{
+    public abstract class InputControl
+    {
+        internal readonly List<InputControl> m_Children = new List<InputControl>();
+        private string _displayName;
+
+        public string name { get; internal set; }
+
+        public string layout { get; internal set; }
+
+        public string displayName
+        {
+            get => _displayName ?? Humanize(name);
+            internal set => _displayName = value;
+        }
+
+        public string shortDisplayName => displayName;
+
+        public InputControl parent { get; private set; }
+
+        public InputDevice device => this as InputDevice ?? parent?.device;
+
+        public string path => parent == null ? "/" + name : parent.path + "/" + name;
+
+        public ReadOnlyArray<InputControl> children => m_Children.ToArray();
+
+        public abstract Type valueType { get; }
+
+        public abstract object ReadValueAsObject();
+
+        public float EvaluateMagnitude() => InputValue.Magnitude(ReadValueAsObject());
+
+        public InputControl this[string path] => GetChildControl(path) ?? throw new KeyNotFoundException($"Cannot find control '{path}' as child of '{this}'");
+
+        public InputControl TryGetChildControl(string path)
+        {
+            InputControl control = this;
+            foreach (string part in path.Split('/').Where(p => p.Length > 0))
+            {
+                control = control.m_Children.FirstOrDefault(c => string.Equals(c.name, part, StringComparison.OrdinalIgnoreCase));
+                if (control == null)
+                {
+                    return null;
+                }
+            }
+            return control;
+        }
+
+        public TControl TryGetChildControl<TControl>(string path) where TControl : InputControl => TryGetChildControl(path) as TControl;
+
+        public InputControl GetChildControl(string path) => TryGetChildControl(path);
+
+        public TControl GetChildControl<TControl>(string path) where TControl : InputControl => TryGetChildControl(path) as TControl;
+
+        internal TControl AddChild<TControl>(string childName, string childDisplayName = null) where TControl : InputControl, new()
+        {
+            TControl child = new TControl { name = childName, parent = this };
+            child.layout = child.layout ?? typeof(TControl).Name.Replace("Control", "");
+            if (childDisplayName != null)
+            {
+                child._displayName = childDisplayName;
+            }
+            m_Children.Add(child);
+            return child;
+        }
+
+        // "leftShoulder" reads "Left Shoulder", as layouts name their controls.
+        internal static string Humanize(string controlName)
+        {
+            if (string.IsNullOrEmpty(controlName))
+            {
+                return controlName;
+            }
+            StringBuilder result = new StringBuilder();
+            for (int i = 0; i < controlName.Length; i++)
+            {
+                char c = controlName[i];
+                if (i == 0)
+                {
+                    result.Append(char.ToUpperInvariant(c));
+                }
+                else if (char.IsUpper(c) || (char.IsDigit(c) && !char.IsDigit(controlName[i - 1])))
+                {
+                    result.Append(' ').Append(c);
+                }
+                else
+                {
+                    result.Append(c);
+                }
+            }
+            return result.ToString();
+        }
+
+        public override string ToString() => $"{layout}:{path}";
+    }
+
+    public abstract class InputControl<TValue> : InputControl where TValue : struct
+    {
+        public override Type valueType => typeof(TValue);
+
+        public TValue value => ReadValue();
+
+        public abstract TValue ReadValue();
+
+        public override object ReadValueAsObject() => ReadValue();
+
+        // Sets the control's value, as the device's state would (for tests and the start).
+        public abstract void SetValue(TValue value);
+    }
+}

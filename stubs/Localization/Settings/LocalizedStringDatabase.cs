@@ -1,0 +1,35 @@
+// Stand-in for UnityEngine.Localization.Settings.LocalizedStringDatabase (Unity Localization): no string tables ship, so an entry's string is its key, smart-formatted.
+using System.Collections.Generic;
+using UnityEngine.Localization.SmartFormat;
+using UnityEngine.Localization.SmartFormat.PersistentVariables;
+using UnityEngine.Localization.Tables;
+
+namespace UnityEngine.Localization.Settings
+{
+    public class LocalizedStringDatabase
+    {
+        private SmartFormatter _smartFormatter;
+
+        public SmartFormatter SmartFormatter
+        {
+            get => _smartFormatter ??= SmartFormatter.CreateWithProjectFormatters();
+            set => _smartFormatter = value;
+        }
+
+        public string GetLocalizedString(TableEntryReference tableEntryReference, params object[] arguments)
+        {
+            return GetLocalizedString(default, tableEntryReference, arguments, null);
+        }
+
+        public string GetLocalizedString(TableReference tableReference, TableEntryReference tableEntryReference, params object[] arguments)
+        {
+            return GetLocalizedString(tableReference, tableEntryReference, arguments, null);
+        }
+
+        internal string GetLocalizedString(TableReference tableReference, TableEntryReference tableEntryReference, IList<object> arguments, IVariableGroup localVariables)
+        {
+            string entry = tableEntryReference.Key ?? "";
+            return SmartFormatter.Format(entry, arguments, localVariables);
+        }
+    }
+}

@@ -1,0 +1,99 @@
+// Stand-in for UnityEngine.ParticleSystem.MinMaxCurve and MinMaxGradient (Unity engine): a value or a range, a color or a gradient.
+namespace UnityEngine
+{
+    public sealed partial class ParticleSystem
+    {
+        public struct MinMaxCurve
+        {
+            public MinMaxCurve(float constant)
+            {
+                mode = ParticleSystemCurveMode.Constant;
+                constantMin = 0f;
+                constantMax = constant;
+            }
+
+            public MinMaxCurve(float min, float max)
+            {
+                mode = ParticleSystemCurveMode.TwoConstants;
+                constantMin = min;
+                constantMax = max;
+            }
+
+            public ParticleSystemCurveMode mode { get; set; }
+
+            public float constantMin { get; set; }
+
+            public float constantMax { get; set; }
+
+            public float constant
+            {
+                get => constantMax;
+                set => constantMax = value;
+            }
+
+            // A value of the curve: the constant, or one picked in the range.
+            internal float Pick() => mode == ParticleSystemCurveMode.TwoConstants ? Random.Range(constantMin, constantMax) : constantMax;
+
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+        }
+
+        public struct MinMaxGradient
+        {
+            public MinMaxGradient(Color color)
+            {
+                this = default;
+                mode = ParticleSystemGradientMode.Color;
+                colorMax = color;
+            }
+
+            public MinMaxGradient(Color min, Color max)
+            {
+                this = default;
+                mode = ParticleSystemGradientMode.TwoColors;
+                colorMin = min;
+                colorMax = max;
+            }
+
+            public MinMaxGradient(Gradient gradient)
+            {
+                this = default;
+                mode = ParticleSystemGradientMode.Gradient;
+                gradientMax = gradient;
+            }
+
+            public MinMaxGradient(Gradient min, Gradient max)
+            {
+                this = default;
+                mode = ParticleSystemGradientMode.TwoGradients;
+                gradientMin = min;
+                gradientMax = max;
+            }
+
+            public ParticleSystemGradientMode mode { get; set; }
+
+            public Color colorMin { get; set; }
+
+            public Color colorMax { get; set; }
+
+            public Color color
+            {
+                get => colorMax;
+                set => colorMax = value;
+            }
+
+            public Gradient gradientMin { get; set; }
+
+            public Gradient gradientMax { get; set; }
+
+            public Gradient gradient
+            {
+                get => gradientMax;
+                set => gradientMax = value;
+            }
+
+            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+
+            public static implicit operator MinMaxGradient(Gradient gradient) => new MinMaxGradient(gradient);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for the ParticleSystem enums of UnityEngine (Unity engine): stop action, stop behaviour, gradient and curve modes.
+namespace UnityEngine
+{
+    public enum ParticleSystemStopAction
+    {
+        None,
+        Disable,
+        Destroy,
+        Callback
+    }
+
+    public enum ParticleSystemStopBehavior
+    {
+        StopEmittingAndClear,
+        StopEmitting
+    }
+
+    public enum ParticleSystemGradientMode
+    {
+        Color,
+        Gradient,
+        TwoColors,
+        TwoGradients,
+        RandomColor
+    }
+
+    public enum ParticleSystemCurveMode
+    {
+        Constant,
+        Curve,
+        TwoCurves,
+        TwoConstants
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.TextureWrapMode (Unity engine): how a texture is sampled outside 0..1.
+namespace UnityEngine
+{
+    public enum TextureWrapMode
+    {
+        Repeat = 0,
+        Clamp = 1,
+        Mirror = 2,
+        MirrorOnce = 3
+    }
+}
