@@ -26,7 +26,7 @@ public class TweenJumpInfo : TweenEffectInfo
         else
         {
             _transform.localPosition = start;
-            return _transform.DOLocalJump(end.ToVector2XY(), _jumpPower, _numJumps, _duration);
+            return _transform.DOLocalJump(end, _jumpPower, _numJumps, _duration);
         }
     }
 

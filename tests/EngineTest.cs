@@ -1,6 +1,11 @@
-// Base of the tests: a fresh engine state and a temporary persistent data folder for each test.
+// Base of the tests: each test is a new launch of the game, as the start does it (the game's
+// [RuntimeInitializeOnLoadMethod]s run, Steam is signed in), on a fresh engine state and an empty persistent data
+// folder; it quits as Unity does at the end. The folder is the same for the whole run, as the game's save writer
+// keeps the path it got first, like a process of the real game.
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,19 +13,52 @@ using Xunit;
 
 public abstract class EngineTest : IDisposable
 {
-    protected readonly string DataPath;
+    private static readonly string s_DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-    protected EngineTest()
+    protected readonly string DataPath = s_DataPath;
+    private readonly bool _launched;
+
+    protected EngineTest(bool launch = true)
     {
-        DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        if (Directory.Exists(DataPath))
+        {
+            Directory.Delete(DataPath, true);
+        }
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", DataPath);
         Engine.Reset();
+        _launched = launch;
+        if (launch)
+        {
+            Program.Launch();
+            ForgetDestroyedListeners();
+            Engine.Errors.Clear();
+        }
     }
 
     public virtual void Dispose()
     {
+        if (_launched)
+        {
+            Engine.Quit();
+        }
         Engine.Reset();
-        Directory.Delete(DataPath, true);
+    }
+
+    // A new launch: the static events of the game no longer call the objects of earlier tests.
+    private static void ForgetDestroyedListeners()
+    {
+        foreach (Type type in typeof(GameInitializer).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (field.IsInitOnly || !typeof(Delegate).IsAssignableFrom(field.FieldType) || !(field.GetValue(null) is Delegate listeners))
+                {
+                    continue;
+                }
+                Delegate[] kept = listeners.GetInvocationList().Where(d => !(d.Target is UnityEngine.Object o) || o).ToArray();
+                field.SetValue(null, Delegate.Combine(kept));
+            }
+        }
     }
 }

@@ -4,6 +4,10 @@ using Xunit;
 
 public class StartTests : EngineTest
 {
+    public StartTests() : base(launch: false)
+    {
+    }
+
     [Fact]
     public void TheStartRunsTheInitializersStepsFramesAndQuitsSavingTheStats()
     {

@@ -134,7 +134,7 @@ public class CrownCarrier : MonoBehaviour
         
         if(destroyCrown == true)
         {
-            GameObjectFactory.Destroy(_crown);
+            if (_crown) GameObjectFactory.Destroy(_crown.gameObject);
         }
         else if(_crown)
         {

@@ -164,7 +164,7 @@ public class FloorButton : MonoBehaviour
                 throw new NotImplementedEnumException(state);
         }
         
-        this.SetIndicatorMaterial(material, indicatorEmissionColor, indicatorColor);
+        this.SetIndicatorMaterial(material, indicatorColor, indicatorEmissionColor);
     }
 
     public string GetText()

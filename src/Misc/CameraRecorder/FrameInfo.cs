@@ -142,7 +142,7 @@ namespace CameraRecorders {
         public void Save(string filename) {
 
             var bytes = GetEncodedBytes();
-            File.WriteAllBytes(filename + "." + ImageSuffixe, bytes);
+            File.WriteAllBytes(filename + ImageSuffixe, bytes);
 
         }
 

@@ -133,7 +133,7 @@ namespace MeshSplitters
 				Triangles = _triangles.ToArray(),
 				Vertices = _vertices.ToArray(),
 				UVs = _uvs.ToArray(),
-				Bounds = new Bounds(_vertices.Any() ? _vertices[0] : Vector3.zero, Vector3.zero)
+				Bounds = _vertices.Skip(1).Aggregate(new Bounds(_vertices.Any() ? _vertices[0] : Vector3.zero, Vector3.zero), (b, v) => { b.Encapsulate(v); return b; })
 			};
 		}
 

@@ -131,7 +131,7 @@ public class Health : MonoBehaviour
         float ratio = (previousMaxHealth != 0) ? _currentHealth / previousMaxHealth : 1;
         _currentHealth = GetComputedMaxHealth() * ratio;
         OnLifeChanged?.Invoke(this, _currentHealth);
-        OnMaxChanged?.Invoke(this, _currentHealth);
+        OnMaxChanged?.Invoke(this, GetComputedMaxHealth());
     }
 
     public float RemoveLife(float amount)
@@ -191,7 +191,7 @@ public class Health : MonoBehaviour
         float dealedDamages = amount;
         if (_currentHealth <= _minHealth)
         {
-            dealedDamages = amount + _currentHealth;
+            dealedDamages = amount + _currentHealth - _minHealth;
             _currentHealth = _minHealth;
             if (_currentHealth <= 0f)
             {

@@ -155,8 +155,8 @@ public class AnimatorWrapper : MonoBehaviour
         }
     }
 
-    public float GetInteger(string name) { return Animator.GetInteger(_animatorParameters[name].nameHash); }
-    public float GetInteger(int hash) { return Animator.GetInteger(hash); }
+    public int GetInteger(string name) { return Animator.GetInteger(_animatorParameters[name].nameHash); }
+    public int GetInteger(int hash) { return Animator.GetInteger(hash); }
     public float GetFloat(string name) { return Animator.GetFloat(_animatorParameters[name].nameHash); }
     public float GetFloat (int hash) { return Animator.GetFloat(hash); }
     public bool GetBool(string name) { return Animator.GetBool(_animatorParameters[name].nameHash); }

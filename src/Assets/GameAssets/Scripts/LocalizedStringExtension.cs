@@ -45,7 +45,7 @@ public static class LocalizedStringExtension
         else
             variable = new StringVariable { Value = value.ToString() };
 
-        localizedString.Add(key, variable);
+        localizedString[key] = variable;
     }
 
     public static void AddOrSetParameter(this LocalizedString localizedString, string key, object value)

@@ -13,6 +13,6 @@ public class MoreRerollsAmelioration : HeroAmelioration
 
     protected override bool InternalCantSpawnForGame()
     {
-        return !SavedInfo.Instance.BossChestRerollButtonUnlocked && !SavedInfo.Instance.BossChestRerollButtonUnlocked && !SavedInfo.Instance.ObjectiveRoomChestRerollButtonUnlocked;
+        return !SavedInfo.Instance.DungeonChestRommRerollButtonUnlocked && !SavedInfo.Instance.BossChestRerollButtonUnlocked && !SavedInfo.Instance.ObjectiveRoomChestRerollButtonUnlocked;
     }
 }

@@ -418,7 +418,7 @@ public class Globals : MonoBehaviour
 
     public int PointsToCrystals(float points)
     {
-        return Mathf.FloorToInt(Mathf.Max(points * 0.1f, 0));
+        return Mathf.FloorToInt(Mathf.Max(points * GetPointsToCrystalsRatio(), 0));
     }
 
     public int TotalPointsToCrystals(bool withCrownMultiplier)

@@ -62,7 +62,7 @@ namespace MeshSplitters
                         if (distance <= vector.magnitude)
                         {
                             var intersectionPoint = origin + distance * vector.normalized;
-                            var ddf = new Vector2(Mathf.Lerp(uv1.x, uv2.x, vector.normalized.x), Mathf.Lerp(uv1.y, uv2.y, vector.normalized.y));
+                            var ddf = Vector2.Lerp(v[0] == v1p ? uv1 : uv2, v[1] == v3p ? uv3 : uv2, distance / vector.magnitude);
                             intersectedPoints.Add(new Vertice(intersectionPoint, ddf, -1));
                         }
                     }

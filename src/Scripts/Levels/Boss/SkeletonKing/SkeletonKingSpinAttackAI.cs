@@ -31,6 +31,7 @@ public class SkeletonKingSpinAttackAI : BossAttackAI<SkeletonKingBoss>
         _boss.AnimatorWrapper.SetBool(_spiningAnimationParameterName, true);
 
         _initialWeaponParent = _boss.Sword.transform.parent;
+        _initialMoveSpeed = _boss.Movable.Speed;
         _boss.Sword.transform.SetParent(_spinningWeaponParent, false);
 
         _inPreparation = true;

@@ -11,7 +11,7 @@ namespace HeroGlobalLevels
         {
             base.Unlock();
 
-            _unlockable.Unlock(true, true);
+            _unlockable.Unlock(true, false);
         }
 
         public override void ApplyOn(Hero hero)

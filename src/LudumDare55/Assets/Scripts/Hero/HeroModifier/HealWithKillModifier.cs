@@ -33,7 +33,7 @@ public class HealWithKillModifier: HeroModifier
     private void OnKillOrAssist(GameObject target)
     {
         _assistCount++;
-        if (_assistCount > _killCountToHeal)
+        if (_assistCount >= _killCountToHeal)
         {
             _hero.Health.AddLife(_healAmmount);
             _assistCount = 0;
