@@ -32,6 +32,7 @@ public abstract class EngineTest : IDisposable
         {
             Program.Launch();
             ForgetDestroyedListeners();
+            SavedInfo.Instance = SavedInfo.Load();
             Engine.Errors.Clear();
         }
     }
@@ -45,7 +46,8 @@ public abstract class EngineTest : IDisposable
         Engine.Reset();
     }
 
-    // A new launch: the static events of the game no longer call the objects of earlier tests.
+    // A new launch: the static events of the game no longer call the objects of earlier tests, and the save is read
+    // again (SavedInfo.Instance, above) as SavedInfo's static initializer does.
     private static void ForgetDestroyedListeners()
     {
         foreach (Type type in typeof(GameInitializer).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))

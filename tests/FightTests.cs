@@ -8,7 +8,7 @@ using Xunit;
 public class FightTests : EngineTest
 {
     // A component on a new GameObject held inactive, so its fields can be set before Awake, as a prefab holds them.
-    private static T New<T>(string name, Transform parent = null) where T : Component
+    internal static T New<T>(string name, Transform parent = null) where T : Component
     {
         var go = new GameObject(name);
         go.SetActive(false);
@@ -19,7 +19,7 @@ public class FightTests : EngineTest
         return go.AddComponent<T>();
     }
 
-    private static T Child<T>(Component parent, string name) where T : Component
+    internal static T Child<T>(Component parent, string name) where T : Component
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
@@ -27,7 +27,7 @@ public class FightTests : EngineTest
     }
 
     // The level scene: a main camera, the globals with the current level and its sound players, the gamepad shakers.
-    private static Level NewWorld()
+    internal static Level NewWorld()
     {
         var camera = new GameObject("Main Camera") { tag = "MainCamera" };
         camera.AddComponent<Camera>();
@@ -59,7 +59,7 @@ public class FightTests : EngineTest
     }
 
     // The hero prefab as spawned for a gamepad player: health, movement, a gun, a dash, and its input handler.
-    private static Hero NewHero(float maxHealth = 100, RangeWeapon weapon = null, System.Action<Hero> setUp = null)
+    internal static Hero NewHero(float maxHealth = 100, RangeWeapon weapon = null, System.Action<Hero> setUp = null)
     {
         Hero hero = New<Hero>("Hero");
         GameObject go = hero.gameObject;
@@ -122,7 +122,7 @@ public class FightTests : EngineTest
         return zone;
     }
 
-    private static NoAnimationGun NewGun(int munitions = 3, float reloadTime = 1f)
+    internal static NoAnimationGun NewGun(int munitions = 3, float reloadTime = 1f)
     {
         GameObject bullet = Engine.NewPrefab("Bullet");
         bullet.AddComponent<BoxCollider>();
@@ -134,7 +134,7 @@ public class FightTests : EngineTest
     private static T Amelioration<T>() where T : HeroAmelioration
         => ScriptableObject.CreateInstance<T>().Set("_name", typeof(T).Name).Set("_defaultSynergy", ScriptableObject.CreateInstance<SynergyInfo>());
 
-    private static PlayerActions.HeroActions Actions(Hero hero) => hero.PlayerInputHandler.Get<PlayerActions>("_playerActions").Hero;
+    internal static PlayerActions.HeroActions Actions(Hero hero) => hero.PlayerInputHandler.Get<PlayerActions>("_playerActions").Hero;
 
     [Fact]
     public void TheMoveActionMovesTheHeroAndADashSpendsAChargeThatComesBackAfterItsCooldown()
@@ -230,7 +230,7 @@ public class FightTests : EngineTest
         Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
     }
 
-    private static Health NewTarget(string layer, Vector3 position, float maxHealth)
+    internal static Health NewTarget(string layer, Vector3 position, float maxHealth)
     {
         Health health = New<Health>(layer + " target").Set("_maxHealth", maxHealth);
         health.gameObject.layer = LayerMask.NameToLayer(layer);

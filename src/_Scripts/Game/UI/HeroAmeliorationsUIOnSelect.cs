@@ -97,12 +97,12 @@ public class HeroAmeliorationsUIOnSelect : MonoBehaviour
         int index;
         if(hero.GetComponent<HeroStartAmeliorations>().DefaultAmeliorations.Contains(amelioration))
         {
-            index = _heroAmeliorationsParent.GetChildren().IndexOf(_defaultTitle.transform) + 1;
+            index = _heroAmeliorationsParent.GetChildren(true).IndexOf(_defaultTitle.transform) + 1;
             _defaultTitle.SetActive(true);
         }
         else if(_smallAmeliorations.GetAllAmeliorationPrefabs().Any(b => amelioration == b))
         {
-            index = _heroAmeliorationsParent.GetChildren().IndexOf(_minorTitle.transform) + 1;
+            index = _heroAmeliorationsParent.GetChildren(true).IndexOf(_minorTitle.transform) + 1;
             _minorTitle.SetActive(true);
 
             // Check if we already got it
@@ -115,7 +115,7 @@ public class HeroAmeliorationsUIOnSelect : MonoBehaviour
         }
         else
         {
-            index = _heroAmeliorationsParent.GetChildren().IndexOf(_majorTitle.transform) + 1;
+            index = _heroAmeliorationsParent.GetChildren(true).IndexOf(_majorTitle.transform) + 1;
             _majorTitle.SetActive(true);
         }
 
