@@ -20,13 +20,14 @@ public abstract class EngineTest : IDisposable
 
     protected EngineTest(bool launch = true)
     {
-        if (Directory.Exists(DataPath))
-        {
-            Directory.Delete(DataPath, true);
-        }
         Directory.CreateDirectory(DataPath);
+        foreach (string file in Directory.GetFiles(DataPath, "*", SearchOption.AllDirectories))
+        {
+            File.Delete(file); // the folders stay, as the save writer made its own once
+        }
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", DataPath);
         Engine.Reset();
+        UnityEngine.Random.InitState(0); // the same draws for each test, whatever ran before
         _launched = launch;
         if (launch)
         {

@@ -84,6 +84,7 @@ namespace ObjectiveRooms
             {
                 GlobalSounds.Instance.AnnouncerPlayer.PlayFailTimeout();
                 OnFail(new LocalizedString("Objective Room", "FAILED_NOTIFICATION_TIMEOUT"), GlobalSounds.Instance.AnnouncerPlayer.GetFailTimeoutDuration());
+                return;
             }
 
             _instantiatedEnemies.RemoveDestroyedGameObjects();
