@@ -32,7 +32,7 @@ public abstract class EngineTest : IDisposable
         if (launch)
         {
             Program.Launch();
-            ForgetDestroyedListeners();
+            ForgetEarlierObjects();
             SavedInfo.Instance = SavedInfo.Load();
             Engine.Errors.Clear();
         }
@@ -47,20 +47,28 @@ public abstract class EngineTest : IDisposable
         Engine.Reset();
     }
 
-    // A new launch: the static events of the game no longer call the objects of earlier tests, and the save is read
-    // again (SavedInfo.Instance, above) as SavedInfo's static initializer does.
-    private static void ForgetDestroyedListeners()
+    // A new launch: the game's statics no longer hold the objects of earlier tests, nor call them from their events,
+    // and the save is read again (SavedInfo.Instance, above) as SavedInfo's static initializer does.
+    private static void ForgetEarlierObjects()
     {
         foreach (Type type in typeof(GameInitializer).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
         {
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
-                if (field.IsInitOnly || !typeof(Delegate).IsAssignableFrom(field.FieldType) || !(field.GetValue(null) is Delegate listeners))
+                if (field.IsInitOnly || field.IsLiteral)
                 {
                     continue;
                 }
-                Delegate[] kept = listeners.GetInvocationList().Where(d => !(d.Target is UnityEngine.Object o) || o).ToArray();
-                field.SetValue(null, Delegate.Combine(kept));
+                object value = field.GetValue(null);
+                if (value is UnityEngine.Object o && !o)
+                {
+                    field.SetValue(null, null);
+                }
+                else if (value is Delegate listeners)
+                {
+                    Delegate[] kept = listeners.GetInvocationList().Where(d => !(d.Target is UnityEngine.Object target) || target).ToArray();
+                    field.SetValue(null, Delegate.Combine(kept));
+                }
             }
         }
     }

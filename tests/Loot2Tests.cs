@@ -13,7 +13,7 @@ public class Loot2Tests : EngineTest
 {
     // The hero's input handler given a gamepad, as Hero.OnSpawn does, so the player can press its actions; and the prefab's
     // Movable. Its crown model is dropped as the level start does (LevelsManager: Drop(true)).
-    private static PlayerActions.HeroActions Gamepad(Hero hero)
+    internal static PlayerActions.HeroActions Gamepad(Hero hero)
     {
         hero.Set("_movable", hero.gameObject.AddComponent<Movable>());
         hero.PlayerInputHandler.Initialize(new InputDevice[] { InputSystem.AddDevice<UnityEngine.InputSystem.Gamepad>() }, 0);
@@ -31,7 +31,7 @@ public class Loot2Tests : EngineTest
         return maxHealth;
     }
 
-    private static TextMeshProUGUI LocalizedText(GameObject parent, string name)
+    internal static TextMeshProUGUI LocalizedText(GameObject parent, string name)
     {
         TextMeshProUGUI text = Child<TextMeshProUGUI>(parent, name);
         text.gameObject.AddComponent<UnityEngine.Localization.Components.LocalizeStringEvent>();

@@ -600,11 +600,12 @@ public abstract class RangeWeapon : Weapon
             projectileModifierInstanciator.InstanciateModifierToProjectileIfWanted(projectile);
         }
 
+        List<GameObject> projectileModifiersPrefabs = withModifiers ? _projectileModifiersPrefabs : new List<GameObject>();
         if (withModifiers)
         {
             if (excludeModfiers != null)
             {
-                _projectileModifiersPrefabs.Where(
+                projectileModifiersPrefabs = _projectileModifiersPrefabs.Where(
                         p => !excludeModfiers.Contains(
                             ProjectileModifierInstanciator.GetProjectileModifierType(p)))
                     .ToList();
@@ -615,13 +616,13 @@ public abstract class RangeWeapon : Weapon
 
             if (includeModifiers != null)
             {
-                _projectileModifiersPrefabs.Where(
+                projectileModifiersPrefabs = _projectileModifiersPrefabs.Where(
                     p => includeModifiers.Contains(
                         ProjectileModifierInstanciator.GetProjectileModifierType(p))).ToList();
             }
         }
 
-        foreach (var projectileModifiersPrefab in _projectileModifiersPrefabs)
+        foreach (var projectileModifiersPrefab in projectileModifiersPrefabs)
         {
             ProjectileModifierInstanciator.InstanciateModifierOnProjectile(
                 projectileModifiersPrefab,
@@ -1251,7 +1252,7 @@ public abstract class RangeWeapon : Weapon
         {
             closestEnemies = Array.Empty<GameObject>();
         }
-        else if (team == Team.Enemy)
+        else if (team == Team.Hero)
         {
             closestEnemies = Globals.Instance.GetAttackableCloseEnemies(projectileSpawnPosition,
                     Vector3.zero,

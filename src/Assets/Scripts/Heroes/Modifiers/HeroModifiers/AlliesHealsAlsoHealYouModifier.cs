@@ -18,8 +18,9 @@ public class AlliesHealsAlsoHealYouModifier : HeroModifier
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        if(_hero != null)
-            _hero.Health.OnLifeAdded -= OnOtherHeroLifeAdded;
+        if(_hero != null && Globals.Instance)
+            foreach (var h in Globals.Instance.GetHeroes(true))
+                h.Health.OnLifeAdded -= OnOtherHeroLifeAdded;
     }
 
     private void HealMe(float amount)
