@@ -41,7 +41,6 @@ public class SetableParticleSystemColor : MonoBehaviour
                     Debug.LogError($"{mainModule.startColor.mode} not handled");
                     break;
             }
-            mainModule.startColor = color;
         }
         ParticleSystem.ColorOverLifetimeModule colorOverTime = particleSystem.colorOverLifetime;
         if (_changeColorOverLifeTimeIfOn && colorOverTime.enabled)

@@ -202,7 +202,7 @@ public class Loot2Tests : EngineTest
     }
 
     // The scene's announcer (GlobalSounds), with a voice for the player's locale.
-    private static void NewAnnouncer()
+    internal static void NewAnnouncer()
     {
         AnnouncerSoundData voice = ScriptableObject.CreateInstance<AnnouncerSoundData>().Set("_voiceLocale", GlobalSettings.VoiceLocale);
         foreach (FieldInfo field in typeof(AnnouncerSoundData).GetFields().Where(f => f.FieldType == typeof(AudioClip)))

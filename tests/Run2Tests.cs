@@ -308,7 +308,7 @@ public class Run2Tests : EngineTest
         return director;
     }
 
-    private static GameOverScene MakeGameOverScene()
+    internal static GameOverScene MakeGameOverScene()
     {
         var go = Go("GameOver", active: false);
         var t = go.transform;

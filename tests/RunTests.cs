@@ -114,7 +114,7 @@ public class RunTests : EngineTest
         return levels;
     }
 
-    private static PressToSkip MakePressToSkip(Transform parent)
+    internal static PressToSkip MakePressToSkip(Transform parent)
     {
         var go = Go("PressToSkip", parent, active: false);
         var skip = go.AddComponent<PressToSkip>();
@@ -126,7 +126,7 @@ public class RunTests : EngineTest
         return skip;
     }
 
-    private static PointToCrystalsScene MakePointToCrystalsScene()
+    internal static PointToCrystalsScene MakePointToCrystalsScene()
     {
         var go = Go("PointToCrystals", active: false);
         var panel = Go("Panel", go.transform).AddComponent<PointToCrystalsPanel>();
@@ -153,7 +153,7 @@ public class RunTests : EngineTest
     }
 
     // The debrief's panel of one player, as its prefab holds it: cards, points and rank, ready panel.
-    private static DebriefHeroPanel MakeDebriefHeroPanel(Transform parent)
+    internal static DebriefHeroPanel MakeDebriefHeroPanel(Transform parent)
     {
         var go = Go("DebriefHeroPanel", parent, active: false);
         var card = Engine.NewPrefab("Card");

@@ -13,7 +13,7 @@ public class AnimationOnDamage : MonoBehaviour
         GetComponent<Health>().OnLifeRemoved += OnLifeRemoved;
     }
     
-    void Destroy()
+    void OnDestroy()
     {
         GetComponent<Health>().OnLifeRemoved -= OnLifeRemoved;
     }

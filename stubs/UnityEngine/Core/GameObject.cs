@@ -173,8 +173,9 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 
+        // The object it is called on is always searched, even inactive (Unity's rule); its children only when active.
         public Component GetComponentInChildren(Type type, bool includeInactive)
-            => GetComponentsInChildren(type, includeInactive).FirstOrDefault();
+            => includeInactive || activeInHierarchy ? GetComponentsInChildren(type, includeInactive).FirstOrDefault() : GetComponent(type);
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 

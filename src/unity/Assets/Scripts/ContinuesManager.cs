@@ -125,7 +125,7 @@ public class ContinuesManager : MonoBehaviour
 
         foreach (Hero hero in Globals.Instance.GetAllHeroes())
         {
-            hero.Health.AddLife(9999f);
+            hero.Health.AddLife(9999f, evenIfDead: true);
 
             if (hero.TryGetComponent<StayOnCamera>(out StayOnCamera stayOnCamera) && !stayOnCamera.CurrentPositionIsValid())
             {

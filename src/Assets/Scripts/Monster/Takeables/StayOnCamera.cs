@@ -53,7 +53,7 @@ public class StayOnCamera : MonoBehaviour
     {
         Debug.Log(GameObjectUtils.GetFullPath(gameObject) + " - Teleport to camera center.");
         var cam = Camera.main;
-        var ray = cam.ScreenPointToRay(Vector3.zero);
+        var ray = cam.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
         Plane plane = new Plane(Vector3.up, 0);
         if (!plane.Raycast(ray, out float distance))
         {
