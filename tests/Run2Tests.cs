@@ -16,11 +16,11 @@ using Xunit;
 
 public class Run2Tests : EngineTest
 {
-    private readonly GameDifficulty _savedDifficulty = GlobalSettings.GameDifficulty;
+    private readonly GameDifficulty _savedDifficulty;
 
     public Run2Tests()
     {
-        SavedInfo.Instance = new SavedInfo();
+        _savedDifficulty = GlobalSettings.GameDifficulty; // once launched, Steam signed in
     }
 
     public override void Dispose()

@@ -12,11 +12,11 @@ using Xunit;
 
 public class RunTests : EngineTest
 {
-    private readonly GameDifficulty _savedDifficulty = GlobalSettings.GameDifficulty;
+    private readonly GameDifficulty _savedDifficulty;
 
     public RunTests()
     {
-        SavedInfo.Instance = new SavedInfo();
+        _savedDifficulty = GlobalSettings.GameDifficulty; // once launched, Steam signed in
     }
 
     public override void Dispose()

@@ -78,7 +78,7 @@ public class EnemyWaveSpawner : MonoBehaviour {
 		}
 
 		List<GameObject> prefabsToAdd = _enemyLevelBalancer.GetEnemiesForLevel(waveInfo.RawLevel, waveInfo.EnemyPrefabs,
-			selector: e => e.GetComponent<Enemy>().CanMove());
+			selector: e => e.GetComponent<Enemy>().CanMove(true));
 
 		_enemiesPrefabsToSpawn.AddRange(prefabsToAdd);
 

@@ -71,11 +71,6 @@ namespace UnityEngine.AddressableAssets
             return LoadAssetsAsync(new[] { key }, callback, MergeMode.UseFirst, true);
         }
 
-        public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key, Action<TObject> callback, bool releaseDependenciesOnFailure)
-        {
-            return LoadAssetsAsync(new[] { key }, callback, MergeMode.UseFirst, releaseDependenciesOnFailure);
-        }
-
         public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(IEnumerable keys, Action<TObject> callback, MergeMode mode, bool releaseDependenciesOnFailure = true)
         {
             object[] runtimeKeys = keys.Cast<object>().Select(RuntimeKeyOf).ToArray();
@@ -108,31 +103,6 @@ namespace UnityEngine.AddressableAssets
             return new AsyncOperationHandle<IList<TObject>>(operation);
         }
 
-        public static AsyncOperationHandle<GameObject> InstantiateAsync(object key, Transform parent = null, bool instantiateInWorldSpace = false, bool trackHandle = true)
-        {
-            return Instantiate(key, prefab => Object.Instantiate(prefab, parent, instantiateInWorldSpace));
-        }
-
-        public static AsyncOperationHandle<GameObject> InstantiateAsync(object key, Vector3 position, Quaternion rotation, Transform parent = null, bool trackHandle = true)
-        {
-            return Instantiate(key, prefab => parent == null ? Object.Instantiate(prefab, position, rotation) : Object.Instantiate(prefab, position, rotation, parent));
-        }
-
-        private static AsyncOperationHandle<GameObject> Instantiate(object key, Func<GameObject, GameObject> instantiate)
-        {
-            AsyncOperationHandle<GameObject> load = LoadAssetAsync<GameObject>(key);
-            ResourceOperation operation = new ResourceOperation($"Instantiate {RuntimeKeyOf(key)}");
-            if (load.Status == AsyncOperationStatus.Failed)
-            {
-                operation.Fail(load.OperationException);
-            }
-            else
-            {
-                operation.Succeed(instantiate(load.Result));
-            }
-            return new AsyncOperationHandle<GameObject>(operation);
-        }
-
         public static AsyncOperationHandle<SceneInstance> LoadSceneAsync(object key, LoadSceneMode loadMode = LoadSceneMode.Single, bool activateOnLoad = true, int priority = 100)
         {
             object runtimeKey = RuntimeKeyOf(key);
@@ -161,39 +131,12 @@ namespace UnityEngine.AddressableAssets
             return new AsyncOperationHandle<SceneInstance>(operation);
         }
 
-        // Assets stay in the registry, so releasing a loaded asset itself has nothing to free.
-        public static void Release<TObject>(TObject obj)
-        {
-        }
-
-        public static void Release<TObject>(AsyncOperationHandle<TObject> handle)
-        {
-            Release((AsyncOperationHandle)handle);
-        }
-
         public static void Release(AsyncOperationHandle handle)
         {
             if (handle.m_Operation != null)
             {
                 handle.m_Operation.Released = true;
             }
-        }
-
-        public static bool ReleaseInstance(GameObject instance)
-        {
-            if (instance == null)
-            {
-                return false;
-            }
-            Object.Destroy(instance);
-            return true;
-        }
-
-        public static bool ReleaseInstance(AsyncOperationHandle handle)
-        {
-            bool released = handle.IsValid() && handle.Result is GameObject instance && ReleaseInstance(instance);
-            Release(handle);
-            return released;
         }
 
         private static object RuntimeKeyOf(object key) => key is AssetReference reference ? reference.RuntimeKey : key;

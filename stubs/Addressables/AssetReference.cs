@@ -21,19 +21,7 @@ namespace UnityEngine.AddressableAssets
             m_AssetGUID = guid;
         }
 
-        public virtual string AssetGUID => m_AssetGUID;
-
         public virtual object RuntimeKey => m_AssetGUID;
-
-        public AsyncOperationHandle OperationHandle => _operation;
-
-        public virtual Object Asset => _operation.IsValid() ? _operation.Result as Object : null;
-
-        public bool IsDone => _operation.IsDone;
-
-        public bool IsValid() => _operation.IsValid();
-
-        public virtual bool RuntimeKeyIsValid() => !string.IsNullOrEmpty(m_AssetGUID);
 
         public virtual AsyncOperationHandle<TObject> LoadAssetAsync<TObject>()
         {
@@ -54,16 +42,6 @@ namespace UnityEngine.AddressableAssets
             return handle;
         }
 
-        public virtual AsyncOperationHandle<GameObject> InstantiateAsync(Transform parent = null, bool instantiateInWorldSpace = false)
-        {
-            return Addressables.InstantiateAsync(RuntimeKey, parent, instantiateInWorldSpace);
-        }
-
-        public virtual AsyncOperationHandle<GameObject> InstantiateAsync(Vector3 position, Quaternion rotation, Transform parent = null)
-        {
-            return Addressables.InstantiateAsync(RuntimeKey, position, rotation, parent);
-        }
-
         public virtual void ReleaseAsset()
         {
             if (!_operation.IsValid())
@@ -73,11 +51,6 @@ namespace UnityEngine.AddressableAssets
             }
             Addressables.Release(_operation);
             _operation = default;
-        }
-
-        public virtual void ReleaseInstance(GameObject obj)
-        {
-            Addressables.ReleaseInstance(obj);
         }
 
         public override string ToString() => "[" + m_AssetGUID + "]";
@@ -91,17 +64,6 @@ namespace UnityEngine.AddressableAssets
         {
         }
 
-        public new TObject Asset => base.Asset as TObject;
-
         public virtual AsyncOperationHandle<TObject> LoadAssetAsync() => LoadAssetAsync<TObject>();
-    }
-
-    [Serializable]
-    public class AssetReferenceGameObject : AssetReferenceT<GameObject>
-    {
-        public AssetReferenceGameObject(string guid)
-            : base(guid)
-        {
-        }
     }
 }

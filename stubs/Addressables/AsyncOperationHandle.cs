@@ -16,39 +16,11 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public AsyncOperationStatus Status => Operation.Status;
 
-        public object Result => Operation.Result;
-
         public bool IsDone => !IsValid() || Operation.IsDone;
-
-        public float PercentComplete => Operation.PercentComplete;
-
-        public Exception OperationException => Operation.OperationException;
 
         public string DebugName => IsValid() ? m_Operation.DebugName : "InvalidHandle";
 
-        public Task<object> Task => Operation.Task;
-
-        public event Action<AsyncOperationHandle> Completed
-        {
-            add
-            {
-                AsyncOperationHandle self = this;
-                Action<AsyncOperationHandle> callback = value;
-                Operation.AddCompleted(value, () => callback(self));
-            }
-            remove
-            {
-                Operation.RemoveCompleted(value);
-            }
-        }
-
         public bool IsValid() => m_Operation != null && !m_Operation.Released;
-
-        public object WaitForCompletion()
-        {
-            Operation.WaitForCompletion();
-            return Operation.Result;
-        }
 
         public AsyncOperationHandle<T> Convert<T>() => new AsyncOperationHandle<T>(m_Operation);
 
@@ -102,34 +74,12 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
 
         public string DebugName => IsValid() ? m_Operation.DebugName : "InvalidHandle";
 
-        public Task<TObject> Task
-        {
-            get
-            {
-                return Operation.Task.ContinueWith(t => t.Result is TObject result ? result : default, TaskContinuationOptions.ExecuteSynchronously);
-            }
-        }
-
         public event Action<AsyncOperationHandle<TObject>> Completed
         {
             add
             {
                 AsyncOperationHandle<TObject> self = this;
                 Action<AsyncOperationHandle<TObject>> callback = value;
-                Operation.AddCompleted(value, () => callback(self));
-            }
-            remove
-            {
-                Operation.RemoveCompleted(value);
-            }
-        }
-
-        public event Action<AsyncOperationHandle> CompletedTypeless
-        {
-            add
-            {
-                AsyncOperationHandle self = this;
-                Action<AsyncOperationHandle> callback = value;
                 Operation.AddCompleted(value, () => callback(self));
             }
             remove

@@ -12,8 +12,6 @@ namespace UnityEngine.ResourceManagement.ResourceProviders
             _load = load;
         }
 
-        public Scene Scene => _load?.Scene ?? default;
-
         public AsyncOperation ActivateAsync()
         {
             _load.Operation.allowSceneActivation = true;
@@ -30,8 +28,10 @@ namespace UnityEngine.ResourceManagement.ResourceProviders
             operation.completed += _ => Scene = SceneManager.GetActiveScene();
         }
 
-        public AsyncOperation Operation { get; }
+        public AsyncOperation Operation { get;
+    }
 
-        public Scene Scene { get; private set; }
+        public Scene Scene { get; private set;
+    }
     }
 }

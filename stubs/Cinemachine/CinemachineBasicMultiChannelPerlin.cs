@@ -4,7 +4,6 @@ namespace Cinemachine
     public class CinemachineBasicMultiChannelPerlin : CinemachineComponentBase
     {
         public float m_AmplitudeGain = 1f;
-        public float m_FrequencyGain = 1f;
 
         public override CinemachineCore.Stage Stage => CinemachineCore.Stage.Noise;
     }

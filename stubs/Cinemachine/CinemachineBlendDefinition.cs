@@ -4,19 +4,6 @@ namespace Cinemachine
     [System.Serializable]
     public struct CinemachineBlendDefinition
     {
-        public enum Style
-        {
-            Cut,
-            EaseInOut,
-            EaseIn,
-            EaseOut,
-            HardIn,
-            HardOut,
-            Linear,
-            Custom
-        }
-
-        public Style m_Style;
         public float m_Time;
     }
 }

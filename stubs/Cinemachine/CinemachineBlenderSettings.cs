@@ -9,7 +9,6 @@ namespace Cinemachine
         public struct CustomBlend
         {
             public string m_From;
-            public string m_To;
             public CinemachineBlendDefinition m_Blend;
         }
 

@@ -7,8 +7,7 @@ namespace Cinemachine
         {
             Body,
             Aim,
-            Noise,
-            Finalize
+            Noise
         }
     }
 }

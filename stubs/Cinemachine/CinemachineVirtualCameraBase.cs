@@ -13,15 +13,11 @@ namespace Cinemachine
         internal int m_ActivationStamp;
         internal readonly List<CinemachineExtension> m_Extensions = new List<CinemachineExtension>();
 
-        public int Priority
-        {
-            get => m_Priority;
-            set => m_Priority = value;
-        }
+        public abstract Transform Follow { get; set;
+    }
 
-        public abstract Transform Follow { get; set; }
-
-        public abstract Transform LookAt { get; set; }
+        public abstract Transform LookAt { get; set;
+    }
 
         public GameObject VirtualCameraGameObject => this == null ? null : gameObject;
 

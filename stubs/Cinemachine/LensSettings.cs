@@ -8,6 +8,5 @@ namespace Cinemachine
         public float OrthographicSize;
         public float NearClipPlane;
         public float FarClipPlane;
-        public float Dutch;
     }
 }

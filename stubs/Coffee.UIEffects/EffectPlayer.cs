@@ -7,7 +7,5 @@ namespace Coffee.UIEffects
     public class EffectPlayer
     {
         public float duration = 1f;
-        public bool loop;
-        public float loopDelay;
     }
 }

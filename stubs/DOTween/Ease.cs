@@ -39,7 +39,6 @@ namespace DG.Tweening
         InFlash,
         OutFlash,
         InOutFlash,
-        INTERNAL_Zero,
-        INTERNAL_Custom
+        INTERNAL_Zero
     }
 }

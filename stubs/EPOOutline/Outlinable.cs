@@ -9,7 +9,6 @@ namespace EPOOutline
         [System.Serializable]
         public class OutlineProperties
         {
-            public bool Enabled = true;
             public Color Color = Color.yellow;
         }
 

@@ -19,7 +19,5 @@ namespace EPOOutline
             this.renderer = renderer;
             SubmeshIndex = submesh;
         }
-
-        public Renderer Renderer => renderer;
     }
 }

@@ -26,10 +26,6 @@ namespace UnityEngine.InputSystem.Controls
 
         public bool isPressed => ReadValue() >= pressPointOrDefault;
 
-        public bool wasPressedThisFrame => _pressedThisFrame;
-
-        public bool wasReleasedThisFrame => _releasedThisFrame;
-
         public override void SetValue(float value)
         {
             bool was = isPressed;
@@ -66,9 +62,11 @@ namespace UnityEngine.InputSystem.Controls
             y = AddChild<AxisControl>("y", "Y");
         }
 
-        public AxisControl x { get; }
+        public AxisControl x { get;
+    }
 
-        public AxisControl y { get; }
+        public AxisControl y { get;
+    }
 
         public override Vector2 ReadValue() => new Vector2(x.ReadValue(), y.ReadValue());
 
@@ -89,13 +87,17 @@ namespace UnityEngine.InputSystem.Controls
             right = AddChild<ButtonControl>("right", "Right");
         }
 
-        public ButtonControl up { get; }
+        public ButtonControl up { get;
+    }
 
-        public ButtonControl down { get; }
+        public ButtonControl down { get;
+    }
 
-        public ButtonControl left { get; }
+        public ButtonControl left { get;
+    }
 
-        public ButtonControl right { get; }
+        public ButtonControl right { get;
+    }
 
         public override void SetValue(Vector2 value)
         {

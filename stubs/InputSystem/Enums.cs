@@ -24,10 +24,6 @@ namespace UnityEngine.InputSystem
         Disconnected,
         Reconnected,
         Enabled,
-        Disabled,
-        UsageChanged,
-        ConfigurationChanged,
-        SoftReset,
-        HardReset
+        Disabled
     }
 }

@@ -24,33 +24,20 @@ namespace UnityEngine.InputSystem
                 this.startTime = startTime;
             }
 
-            public InputAction action { get; }
+            public InputAction action { get;
+        }
 
-            public InputControl control { get; }
+            public InputControl control { get;
+        }
 
-            public InputActionPhase phase { get; }
+            public InputActionPhase phase { get;
+        }
 
-            public bool started => phase == InputActionPhase.Started;
+            public double time { get;
+        }
 
-            public bool performed => phase == InputActionPhase.Performed;
-
-            public bool canceled => phase == InputActionPhase.Canceled;
-
-            public double time { get; }
-
-            public double startTime { get; }
-
-            public double duration => time - startTime;
-
-            public object interaction => null;
-
-            public Type valueType => _value?.GetType();
-
-            public TValue ReadValue<TValue>() where TValue : struct => InputValue.Read<TValue>(_value, $"action '{action}'");
-
-            public object ReadValueAsObject() => _value;
-
-            public bool ReadValueAsButton() => InputValue.Magnitude(_value) >= InputSystem.DefaultButtonPressPoint;
+            public double startTime { get;
+        }
 
             public override string ToString() => $"{{ action={action} phase={phase} time={time} control={control} value={_value} }}";
         }
@@ -99,25 +86,14 @@ namespace UnityEngine.InputSystem
 
         public string name => m_Name;
 
-        public InputActionType type => m_Type;
-
         public Guid id => Guid.TryParse(m_Id, out Guid guid) ? guid : Guid.Empty;
-
-        public string expectedControlType
-        {
-            get => m_ExpectedControlType;
-            set => m_ExpectedControlType = value;
-        }
-
-        public string processors => m_Processors;
-
-        public string interactions => m_Interactions;
 
         public InputActionMap actionMap => m_ActionMap;
 
         public ReadOnlyArray<InputBinding> bindings => m_Bindings.ToArray();
 
-        public InputBinding? bindingMask { get; set; }
+        public InputBinding? bindingMask { get; set;
+    }
 
         // The controls of the usable devices that the bindings name.
         public ReadOnlyArray<InputControl> controls
@@ -135,12 +111,6 @@ namespace UnityEngine.InputSystem
         public bool enabled => _enabled;
 
         public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
-
-        public InputControl activeControl => IsInProgress() ? _activeControl : null;
-
-        public bool triggered => _performedThisFrame;
-
-        public bool inProgress => IsInProgress();
 
         public void Enable()
         {
@@ -170,17 +140,9 @@ namespace UnityEngine.InputSystem
 
         public TValue ReadValue<TValue>() where TValue : struct => InputValue.Read<TValue>(_value, $"action '{this}'");
 
-        public object ReadValueAsObject() => _value;
-
         public bool IsPressed() => _enabled && InputValue.Magnitude(_value) >= InputSystem.DefaultButtonPressPoint;
 
         public bool IsInProgress() => phase == InputActionPhase.Started || phase == InputActionPhase.Performed;
-
-        public bool WasPressedThisFrame() => _pressedThisFrame;
-
-        public bool WasReleasedThisFrame() => _releasedThisFrame;
-
-        public bool WasPerformedThisFrame() => _performedThisFrame;
 
         // Driving the action (for tests and the start). The control is the one that acted; by default, a control
         // of the first usable device that a binding names (or that device).

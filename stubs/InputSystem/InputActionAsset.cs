@@ -15,19 +15,15 @@ namespace UnityEngine.InputSystem
 
         public event Action<InputAction.CallbackContext> actionTriggered;
 
-        public ReadOnlyArray<InputActionMap> actionMaps => _actionMaps.ToArray();
-
         public ReadOnlyArray<InputControlScheme> controlSchemes => _controlSchemes.ToArray();
 
         public IEnumerable<InputBinding> bindings => _actionMaps.SelectMany(m => m.bindings);
 
-        public ReadOnlyArray<InputDevice>? devices { get; set; }
+        public ReadOnlyArray<InputDevice>? devices { get; set;
+    }
 
-        public InputBinding? bindingMask { get; set; }
-
-        public bool enabled => _actionMaps.Any(m => m.enabled);
-
-        public InputAction this[string actionNameOrId] => FindAction(actionNameOrId, true);
+        public InputBinding? bindingMask { get; set;
+    }
 
         public static InputActionAsset FromJson(string json)
         {
@@ -96,11 +92,6 @@ namespace UnityEngine.InputSystem
             }
             map.m_Asset = this;
             _actionMaps.Add(map);
-        }
-
-        public void AddControlScheme(InputControlScheme controlScheme)
-        {
-            _controlSchemes.Add(controlScheme);
         }
 
         public InputActionMap FindActionMap(string nameOrId, bool throwIfNotFound = false)

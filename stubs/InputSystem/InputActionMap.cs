@@ -31,8 +31,6 @@ namespace UnityEngine.InputSystem
 
         public InputActionAsset asset => m_Asset;
 
-        public ReadOnlyArray<InputAction> actions => m_Actions.ToArray();
-
         public IEnumerable<InputBinding> bindings => m_Actions.SelectMany(a => a.m_Bindings);
 
         public ReadOnlyArray<InputControlScheme> controlSchemes => m_Asset != null ? m_Asset.controlSchemes : new ReadOnlyArray<InputControlScheme>(new InputControlScheme[0]);
@@ -50,19 +48,6 @@ namespace UnityEngine.InputSystem
         {
             get => _bindingMask ?? m_Asset?.bindingMask;
             set => _bindingMask = value;
-        }
-
-        public InputAction this[string actionNameOrId] => FindAction(actionNameOrId, true);
-
-        public InputAction AddAction(string name, InputActionType type = default, string binding = null, string interactions = null, string processors = null, string groups = null, string expectedControlType = null)
-        {
-            InputAction action = new InputAction(name, type, null, interactions, processors, expectedControlType);
-            if (binding != null)
-            {
-                action.AddBinding(new InputBinding(binding, name, groups));
-            }
-            AddAction(action);
-            return action;
         }
 
         internal void AddAction(InputAction action)

@@ -9,8 +9,6 @@ namespace UnityEngine.InputSystem
         [SerializeField] private string m_ActionId;
         private InputAction _action;
 
-        public InputActionAsset asset => m_Asset;
-
         public InputAction action
         {
             get
@@ -48,20 +46,6 @@ namespace UnityEngine.InputSystem
             _action = action;
             name = action.actionMap != null ? $"{action.actionMap.name}/{action.name}" : action.name;
         }
-
-        public void Set(InputActionAsset asset, string mapName, string actionName)
-        {
-            if (asset == null)
-            {
-                throw new ArgumentNullException(nameof(asset));
-            }
-            InputAction found = asset.FindActionMap(mapName, true).FindAction(actionName, true);
-            Set(found);
-        }
-
-        public InputAction ToInputAction() => action;
-
-        public static implicit operator InputAction(InputActionReference reference) => reference?.action;
 
         public override string ToString() => action != null ? $"{m_Asset?.name}:{action}" : base.ToString();
     }

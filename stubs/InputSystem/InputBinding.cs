@@ -9,15 +9,6 @@ namespace UnityEngine.InputSystem
     {
         public const char Separator = ';';
 
-        [Flags]
-        public enum DisplayStringOptions
-        {
-            DontUseShortDisplayNames = 1 << 0,
-            DontOmitDevice = 1 << 1,
-            DontIncludeInteractions = 1 << 2,
-            IgnoreBindingOverrides = 1 << 3
-        }
-
         public InputBinding(string path, string action = null, string groups = null, string processors = null, string interactions = null, string name = null)
         {
             this.path = path;
@@ -32,33 +23,39 @@ namespace UnityEngine.InputSystem
             isPartOfComposite = false;
         }
 
-        public string name { get; set; }
+        public string name { get; set;
+    }
 
-        public Guid id { get; set; }
+        public Guid id { get; set;
+    }
 
-        public string path { get; set; }
+        public string path { get; set;
+    }
 
-        public string overridePath { get; set; }
+        public string overridePath { get; set;
+    }
 
         public string effectivePath => overridePath ?? path;
 
-        public string interactions { get; set; }
+        public string interactions { get; set;
+    }
 
-        public string processors { get; set; }
+        public string processors { get; set;
+    }
 
-        public string groups { get; set; }
+        public string groups { get; set;
+    }
 
-        public string action { get; set; }
+        public string action { get; set;
+    }
 
-        public bool isComposite { get; set; }
+        public bool isComposite { get; set;
+    }
 
-        public bool isPartOfComposite { get; set; }
-
-        public bool hasOverrides => overridePath != null;
+        public bool isPartOfComposite { get; set;
+    }
 
         public static InputBinding MaskByGroup(string group) => new InputBinding { groups = group };
-
-        public static InputBinding MaskByGroups(params string[] groups) => new InputBinding { groups = string.Join(Separator.ToString(), groups) };
 
         // Whether this binding passes the mask: every field set in the mask must match (groups: one group in common).
         public bool Matches(InputBinding mask)
@@ -91,18 +88,6 @@ namespace UnityEngine.InputSystem
             return true;
         }
 
-        public string ToDisplayString(DisplayStringOptions options = default, InputControl control = null)
-        {
-            if (isComposite)
-            {
-                return name ?? "";
-            }
-            string shown = (options & DisplayStringOptions.IgnoreBindingOverrides) != 0 ? path : effectivePath;
-            return InputControlPath.ToHumanReadableString(shown, (options & DisplayStringOptions.DontOmitDevice) != 0
-                ? InputControlPath.HumanReadableStringOptions.None
-                : InputControlPath.HumanReadableStringOptions.OmitDevice, control);
-        }
-
         public bool Equals(InputBinding other)
         {
             return string.Equals(effectivePath, other.effectivePath, StringComparison.OrdinalIgnoreCase) && interactions == other.interactions
@@ -122,13 +107,14 @@ namespace UnityEngine.InputSystem
         [Serializable]
         public struct DeviceRequirement
         {
-            public string controlPath { get; set; }
+            public string controlPath { get; set;
+        }
 
-            public bool isOptional { get; set; }
+            public bool isOptional { get; set;
+        }
 
-            public bool isOR { get; set; }
-
-            public bool isAND => !isOR;
+            public bool isOR { get; set;
+        }
         }
 
         public InputControlScheme(string name, DeviceRequirement[] devices = null, string bindingGroup = null)
@@ -138,16 +124,14 @@ namespace UnityEngine.InputSystem
             deviceRequirements = devices ?? new DeviceRequirement[0];
         }
 
-        public string name { get; }
+        public string name { get;
+    }
 
-        public string bindingGroup { get; set; }
+        public string bindingGroup { get; set;
+    }
 
-        public Utilities.ReadOnlyArray<DeviceRequirement> deviceRequirements { get; }
-
-        public bool SupportsDevice(InputDevice device)
-        {
-            return deviceRequirements.Any(r => InputControlPath.DeviceLayoutOf(r.controlPath) is string layout && device.IsOfLayout(layout));
-        }
+        public Utilities.ReadOnlyArray<DeviceRequirement> deviceRequirements { get;
+    }
 
         public bool Equals(InputControlScheme other) => string.Equals(name, other.name, StringComparison.OrdinalIgnoreCase);
 

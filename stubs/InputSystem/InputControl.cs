@@ -12,9 +12,11 @@ namespace UnityEngine.InputSystem
         internal readonly List<InputControl> m_Children = new List<InputControl>();
         private string _displayName;
 
-        public string name { get; internal set; }
+        public string name { get; internal set;
+    }
 
-        public string layout { get; internal set; }
+        public string layout { get; internal set;
+    }
 
         public string displayName
         {
@@ -22,23 +24,12 @@ namespace UnityEngine.InputSystem
             internal set => _displayName = value;
         }
 
-        public string shortDisplayName => displayName;
-
-        public InputControl parent { get; private set; }
+        public InputControl parent { get; private set;
+    }
 
         public InputDevice device => this as InputDevice ?? parent?.device;
 
         public string path => parent == null ? "/" + name : parent.path + "/" + name;
-
-        public ReadOnlyArray<InputControl> children => m_Children.ToArray();
-
-        public abstract Type valueType { get; }
-
-        public abstract object ReadValueAsObject();
-
-        public float EvaluateMagnitude() => InputValue.Magnitude(ReadValueAsObject());
-
-        public InputControl this[string path] => GetChildControl(path) ?? throw new KeyNotFoundException($"Cannot find control '{path}' as child of '{this}'");
 
         public InputControl TryGetChildControl(string path)
         {
@@ -53,12 +44,6 @@ namespace UnityEngine.InputSystem
             }
             return control;
         }
-
-        public TControl TryGetChildControl<TControl>(string path) where TControl : InputControl => TryGetChildControl(path) as TControl;
-
-        public InputControl GetChildControl(string path) => TryGetChildControl(path);
-
-        public TControl GetChildControl<TControl>(string path) where TControl : InputControl => TryGetChildControl(path) as TControl;
 
         internal TControl AddChild<TControl>(string childName, string childDisplayName = null) where TControl : InputControl, new()
         {
@@ -104,13 +89,9 @@ namespace UnityEngine.InputSystem
 
     public abstract class InputControl<TValue> : InputControl where TValue : struct
     {
-        public override Type valueType => typeof(TValue);
-
         public TValue value => ReadValue();
 
         public abstract TValue ReadValue();
-
-        public override object ReadValueAsObject() => ReadValue();
 
         // Sets the control's value, as the device's state would (for tests and the start).
         public abstract void SetValue(TValue value);

@@ -13,13 +13,7 @@ namespace UnityEngine.InputSystem
         public enum HumanReadableStringOptions
         {
             None = 0,
-            OmitDevice = 1 << 1,
-            UseShortNames = 1 << 2
-        }
-
-        public static string ToHumanReadableString(string path, HumanReadableStringOptions options = HumanReadableStringOptions.None, InputControl control = null)
-        {
-            return ToHumanReadableString(path, out _, out _, options, control);
+            OmitDevice = 1 << 1
         }
 
         // "<Gamepad>/buttonSouth" reads "Button South [Gamepad]", or "Button South" when the device is omitted.

@@ -10,17 +10,13 @@ namespace UnityEngine.InputSystem
 
         public int deviceId { get; internal set; } = InvalidDeviceId;
 
-        public InputDeviceDescription description { get; internal set; }
+        public InputDeviceDescription description { get; internal set;
+    }
 
-        public bool added { get; internal set; }
+        public bool added { get; internal set;
+    }
 
         public bool enabled { get; internal set; } = true;
-
-        public bool canRunInBackground => false;
-
-        public override Type valueType => typeof(byte[]);
-
-        public override object ReadValueAsObject() => null;
 
         public virtual void MakeCurrent()
         {
@@ -54,22 +50,26 @@ namespace UnityEngine.InputSystem.Layouts
     [Serializable]
     public struct InputDeviceDescription : IEquatable<InputDeviceDescription>
     {
-        public string interfaceName { get; set; }
+        public string interfaceName { get; set;
+    }
 
-        public string deviceClass { get; set; }
+        public string deviceClass { get; set;
+    }
 
-        public string manufacturer { get; set; }
+        public string manufacturer { get; set;
+    }
 
-        public string product { get; set; }
+        public string product { get; set;
+    }
 
-        public string serial { get; set; }
+        public string serial { get; set;
+    }
 
-        public string version { get; set; }
+        public string version { get; set;
+    }
 
-        public string capabilities { get; set; }
-
-        public bool empty => string.IsNullOrEmpty(interfaceName) && string.IsNullOrEmpty(deviceClass) && string.IsNullOrEmpty(manufacturer)
-            && string.IsNullOrEmpty(product) && string.IsNullOrEmpty(serial) && string.IsNullOrEmpty(version) && string.IsNullOrEmpty(capabilities);
+        public string capabilities { get; set;
+    }
 
         public bool Equals(InputDeviceDescription other)
         {

@@ -57,17 +57,6 @@ namespace UnityEngine.InputSystem
             onDeviceChange?.Invoke(device, InputDeviceChange.Added);
         }
 
-        public static void RemoveDevice(InputDevice device)
-        {
-            if (!s_Devices.Remove(device))
-            {
-                return;
-            }
-            device.added = false;
-            device.OnRemoved();
-            onDeviceChange?.Invoke(device, InputDeviceChange.Removed);
-        }
-
         public static void EnableDevice(InputDevice device)
         {
             if (device.enabled)
@@ -86,16 +75,6 @@ namespace UnityEngine.InputSystem
             }
             device.enabled = false;
             onDeviceChange?.Invoke(device, InputDeviceChange.Disabled);
-        }
-
-        public static InputDevice GetDeviceById(int deviceId) => s_Devices.FirstOrDefault(d => d.deviceId == deviceId);
-
-        public static TDevice GetDevice<TDevice>() where TDevice : InputDevice => s_Devices.OfType<TDevice>().LastOrDefault();
-
-        public static InputDevice GetDevice(string nameOrLayout)
-        {
-            return s_Devices.FirstOrDefault(d => string.Equals(d.name, nameOrLayout, StringComparison.OrdinalIgnoreCase))
-                ?? s_Devices.FirstOrDefault(d => d.IsOfLayout(nameOrLayout));
         }
 
         // A button of a device went down: the observers of onAnyButtonPress are told (actions' Press does it too).

@@ -10,11 +10,6 @@ namespace UnityEngine.InputSystem.Utilities
             return source.Subscribe(new CallObserver<TValue>(action));
         }
 
-        public static IObservable<TValue> Where<TValue>(this IObservable<TValue> source, Func<TValue, bool> predicate)
-        {
-            return new WhereObservable<TValue>(source, predicate);
-        }
-
         private sealed class CallObserver<TValue> : IObserver<TValue>
         {
             private readonly Action<TValue> _action;
@@ -37,12 +32,6 @@ namespace UnityEngine.InputSystem.Utilities
         {
             private readonly IObservable<TValue> _source;
             private readonly Func<TValue, bool> _predicate;
-
-            public WhereObservable(IObservable<TValue> source, Func<TValue, bool> predicate)
-            {
-                _source = source;
-                _predicate = predicate;
-            }
 
             public IDisposable Subscribe(IObserver<TValue> observer)
             {

@@ -6,14 +6,6 @@ using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
 {
-    public enum PlayerNotifications
-    {
-        SendMessages,
-        BroadcastMessages,
-        InvokeUnityEvents,
-        InvokeCSharpEvents
-    }
-
     public class PlayerInput : MonoBehaviour
     {
         public const int InvalidPlayerIndex = -1;
@@ -29,7 +21,6 @@ namespace UnityEngine.InputSystem
         [SerializeField] private InputActionAsset m_Actions;
         [SerializeField] private string m_DefaultControlScheme;
         [SerializeField] private string m_DefaultActionMap;
-        [SerializeField] private PlayerNotifications m_NotificationBehavior;
 
         [NonSerialized] private InputDevice[] _devices = new InputDevice[0];
         [NonSerialized] private InputActionMap _currentActionMap;
@@ -46,129 +37,14 @@ namespace UnityEngine.InputSystem
 
         public static ReadOnlyArray<PlayerInput> all => s_AllActivePlayers.ToArray();
 
-        public InputActionAsset actions
-        {
-            get => m_Actions;
-            set
-            {
-                if (m_Actions == value)
-                {
-                    return;
-                }
-                bool active = _inputActive;
-                DeactivateInput();
-                m_Actions = value;
-                _currentActionMap = null;
-                if (active)
-                {
-                    ActivateInput();
-                }
-            }
-        }
-
         public ReadOnlyArray<InputDevice> devices => _devices;
 
         public int playerIndex { get; private set; } = InvalidPlayerIndex;
 
         public int splitScreenIndex { get; private set; } = -1;
 
-        public string currentControlScheme { get; private set; }
-
-        public string defaultControlScheme
-        {
-            get => m_DefaultControlScheme;
-            set => m_DefaultControlScheme = value;
-        }
-
-        public string defaultActionMap
-        {
-            get => m_DefaultActionMap;
-            set => m_DefaultActionMap = value;
-        }
-
-        public PlayerNotifications notificationBehavior
-        {
-            get => m_NotificationBehavior;
-            set => m_NotificationBehavior = value;
-        }
-
-        public InputActionMap currentActionMap
-        {
-            get => _currentActionMap;
-            set
-            {
-                _currentActionMap?.Disable();
-                _currentActionMap = value;
-                if (_inputActive)
-                {
-                    _currentActionMap?.Enable();
-                }
-            }
-        }
-
-        public bool inputIsActive => _inputActive;
-
-        public bool hasMissingRequiredDevices => false;
-
-        public static PlayerInput GetPlayerByIndex(int playerIndex) => s_AllActivePlayers.FirstOrDefault(p => p.playerIndex == playerIndex);
-
-        public static PlayerInput Instantiate(GameObject prefab, int playerIndex = -1, string controlScheme = null, int splitScreenIndex = -1, InputDevice pairWithDevice = null)
-        {
-            return Instantiate(prefab, playerIndex, controlScheme, splitScreenIndex, pairWithDevice != null ? new[] { pairWithDevice } : null);
-        }
-
-        public static PlayerInput Instantiate(GameObject prefab, int playerIndex = -1, string controlScheme = null, int splitScreenIndex = -1, params InputDevice[] pairWithDevices)
-        {
-            if (prefab == null)
-            {
-                throw new ArgumentNullException(nameof(prefab));
-            }
-            s_InitPlayerIndex = playerIndex;
-            s_InitSplitScreenIndex = splitScreenIndex;
-            s_InitControlScheme = controlScheme;
-            s_InitPairWithDevices = pairWithDevices;
-            try
-            {
-                GameObject instance = Object.Instantiate(prefab);
-                return instance.GetComponentInChildren<PlayerInput>();
-            }
-            finally
-            {
-                s_InitPlayerIndex = InvalidPlayerIndex;
-                s_InitSplitScreenIndex = -1;
-                s_InitControlScheme = null;
-                s_InitPairWithDevices = null;
-            }
-        }
-
-        public void SwitchCurrentActionMap(string mapNameOrId)
-        {
-            if (m_Actions == null)
-            {
-                Debug.LogError($"Cannot switch to actions '{mapNameOrId}'; input is not enabled on '{name}'");
-                return;
-            }
-            InputActionMap map = m_Actions.FindActionMap(mapNameOrId);
-            if (map == null)
-            {
-                Debug.LogError($"Cannot find action map '{mapNameOrId}' in actions '{m_Actions}'");
-                return;
-            }
-            currentActionMap = map;
-        }
-
-        public void SwitchCurrentControlScheme(params InputDevice[] devices)
-        {
-            _devices = devices ?? new InputDevice[0];
-            ApplyDevices();
-        }
-
-        public bool SwitchCurrentControlScheme(string controlScheme, params InputDevice[] devices)
-        {
-            currentControlScheme = controlScheme;
-            SwitchCurrentControlScheme(devices);
-            return true;
-        }
+        public string currentControlScheme { get; private set;
+    }
 
         public void ActivateInput()
         {

@@ -18,13 +18,6 @@ namespace UnityEngine.InputSystem.Utilities
             _length = array?.Length ?? 0;
         }
 
-        public ReadOnlyArray(TValue[] array, int index, int length)
-        {
-            _array = array;
-            _start = index;
-            _length = length;
-        }
-
         public int Count => _length;
 
         public TValue this[int index]
@@ -49,18 +42,6 @@ namespace UnityEngine.InputSystem.Utilities
             return result;
         }
 
-        public int IndexOf(Predicate<TValue> predicate)
-        {
-            for (int i = 0; i < _length; i++)
-            {
-                if (predicate(_array[_start + i]))
-                {
-                    return i;
-                }
-            }
-            return -1;
-        }
-
         public static implicit operator ReadOnlyArray<TValue>(TValue[] array) => new ReadOnlyArray<TValue>(array);
 
         public IEnumerator<TValue> GetEnumerator()
@@ -74,23 +55,5 @@ namespace UnityEngine.InputSystem.Utilities
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         public override string ToString() => $"ReadOnlyArray<{typeof(TValue).Name}>[{_length}]";
-    }
-
-    public static class ReadOnlyArrayExtensions
-    {
-        public static bool Contains<TValue>(this ReadOnlyArray<TValue> array, TValue value) where TValue : IEquatable<TValue>
-        {
-            return array.IndexOf(value) >= 0;
-        }
-
-        public static int IndexOf<TValue>(this ReadOnlyArray<TValue> array, TValue value) where TValue : IEquatable<TValue>
-        {
-            return array.IndexOf(v => v == null ? value == null : v.Equals(value));
-        }
-
-        public static bool ContainsReference<TValue>(this ReadOnlyArray<TValue> array, TValue value) where TValue : class
-        {
-            return array.IndexOf(v => ReferenceEquals(v, value)) >= 0;
-        }
     }
 }

@@ -14,11 +14,6 @@ namespace UnityEngine.Localization
             m_Code = code;
         }
 
-        public LocaleIdentifier(CultureInfo culture)
-        {
-            m_Code = culture?.Name ?? "";
-        }
-
         public string Code => m_Code;
 
         public CultureInfo CultureInfo
@@ -35,8 +30,6 @@ namespace UnityEngine.Localization
                 }
             }
         }
-
-        public static implicit operator LocaleIdentifier(string code) => new LocaleIdentifier(code);
 
         public bool Equals(LocaleIdentifier other) => m_Code == other.m_Code;
 
@@ -63,8 +56,6 @@ namespace UnityEngine.Localization
             get => m_LocaleName;
             set => m_LocaleName = value;
         }
-
-        public CultureInfo Formatter => Identifier.CultureInfo;
 
         public static Locale CreateLocale(string code) => CreateLocale(new LocaleIdentifier(code));
 

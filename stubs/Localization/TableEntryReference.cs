@@ -19,8 +19,6 @@ namespace UnityEngine.Localization.Tables
 
         public static implicit operator TableEntryReference(string key) => new TableEntryReference(key);
 
-        public static implicit operator string(TableEntryReference reference) => reference.m_Key;
-
         public bool Equals(TableEntryReference other) => m_Key == other.m_Key;
 
         public override bool Equals(object obj) => obj is TableEntryReference other && Equals(other);

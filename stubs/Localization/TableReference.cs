@@ -19,8 +19,6 @@ namespace UnityEngine.Localization.Tables
 
         public static implicit operator TableReference(string tableCollectionName) => new TableReference(tableCollectionName);
 
-        public static implicit operator string(TableReference reference) => reference.m_TableCollectionName;
-
         public bool Equals(TableReference other) => m_TableCollectionName == other.m_TableCollectionName;
 
         public override bool Equals(object obj) => obj is TableReference other && Equals(other);

@@ -10,8 +10,6 @@ namespace Steamworks.Data
             _identifier = name;
         }
 
-        public string Identifier => _identifier;
-
         public string Name => _identifier;
 
         public bool State => SteamUserStats.IsAchieved(_identifier);
@@ -23,12 +21,6 @@ namespace Steamworks.Data
             {
                 SteamUserStats.StoreStats();
             }
-            return true;
-        }
-
-        public bool Clear()
-        {
-            SteamUserStats.SetAchieved(_identifier, false);
             return true;
         }
 

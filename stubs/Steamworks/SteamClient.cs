@@ -5,11 +5,11 @@ namespace Steamworks
 {
     public static class SteamClient
     {
-        public static bool IsValid { get; private set; }
+        public static bool IsValid { get; private set;
+    }
 
-        public static bool IsLoggedOn => IsValid;
-
-        public static uint AppId { get; private set; }
+        public static uint AppId { get; private set;
+    }
 
         public static SteamId SteamId
         {

@@ -4,18 +4,13 @@ namespace Steamworks
     public static class SteamFriends
     {
         // The overlay dialog or page last opened, for tests to read back.
-        public static string LastOpenedOverlay { get; private set; }
+        public static string LastOpenedOverlay { get; private set;
+    }
 
         public static void OpenOverlay(string type)
         {
             SteamClient.ThrowIfNotValid();
             LastOpenedOverlay = type;
-        }
-
-        public static void OpenWebOverlay(string url, bool modal = false)
-        {
-            SteamClient.ThrowIfNotValid();
-            LastOpenedOverlay = url;
         }
     }
 }

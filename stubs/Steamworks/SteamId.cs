@@ -9,8 +9,6 @@ namespace Steamworks
 
         public static implicit operator SteamId(ulong value) => new SteamId { Value = value };
 
-        public static implicit operator ulong(SteamId id) => id.Value;
-
         public override string ToString() => Value.ToString();
     }
 }

@@ -13,7 +13,8 @@ namespace Steamworks
         private static readonly Dictionary<string, bool> s_Achievements = new Dictionary<string, bool>();
 
         // How many times the stats were stored, for tests to read back.
-        public static int StoreCount { get; private set; }
+        public static int StoreCount { get; private set;
+    }
 
         public static event Action<Achievement> OnAchievementProgress;
 
@@ -59,12 +60,6 @@ namespace Steamworks
         {
             SteamClient.ThrowIfNotValid();
             StoreCount++;
-            return true;
-        }
-
-        public static bool RequestCurrentStats()
-        {
-            SteamClient.ThrowIfNotValid();
             return true;
         }
 

@@ -9,8 +9,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
-    {
+    public class TMP_Dropdown : Selectable, IPointerClickHandler    {
         [Serializable]
         public class OptionData
         {
@@ -27,17 +26,6 @@ namespace TMPro
             public OptionData(string text)
             {
                 m_Text = text;
-            }
-
-            public OptionData(Sprite image)
-            {
-                m_Image = image;
-            }
-
-            public OptionData(string text, Sprite image)
-            {
-                m_Text = text;
-                m_Image = image;
             }
 
             public string text
@@ -59,9 +47,6 @@ namespace TMPro
         }
 
         [SerializeField]
-        private RectTransform m_Template;
-
-        [SerializeField]
         private TMP_Text m_CaptionText;
 
         [SerializeField]
@@ -69,9 +54,6 @@ namespace TMPro
 
         [SerializeField]
         private Graphic m_Placeholder;
-
-        [SerializeField]
-        private TMP_Text m_ItemText;
 
         [SerializeField]
         private int m_Value;
@@ -87,49 +69,6 @@ namespace TMPro
 
         protected TMP_Dropdown()
         {
-        }
-
-        public RectTransform template
-        {
-            get => m_Template;
-            set => m_Template = value;
-        }
-
-        public TMP_Text captionText
-        {
-            get => m_CaptionText;
-            set
-            {
-                m_CaptionText = value;
-                RefreshShownValue();
-            }
-        }
-
-        public Image captionImage
-        {
-            get => m_CaptionImage;
-            set
-            {
-                m_CaptionImage = value;
-                RefreshShownValue();
-            }
-        }
-
-        // Shown while no option is chosen (value -1).
-        public Graphic placeholder
-        {
-            get => m_Placeholder;
-            set
-            {
-                m_Placeholder = value;
-                RefreshShownValue();
-            }
-        }
-
-        public TMP_Text itemText
-        {
-            get => m_ItemText;
-            set => m_ItemText = value;
         }
 
         public List<OptionData> options
@@ -152,13 +91,6 @@ namespace TMPro
         {
             get => m_Value;
             set => Set(value, true);
-        }
-
-        public bool IsExpanded => m_Expanded;
-
-        public void SetValueWithoutNotify(int input)
-        {
-            Set(input, false);
         }
 
         private void Set(int input, bool sendCallback)
@@ -193,30 +125,6 @@ namespace TMPro
             }
         }
 
-        public void AddOptions(List<OptionData> options)
-        {
-            m_Options.AddRange(options);
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string option in options)
-            {
-                m_Options.Add(new OptionData(option));
-            }
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (Sprite option in options)
-            {
-                m_Options.Add(new OptionData(option));
-            }
-            RefreshShownValue();
-        }
-
         public void ClearOptions()
         {
             m_Options.Clear();
@@ -246,16 +154,6 @@ namespace TMPro
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             Show();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Show();
-        }
-
-        public virtual void OnCancel(BaseEventData eventData)
-        {
-            Hide();
         }
 
         protected override void OnDisable()

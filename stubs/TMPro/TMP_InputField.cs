@@ -8,8 +8,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_InputField : Selectable, ISubmitHandler, ICancelHandler
-    {
+    public class TMP_InputField : Selectable    {
         [Serializable]
         public class SubmitEvent : UnityEvent<string>
         {
@@ -36,9 +35,6 @@ namespace TMPro
 
         [SerializeField]
         private int m_CharacterLimit;
-
-        [SerializeField]
-        private bool m_ReadOnly;
 
         [SerializeField]
         private bool m_ShouldActivateOnSelect = true;
@@ -68,56 +64,11 @@ namespace TMPro
         {
         }
 
-        public TMP_Text textComponent
-        {
-            get => m_TextComponent;
-            set
-            {
-                m_TextComponent = value;
-                UpdateLabel();
-            }
-        }
-
-        public Graphic placeholder
-        {
-            get => m_Placeholder;
-            set
-            {
-                m_Placeholder = value;
-                UpdateLabel();
-            }
-        }
-
         public string text
         {
             get => m_Text;
             set => SetText(value, true);
         }
-
-        // 0 for no limit.
-        public int characterLimit
-        {
-            get => m_CharacterLimit;
-            set
-            {
-                m_CharacterLimit = Math.Max(0, value);
-                SetText(m_Text, true);
-            }
-        }
-
-        public bool readOnly
-        {
-            get => m_ReadOnly;
-            set => m_ReadOnly = value;
-        }
-
-        public bool shouldActivateOnSelect
-        {
-            get => m_ShouldActivateOnSelect;
-            set => m_ShouldActivateOnSelect = value;
-        }
-
-        public bool isFocused => m_HasFocus;
 
         public SubmitEvent onEndEdit
         {
@@ -125,33 +76,10 @@ namespace TMPro
             set => m_OnEndEdit = value;
         }
 
-        public SubmitEvent onSubmit
-        {
-            get => m_OnSubmit;
-            set => m_OnSubmit = value;
-        }
-
-        public SelectionEvent onSelect
-        {
-            get => m_OnSelect;
-            set => m_OnSelect = value;
-        }
-
-        public SelectionEvent onDeselect
-        {
-            get => m_OnDeselect;
-            set => m_OnDeselect = value;
-        }
-
         public OnChangeEvent onValueChanged
         {
             get => m_OnValueChanged;
             set => m_OnValueChanged = value;
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
         }
 
         protected virtual void SetText(string value, bool sendCallback)
@@ -237,17 +165,6 @@ namespace TMPro
                 return;
             }
             m_OnSubmit.Invoke(m_Text);
-            DeactivateInputField();
-        }
-
-        // Cancelling an active field puts back the text it had when the edit began.
-        public virtual void OnCancel(BaseEventData eventData)
-        {
-            if (!m_HasFocus)
-            {
-                return;
-            }
-            SetText(m_OriginalText, true);
             DeactivateInputField();
         }
 

@@ -16,18 +16,10 @@ namespace TMPro
     [Serializable]
     public class TMP_SpriteGlyph
     {
-        public uint index;
-
         public Sprite sprite;
 
         public TMP_SpriteGlyph()
         {
-        }
-
-        public TMP_SpriteGlyph(uint index, Sprite sprite)
-        {
-            this.index = index;
-            this.sprite = sprite;
         }
     }
 }

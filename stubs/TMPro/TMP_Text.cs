@@ -11,7 +11,6 @@ namespace TMPro
     public abstract class TMP_Text : MaskableGraphic
     {
         private static readonly Regex s_Tag = new Regex(@"<(/?)([a-zA-Z#][^<>]*)>");
-        private static readonly Regex s_Format = new Regex(@"\{(\d+)(?::([^{}]*))?\}");
 
         [SerializeField]
         protected string m_text = string.Empty;
@@ -23,22 +22,10 @@ namespace TMPro
         protected float m_fontSize = 36f;
 
         [SerializeField]
-        protected float m_fontSizeMin = 18f;
-
-        [SerializeField]
-        protected float m_fontSizeMax = 72f;
-
-        [SerializeField]
-        protected bool m_enableAutoSizing;
-
-        [SerializeField]
         protected FontStyles m_fontStyle = FontStyles.Normal;
 
         [SerializeField]
         protected bool m_isRichText = true;
-
-        [SerializeField]
-        protected bool m_enableVertexGradient;
 
         [SerializeField]
         protected VertexGradient m_fontColorGradient = new VertexGradient(Color.white);
@@ -88,38 +75,10 @@ namespace TMPro
             set => m_fontSize = value;
         }
 
-        public float fontSizeMin
-        {
-            get => m_fontSizeMin;
-            set => m_fontSizeMin = value;
-        }
-
-        public float fontSizeMax
-        {
-            get => m_fontSizeMax;
-            set => m_fontSizeMax = value;
-        }
-
-        public bool enableAutoSizing
-        {
-            get => m_enableAutoSizing;
-            set => m_enableAutoSizing = value;
-        }
-
         public FontStyles fontStyle
         {
             get => m_fontStyle;
             set => m_fontStyle = value;
-        }
-
-        public bool richText
-        {
-            get => m_isRichText;
-            set
-            {
-                m_isRichText = value;
-                ParseText();
-            }
         }
 
         // The colour's alpha.
@@ -132,12 +91,6 @@ namespace TMPro
                 c.a = value;
                 color = c;
             }
-        }
-
-        public bool enableVertexGradient
-        {
-            get => m_enableVertexGradient;
-            set => m_enableVertexGradient = value;
         }
 
         public VertexGradient colorGradient
@@ -180,70 +133,6 @@ namespace TMPro
                 }
                 return m_textInfo;
             }
-        }
-
-        public void SetText(string sourceText)
-        {
-            text = sourceText;
-        }
-
-        public void SetText(string sourceText, float arg0)
-        {
-            text = Format(sourceText, arg0);
-        }
-
-        public void SetText(string sourceText, float arg0, float arg1)
-        {
-            text = Format(sourceText, arg0, arg1);
-        }
-
-        public void SetText(string sourceText, float arg0, float arg1, float arg2)
-        {
-            text = Format(sourceText, arg0, arg1, arg2);
-        }
-
-        public void SetText(string sourceText, float arg0, float arg1, float arg2, float arg3)
-        {
-            text = Format(sourceText, arg0, arg1, arg2, arg3);
-        }
-
-        public void SetText(StringBuilder sourceText)
-        {
-            text = sourceText?.ToString();
-        }
-
-        // {n} writes argument n; {n:d} writes it with d decimals (rounded); {n:format} uses a numeric format such as 0.00.
-        private static string Format(string sourceText, params float[] args)
-        {
-            if (sourceText == null)
-            {
-                return null;
-            }
-            return s_Format.Replace(sourceText, match =>
-            {
-                int index = int.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture);
-                if (index >= args.Length)
-                {
-                    return match.Value;
-                }
-                float value = args[index];
-                string format = match.Groups[2].Success ? match.Groups[2].Value : null;
-                if (string.IsNullOrEmpty(format))
-                {
-                    return value.ToString(CultureInfo.InvariantCulture);
-                }
-                if (int.TryParse(format, NumberStyles.None, CultureInfo.InvariantCulture, out int decimals))
-                {
-                    if (!float.IsFinite(value) || System.Math.Abs(value) >= 1e27f)
-                    {
-                        return value.ToString("F" + decimals, CultureInfo.InvariantCulture);
-                    }
-                    // Rounded from the float's shown digits, so 6.345 with 2 decimals gives 6.35.
-                    decimal rounded = System.Math.Round((decimal)value, System.Math.Min(decimals, 28), System.MidpointRounding.AwayFromZero);
-                    return rounded.ToString("F" + decimals, CultureInfo.InvariantCulture);
-                }
-                return value.ToString(format, CultureInfo.InvariantCulture);
-            });
         }
 
         // Brings textInfo up to date with the text, as a mesh update does.

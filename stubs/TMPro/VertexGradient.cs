@@ -19,13 +19,5 @@ namespace TMPro
             bottomLeft = color;
             bottomRight = color;
         }
-
-        public VertexGradient(Color color0, Color color1, Color color2, Color color3)
-        {
-            topLeft = color0;
-            topRight = color1;
-            bottomLeft = color2;
-            bottomRight = color3;
-        }
     }
 }

@@ -46,7 +46,7 @@ public abstract class EntityModifier : MonoBehaviour, Stats.IHaveStatsContainer 
 			var existingModifier = target.GetComponentsInChildren(GetType()).Cast<EntityModifier>().FirstOrDefault(e => e._stackKey == _stackKey);
 			if (existingModifier != null) {
                 if (ShouldReplace(existingModifier)) {
-                    GameObjectFactory.Destroy(existingModifier);
+                    GameObjectFactory.Destroy(existingModifier.gameObject);
                 } else {
                     existingModifier.OnReapply(this);
                     return null;

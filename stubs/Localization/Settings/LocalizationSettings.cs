@@ -37,8 +37,6 @@ namespace UnityEngine.Localization.Settings
             }
         }
 
-        public static bool HasSettings => s_Instance != null;
-
         public static ILocalesProvider AvailableLocales => Instance._availableLocales;
 
         public static LocalizedStringDatabase StringDatabase => Instance._stringDatabase;
@@ -80,35 +78,18 @@ namespace UnityEngine.Localization.Settings
                 SelectedLocaleChanged?.Invoke(value);
             }
         }
-
-        public static AsyncOperationHandle<Locale> SelectedLocaleAsync
-        {
-            get
-            {
-                ResourceOperation operation = new ResourceOperation("Selected locale");
-                operation.Succeed(SelectedLocale);
-                return new AsyncOperationHandle<Locale>(operation);
-            }
-        }
     }
 
     public interface ILocalesProvider
     {
-        List<Locale> Locales { get; }
-
-        Locale GetLocale(LocaleIdentifier id);
-
-        void AddLocale(Locale locale);
-
-        bool RemoveLocale(Locale locale);
+        List<Locale> Locales { get;
+    }
     }
 
     [Serializable]
     public class LocalesProvider : ILocalesProvider
     {
         public List<Locale> Locales { get; } = new List<Locale>();
-
-        public Locale GetLocale(LocaleIdentifier id) => Locales.FirstOrDefault(l => l.Identifier.Equals(id));
 
         public void AddLocale(Locale locale)
         {
@@ -117,7 +98,5 @@ namespace UnityEngine.Localization.Settings
                 Locales.Add(locale);
             }
         }
-
-        public bool RemoveLocale(Locale locale) => Locales.Remove(locale);
     }
 }

@@ -16,16 +16,6 @@ namespace UnityEngine.Localization.Settings
             set => _smartFormatter = value;
         }
 
-        public string GetLocalizedString(TableEntryReference tableEntryReference, params object[] arguments)
-        {
-            return GetLocalizedString(default, tableEntryReference, arguments, null);
-        }
-
-        public string GetLocalizedString(TableReference tableReference, TableEntryReference tableEntryReference, params object[] arguments)
-        {
-            return GetLocalizedString(tableReference, tableEntryReference, arguments, null);
-        }
-
         internal string GetLocalizedString(TableReference tableReference, TableEntryReference tableEntryReference, IList<object> arguments, IVariableGroup localVariables)
         {
             string entry = tableEntryReference.Key ?? "";

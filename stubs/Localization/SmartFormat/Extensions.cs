@@ -5,23 +5,20 @@ namespace UnityEngine.Localization.SmartFormat.Core.Extensions
 {
     public interface ISelectorInfo
     {
-        string SelectorText { get; }
-
-        object CurrentValue { get; }
     }
 
     public interface IFormattingInfo
     {
-        object CurrentValue { get; }
-
-        string FormatterOptions { get; }
+        object CurrentValue { get;
+    }
 
         void Write(string text);
     }
 
     public interface IFormatter
     {
-        string[] Names { get; set; }
+        string[] Names { get; set;
+    }
 
         bool TryEvaluateFormat(IFormattingInfo formattingInfo);
     }
@@ -31,7 +28,8 @@ namespace UnityEngine.Localization.SmartFormat.Core.Extensions
     {
         [SerializeField] private string[] m_Names;
 
-        public abstract string[] DefaultNames { get; }
+        public abstract string[] DefaultNames { get;
+    }
 
         public string[] Names
         {

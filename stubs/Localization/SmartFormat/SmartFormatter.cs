@@ -18,11 +18,6 @@ namespace UnityEngine.Localization.SmartFormat
 
         public List<IFormatter> FormatterExtensions { get; } = new List<IFormatter>();
 
-        public void AddExtensions(params IFormatter[] formatters)
-        {
-            FormatterExtensions.AddRange(formatters);
-        }
-
         // The project's settings list the game's formatters: here they are every formatter class of the loaded assemblies.
         internal static SmartFormatter CreateWithProjectFormatters()
         {
@@ -214,9 +209,11 @@ namespace UnityEngine.Localization.SmartFormat
                 FormatterOptions = formatterOptions;
             }
 
-            public object CurrentValue { get; }
+            public object CurrentValue { get;
+        }
 
-            public string FormatterOptions { get; }
+            public string FormatterOptions { get;
+        }
 
             public string Output => _output.ToString();
 

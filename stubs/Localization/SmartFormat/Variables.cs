@@ -62,11 +62,6 @@ namespace UnityEngine.Localization.SmartFormat.PersistentVariables
     }
 
     [Serializable]
-    public class BoolVariable : Variable<bool>
-    {
-    }
-
-    [Serializable]
     public class ObjectVariable : Variable<Object>
     {
     }

@@ -44,21 +44,6 @@ namespace UnityEngine.AI
             return true;
         }
 
-        // A straight path from the source (which must be on the nav mesh) to the nearest nav mesh point of the target.
-        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
-        {
-            path.ClearCorners();
-            path.m_Status = NavMeshPathStatus.PathInvalid;
-            if (!SamplePosition(sourcePosition, out NavMeshHit start, AgentHeight * 0.5f, areaMask)
-                || !SamplePosition(targetPosition, out NavMeshHit end, TargetSearchDistance, areaMask))
-            {
-                return false;
-            }
-            path.m_Corners = new[] { start.position, end.position };
-            path.m_Status = ReachesTarget(end.position, targetPosition) ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathPartial;
-            return true;
-        }
-
         internal static bool ReachesTarget(Vector3 reached, Vector3 target)
         {
             return new Vector2(reached.x - target.x, reached.z - target.z).magnitude < 0.01f;

@@ -43,18 +43,6 @@ namespace UnityEngine.AI
             set => m_Radius = value;
         }
 
-        public float stoppingDistance
-        {
-            get => m_StoppingDistance;
-            set => m_StoppingDistance = value;
-        }
-
-        public bool updateRotation
-        {
-            get => m_UpdateRotation;
-            set => m_UpdateRotation = value;
-        }
-
         public bool isStopped
         {
             get => m_IsStopped;
@@ -69,20 +57,7 @@ namespace UnityEngine.AI
 
         public Vector3 velocity => m_Velocity;
 
-        public Vector3 destination
-        {
-            get => m_HasPath ? m_Destination : transform.position;
-            set => SetDestination(value);
-        }
-
-        public bool hasPath => m_HasPath;
-
-        // Paths are made at once.
-        public bool pathPending => false;
-
         public NavMeshPathStatus pathStatus => m_PathStatus;
-
-        public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
 
         public bool isOnNavMesh => isActiveAndEnabled && NavMesh.SamplePosition(transform.position, out _, OnMeshTolerance, NavMesh.AllAreas);
 
@@ -133,18 +108,6 @@ namespace UnityEngine.AI
                 return;
             }
             transform.position += offset;
-        }
-
-        // Puts the agent at the nav mesh point at the position; its path is dropped.
-        public bool Warp(Vector3 newPosition)
-        {
-            if (!NavMesh.SamplePosition(newPosition, out NavMeshHit hit, OnMeshTolerance, NavMesh.AllAreas))
-            {
-                return false;
-            }
-            transform.position = hit.position;
-            ClearPath();
-            return true;
         }
 
         internal override void OnEngineDeactivated()

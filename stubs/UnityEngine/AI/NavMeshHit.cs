@@ -14,29 +14,5 @@ namespace UnityEngine.AI
             get => m_Position;
             set => m_Position = value;
         }
-
-        public Vector3 normal
-        {
-            get => m_Normal;
-            set => m_Normal = value;
-        }
-
-        public float distance
-        {
-            get => m_Distance;
-            set => m_Distance = value;
-        }
-
-        public int mask
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
-
-        public bool hit
-        {
-            get => m_Hit;
-            set => m_Hit = value;
-        }
     }
 }

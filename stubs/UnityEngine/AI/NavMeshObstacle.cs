@@ -12,22 +12,10 @@ namespace UnityEngine.AI
             NavMesh.Register(this);
         }
 
-        public Vector3 center
-        {
-            get => m_Center;
-            set => m_Center = value;
-        }
-
         public Vector3 size
         {
             get => m_Size;
             set => m_Size = value;
-        }
-
-        public bool carving
-        {
-            get => m_Carving;
-            set => m_Carving = value;
         }
 
         internal bool Carves => IsAlive(this) && m_Carving && isActiveAndEnabled && !gameObject.transform.root.gameObject.m_IsPrefab;

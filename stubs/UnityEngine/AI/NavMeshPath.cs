@@ -7,12 +7,5 @@ namespace UnityEngine.AI
         internal NavMeshPathStatus m_Status = NavMeshPathStatus.PathInvalid;
 
         public Vector3[] corners => (Vector3[])m_Corners.Clone();
-
-        public NavMeshPathStatus status => m_Status;
-
-        public void ClearCorners()
-        {
-            m_Corners = new Vector3[0];
-        }
     }
 }

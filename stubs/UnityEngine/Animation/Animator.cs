@@ -39,9 +39,11 @@ namespace UnityEngine
             set => _controller = value;
         }
 
-        public Avatar avatar { get; set; }
+        public Avatar avatar { get; set;
+    }
 
-        public bool keepAnimatorStateOnDisable { get; set; }
+        public bool keepAnimatorStateOnDisable { get; set;
+    }
 
         public float speed { get; set; } = 1f;
 
@@ -53,8 +55,6 @@ namespace UnityEngine
                 return _controller == null ? new AnimatorControllerParameter[0] : _controller.m_Parameters.Select(p => p.Copy()).ToArray();
             }
         }
-
-        public int parameterCount => _controller == null ? 0 : _controller.m_Parameters.Count;
 
         public int layerCount
         {
@@ -89,15 +89,11 @@ namespace UnityEngine
 
         public float GetFloat(int id) => (float)Get(id, AnimatorControllerParameterType.Float, 0f);
 
-        public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
-
         public void SetFloat(int id, float value) => Set(id, AnimatorControllerParameterType.Float, value);
 
         public int GetInteger(string name) => GetInteger(StringToHash(name));
 
         public int GetInteger(int id) => (int)Get(id, AnimatorControllerParameterType.Int, 0);
-
-        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
 
         public void SetInteger(int id, int value) => Set(id, AnimatorControllerParameterType.Int, value);
 
@@ -140,12 +136,6 @@ namespace UnityEngine
             {
                 _values[id] = value;
             }
-        }
-
-        // States
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            Play(StringToHash(stateName), layer, normalizedTime);
         }
 
         // Goes to the state (short name or full path hash) at once: the old state's behaviours are told it is left, the new one's that it is entered.

@@ -36,11 +36,6 @@ namespace UnityEngine
             m_Parameters.Add(parameter);
         }
 
-        public void AddLayer(string name)
-        {
-            m_Layers.Add(name);
-        }
-
         // The first state added to a layer is its default state.
         public void AddState(string name, AnimationClip clip = null, int layer = 0, params StateMachineBehaviour[] behaviours)
         {

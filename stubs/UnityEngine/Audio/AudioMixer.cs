@@ -1,18 +1,7 @@
-// Stand-in for UnityEngine.Audio.AudioMixer (Unity engine): keeps the exposed parameters that are set.
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine.Audio.AudioMixer (Unity engine): the game imports the namespace but calls none of its members.
 namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
-        private readonly Dictionary<string, float> _values = new Dictionary<string, float>();
-
-        public bool SetFloat(string name, float value)
-        {
-            _values[name] = value;
-            return true;
-        }
-
-        public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
     }
 }

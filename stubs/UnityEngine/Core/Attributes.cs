@@ -58,11 +58,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
-        public string fileName { get; set; }
+        public string fileName { get; set;
+    }
 
-        public string menuName { get; set; }
-
-        public int order { get; set; }
+        public string menuName { get; set;
+    }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -75,19 +75,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
         }
     }
 
@@ -135,6 +122,7 @@ namespace UnityEngine
             this.loadType = loadType;
         }
 
-        public RuntimeInitializeLoadType loadType { get; }
+        public RuntimeInitializeLoadType loadType { get;
+    }
     }
 }

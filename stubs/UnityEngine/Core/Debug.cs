@@ -9,11 +9,7 @@ namespace UnityEngine
 
         public static void Log(object message) => Console.WriteLine(message);
 
-        public static void Log(object message, Object context) => Log(message);
-
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-
-        public static void LogWarning(object message, Object context) => LogWarning(message);
 
         public static void LogError(object message)
         {
@@ -21,21 +17,13 @@ namespace UnityEngine
             Console.WriteLine("Error: " + message);
         }
 
-        public static void LogError(object message, Object context) => LogError(message);
-
         public static void LogException(Exception exception)
         {
             Engine.Errors.Add(exception.ToString());
             Console.WriteLine("Exception: " + exception);
         }
 
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true)
         {
         }
     }

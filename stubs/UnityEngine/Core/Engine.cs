@@ -486,8 +486,6 @@ namespace UnityEngine
             return method;
         }
 
-        internal static bool HasMethod(Object target, string name) => FindMethod(target.GetType(), name) != null;
-
         // Calls the message and runs an IEnumerator result as a coroutine, as Unity does for Start and the like.
         internal static object SendMessage(Object target, string name, object argument)
         {

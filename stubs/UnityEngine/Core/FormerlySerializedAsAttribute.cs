@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Serialization (Unity engine): the attribute that renames a serialized field.
+// Stand-in for UnityEngine.Serialization (Unity engine): the game imports the namespace but calls none of its members.
 using System;
 
 namespace UnityEngine.Serialization
@@ -6,8 +6,5 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-        }
     }
 }

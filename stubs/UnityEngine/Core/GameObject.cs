@@ -51,13 +51,10 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public int layer { get; set; }
+        public int layer { get; set;
+    }
 
         public string tag { get; set; } = "Untagged";
-
-        public bool isStatic { get; set; }
-
-        public SceneManagement.Scene scene => _transform.root.gameObject.m_Scene;
 
         public bool CompareTag(string tag) => this.tag == tag;
 
@@ -143,8 +140,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type) => m_Components.FirstOrDefault(c => IsAlive(c) && c.GetType().Name == type);
-
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
@@ -159,19 +154,11 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => m_Components.Where(c => IsAlive(c) && c is T).Cast<T>().ToArray();
 
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
         public Component[] GetComponents(Type type) => m_Components.Where(c => IsAlive(c) && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 
         // The object it is called on is always searched, even inactive (Unity's rule); its children only when active.
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -181,14 +168,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
             => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
@@ -214,13 +193,8 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
 
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
-
         public Component GetComponentInParent(Type type, bool includeInactive)
             => GetComponentsInParent(type, includeInactive).FirstOrDefault();
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-            => GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray();
 
         public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
         {
@@ -233,29 +207,6 @@ namespace UnityEngine
                 }
             }
             return result.ToArray();
-        }
-
-        // Find
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.TrimStart('/').Split('/');
-                foreach (GameObject root in Engine.LiveGameObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
-                {
-                    Transform found = root.transform.Find(string.Join("/", parts.Skip(1)));
-                    if (parts.Length == 1)
-                    {
-                        return root;
-                    }
-                    if (found != null && found.gameObject.activeInHierarchy)
-                    {
-                        return found.gameObject;
-                    }
-                }
-                return null;
-            }
-            return Engine.LiveGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
 
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
@@ -272,5 +223,4 @@ namespace UnityEngine
             Engine.Unregister(this);
         }
     }
-
 }

@@ -45,8 +45,6 @@ namespace UnityEngine
             => JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
 
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, s_Settings);
-
-        public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, s_Settings);
     }
 
     internal static class SerializedFields

@@ -20,27 +20,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)Engine.Invoke(this, methodName, null));
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine?.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine coroutine in m_Coroutines.ToArray())
-            {
-                if (coroutine.m_Root == routine)
-                {
-                    coroutine.Stop();
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine coroutine in m_Coroutines.ToArray())
@@ -68,11 +47,5 @@ namespace UnityEngine
         {
             m_Invokes.RemoveAll(i => i.MethodName == methodName);
         }
-
-        public bool IsInvoking() => m_Invokes.Count > 0;
-
-        public bool IsInvoking(string methodName) => m_Invokes.Exists(i => i.MethodName == methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
             set => _name = value;
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID() => _instanceId;
 
         internal void TakeNewInstanceId() => _instanceId = s_NextId++;
@@ -99,26 +97,14 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
             => (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => (T)Cloner.Clone(original, null, false, position, rotation);
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
             => (T)Cloner.Clone(original, parent, false, position, rotation);
-
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null, null);
-
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, null, null);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-            => Cloner.Clone(original, null, false, position, rotation);
 
         // Find
         public static T FindObjectOfType<T>() where T : Object => FindObjectOfType<T>(false);
 
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object
             => (T)FindObjectOfType(typeof(T), includeInactive);
-
-        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
 
         public static Object FindObjectOfType(Type type, bool includeInactive)
             => Engine.FindObjects(type, includeInactive).FirstOrDefault();
@@ -127,44 +113,16 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
             => Engine.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type, false).ToArray();
-
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => Engine.FindObjects(type, includeInactive).ToArray();
-
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>(false);
-
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>(false);
-
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>(false);
-
-        public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object
-            => FindObjectsOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
     }
 
     public enum FindObjectsSortMode
     {
-        None,
-        InstanceID
-    }
-
-    public enum FindObjectsInactive
-    {
-        Exclude,
-        Include
+        None
     }
 
     [Flags]
     public enum HideFlags
     {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
+        None = 0
     }
 }

@@ -7,8 +7,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
@@ -19,25 +18,17 @@ namespace UnityEngine.SceneManagement
             this.handle = handle;
         }
 
-        public string name { get; }
+        public string name { get;
+    }
 
-        public int handle { get; }
-
-        public int buildIndex => SceneManager.BuildIndexOf(name);
-
-        public bool isLoaded => handle != 0;
-
-        public bool IsValid() => handle != 0;
+        public int handle { get;
+    }
 
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;
             return Engine.LiveGameObjects().Where(g => g.transform.parent == null && g.m_Scene.handle == h).ToArray();
         }
-
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
 
         public override bool Equals(object obj) => obj is Scene s && s.handle == handle;
 
@@ -52,24 +43,13 @@ namespace UnityEngine.SceneManagement
 
         internal static readonly Scene DontDestroyOnLoadScene = new Scene("DontDestroyOnLoad", -1);
 
-        // The scenes of the build, by index.
-        public static List<string> BuildScenes { get; } = new List<string>();
-
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() => s_Active;
 
-        internal static int BuildIndexOf(string name) => BuildScenes.IndexOf(name);
-
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(BuildScenes[sceneBuildIndex]);
-
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(BuildScenes[sceneBuildIndex]);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {

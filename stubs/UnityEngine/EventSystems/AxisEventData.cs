@@ -9,15 +9,4 @@ namespace UnityEngine.EventSystems
         Down,
         None
     }
-
-    public class AxisEventData : BaseEventData
-    {
-        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
-
-        public Vector2 moveVector { get; set; }
-
-        public MoveDirection moveDir { get; set; } = MoveDirection.None;
-    }
 }

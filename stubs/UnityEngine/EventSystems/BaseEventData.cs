@@ -5,16 +5,9 @@ namespace UnityEngine.EventSystems
     {
         protected bool m_Used;
 
-        public virtual bool used => m_Used;
-
         public virtual void Reset()
         {
             m_Used = false;
-        }
-
-        public virtual void Use()
-        {
-            m_Used = true;
         }
     }
 
@@ -25,13 +18,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem)
         {
             _eventSystem = eventSystem;
-        }
-
-        // The selected object of the event's EventSystem.
-        public GameObject selectedObject
-        {
-            get => _eventSystem != null ? _eventSystem.currentSelectedGameObject : null;
-            set => _eventSystem?.SetSelectedGameObject(value, this);
         }
     }
 }

@@ -13,12 +13,6 @@ namespace UnityEngine.EventSystems
         [SerializeField]
         private GameObject m_FirstSelected;
 
-        [SerializeField]
-        private bool m_sendNavigationEvents = true;
-
-        [SerializeField]
-        private int m_DragThreshold = 10;
-
         [System.NonSerialized]
         private GameObject m_CurrentSelected;
 
@@ -51,24 +45,6 @@ namespace UnityEngine.EventSystems
                     Debug.LogError("Failed setting EventSystem.current to unknown EventSystem " + value);
                 }
             }
-        }
-
-        public bool sendNavigationEvents
-        {
-            get => m_sendNavigationEvents;
-            set => m_sendNavigationEvents = value;
-        }
-
-        public int pixelDragThreshold
-        {
-            get => m_DragThreshold;
-            set => m_DragThreshold = value;
-        }
-
-        public GameObject firstSelectedGameObject
-        {
-            get => m_FirstSelected;
-            set => m_FirstSelected = value;
         }
 
         public GameObject currentSelectedGameObject => m_CurrentSelected;

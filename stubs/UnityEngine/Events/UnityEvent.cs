@@ -38,10 +38,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) => AddDelegate(call);
-
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveDelegate(call);
-
         public void Invoke(T0 arg0, T1 arg1)
         {
             foreach (UnityAction<T0, T1> listener in ListenersToCall<UnityAction<T0, T1>>())
@@ -54,10 +50,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddDelegate(call);
-
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveDelegate(call);
-
         public void Invoke(T0 arg0, T1 arg1, T2 arg2)
         {
             foreach (UnityAction<T0, T1, T2> listener in ListenersToCall<UnityAction<T0, T1, T2>>())
@@ -70,10 +62,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) => AddDelegate(call);
-
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) => RemoveDelegate(call);
-
         public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
         {
             foreach (UnityAction<T0, T1, T2, T3> listener in ListenersToCall<UnityAction<T0, T1, T2, T3>>())

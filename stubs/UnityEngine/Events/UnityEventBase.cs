@@ -29,11 +29,6 @@ namespace UnityEngine.Events
             }
         }
 
-        public void RemoveAllListeners()
-        {
-            Listeners.Clear();
-        }
-
         // The listeners to call now: a snapshot, so that listeners added or removed while invoking wait for the next Invoke.
         // A listener whose target is a destroyed Unity object is skipped, as Unity does.
         protected IEnumerable<T> ListenersToCall<T>() where T : Delegate

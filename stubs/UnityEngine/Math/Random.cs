@@ -47,18 +47,5 @@ namespace UnityEngine
         }
 
         public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(s_Random.NextDouble(), 1.0 / 3.0);
-
-        // Uniformly distributed rotation (Shoemake's method).
-        public static Quaternion rotation
-        {
-            get
-            {
-                double u1 = s_Random.NextDouble(), u2 = s_Random.NextDouble(), u3 = s_Random.NextDouble();
-                double a = Math.Sqrt(1.0 - u1), b = Math.Sqrt(u1);
-                return new Quaternion(
-                    (float)(a * Math.Sin(2.0 * Math.PI * u2)), (float)(a * Math.Cos(2.0 * Math.PI * u2)),
-                    (float)(b * Math.Sin(2.0 * Math.PI * u3)), (float)(b * Math.Cos(2.0 * Math.PI * u3)));
-            }
-        }
     }
 }

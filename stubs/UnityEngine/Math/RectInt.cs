@@ -24,37 +24,30 @@ namespace UnityEngine
         {
         }
 
-        public int x { get => m_XMin; set => m_XMin = value; }
-        public int y { get => m_YMin; set => m_YMin = value; }
-        public int width { get => m_Width; set => m_Width = value; }
-        public int height { get => m_Height; set => m_Height = value; }
+        public int x { get => m_XMin; set => m_XMin = value;
+    }
+        public int y { get => m_YMin; set => m_YMin = value;
+    }
+        public int width { get => m_Width; set => m_Width = value;
+    }
+        public int height { get => m_Height; set => m_Height = value;
+    }
 
         public Vector2 center => new Vector2(x + m_Width / 2f, y + m_Height / 2f);
 
         public Vector2Int position
         {
             get => new Vector2Int(m_XMin, m_YMin);
-            set { m_XMin = value.x; m_YMin = value.y; }
+            set { m_XMin = value.x; m_YMin = value.y;
+        }
         }
 
         public Vector2Int size
         {
             get => new Vector2Int(m_Width, m_Height);
-            set { m_Width = value.x; m_Height = value.y; }
+            set { m_Width = value.x; m_Height = value.y;
         }
-
-        public int xMin => Math.Min(m_XMin, m_XMin + m_Width);
-        public int yMin => Math.Min(m_YMin, m_YMin + m_Height);
-        public int xMax => Math.Max(m_XMin, m_XMin + m_Width);
-        public int yMax => Math.Max(m_YMin, m_YMin + m_Height);
-        public Vector2Int min => new Vector2Int(xMin, yMin);
-        public Vector2Int max => new Vector2Int(xMax, yMax);
-
-        public bool Contains(Vector2Int position)
-            => position.x >= xMin && position.y >= yMin && position.x < xMax && position.y < yMax;
-
-        public bool Overlaps(RectInt other)
-            => other.xMin < xMax && other.xMax > xMin && other.yMin < yMax && other.yMax > yMin;
+        }
 
         public static bool operator ==(RectInt lhs, RectInt rhs)
             => lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;

@@ -12,29 +12,17 @@ namespace UnityEngine
                 constantMax = constant;
             }
 
-            public MinMaxCurve(float min, float max)
-            {
-                mode = ParticleSystemCurveMode.TwoConstants;
-                constantMin = min;
-                constantMax = max;
-            }
+            public ParticleSystemCurveMode mode { get; set;
+        }
 
-            public ParticleSystemCurveMode mode { get; set; }
+            public float constantMin { get; set;
+        }
 
-            public float constantMin { get; set; }
-
-            public float constantMax { get; set; }
-
-            public float constant
-            {
-                get => constantMax;
-                set => constantMax = value;
-            }
+            public float constantMax { get; set;
+        }
 
             // A value of the curve: the constant, or one picked in the range.
             internal float Pick() => mode == ParticleSystemCurveMode.TwoConstants ? Random.Range(constantMin, constantMax) : constantMax;
-
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         public struct MinMaxGradient
@@ -61,19 +49,14 @@ namespace UnityEngine
                 gradientMax = gradient;
             }
 
-            public MinMaxGradient(Gradient min, Gradient max)
-            {
-                this = default;
-                mode = ParticleSystemGradientMode.TwoGradients;
-                gradientMin = min;
-                gradientMax = max;
-            }
+            public ParticleSystemGradientMode mode { get; set;
+        }
 
-            public ParticleSystemGradientMode mode { get; set; }
+            public Color colorMin { get; set;
+        }
 
-            public Color colorMin { get; set; }
-
-            public Color colorMax { get; set; }
+            public Color colorMax { get; set;
+        }
 
             public Color color
             {
@@ -81,9 +64,8 @@ namespace UnityEngine
                 set => colorMax = value;
             }
 
-            public Gradient gradientMin { get; set; }
-
-            public Gradient gradientMax { get; set; }
+            public Gradient gradientMax { get; set;
+        }
 
             public Gradient gradient
             {
@@ -92,8 +74,6 @@ namespace UnityEngine
             }
 
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
-
-            public static implicit operator MinMaxGradient(Gradient gradient) => new MinMaxGradient(gradient);
         }
     }
 }

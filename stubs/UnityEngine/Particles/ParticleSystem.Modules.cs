@@ -24,18 +24,6 @@ namespace UnityEngine
                 set => _system.m_Loop = value;
             }
 
-            public bool playOnAwake
-            {
-                get => _system.m_PlayOnAwake;
-                set => _system.m_PlayOnAwake = value;
-            }
-
-            public MinMaxCurve startLifetime
-            {
-                get => _system.m_StartLifetime;
-                set => _system.m_StartLifetime = value;
-            }
-
             // The constant of the start lifetime (the top of its range).
             public float startLifetimeMultiplier
             {
@@ -47,18 +35,6 @@ namespace UnityEngine
             {
                 get => _system.m_StartColor;
                 set => _system.m_StartColor = value;
-            }
-
-            public float simulationSpeed
-            {
-                get => _system.m_SimulationSpeed;
-                set => _system.m_SimulationSpeed = value;
-            }
-
-            public int maxParticles
-            {
-                get => _system.m_MaxParticles;
-                set => _system.m_MaxParticles = value;
             }
 
             public ParticleSystemStopAction stopAction
@@ -75,19 +51,6 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem system)
             {
                 _system = system;
-            }
-
-            public bool enabled
-            {
-                get => _system.m_EmissionEnabled;
-                set => _system.m_EmissionEnabled = value;
-            }
-
-            // Particles a second while the system emits.
-            public MinMaxCurve rateOverTime
-            {
-                get => _system.m_RateOverTime;
-                set => _system.m_RateOverTime = value;
             }
 
             // Sets the burst at the index; the list grows to hold it.
@@ -116,18 +79,23 @@ namespace UnityEngine
             }
 
             // Seconds after the start of the cycle.
-            public float time { get; set; }
+            public float time { get; set;
+        }
 
-            public MinMaxCurve count { get; set; }
+            public MinMaxCurve count { get; set;
+        }
 
-            public int cycleCount { get; set; }
+            public int cycleCount { get; set;
+        }
 
-            public float repeatInterval { get; set; }
+            public float repeatInterval { get; set;
+        }
         }
 
         public struct EmitParams
         {
-            public Vector3 position { get; set; }
+            public Vector3 position { get; set;
+        }
         }
 
         public struct ColorOverLifetimeModule

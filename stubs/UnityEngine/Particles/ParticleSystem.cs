@@ -54,10 +54,6 @@ namespace UnityEngine
 
         public bool isPlaying => _playing;
 
-        public bool isEmitting => _playing && _emitting;
-
-        public int particleCount => _particles.Count;
-
         public void Play() => Play(true);
 
         public void Play(bool withChildren)

@@ -19,9 +19,7 @@ namespace UnityEngine
     {
         Color,
         Gradient,
-        TwoColors,
-        TwoGradients,
-        RandomColor
+        TwoColors
     }
 
     public enum ParticleSystemCurveMode

@@ -18,19 +18,9 @@ namespace UnityEngine
 
         public Collider collider => m_Collider;
 
-        public Rigidbody rigidbody => m_Rigidbody;
-
         // The other body's GameObject when it has a Rigidbody, else the other collider's, as Unity answers.
         public GameObject gameObject => m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider.gameObject;
 
-        public Transform transform => m_Rigidbody != null ? m_Rigidbody.transform : m_Collider.transform;
-
         public ContactPoint[] contacts => (ContactPoint[])m_Contacts.Clone();
-
-        public int contactCount => m_Contacts.Length;
-
-        public ContactPoint GetContact(int index) => m_Contacts[index];
-
-        public Vector3 relativeVelocity => m_RelativeVelocity;
     }
 }

@@ -13,11 +13,5 @@ namespace UnityEngine
 
         // Points away from the other collider, towards this one.
         public Vector3 normal => m_Normal;
-
-        public Collider thisCollider => m_ThisCollider;
-
-        public Collider otherCollider => m_OtherCollider;
-
-        public float separation => m_Separation;
     }
 }

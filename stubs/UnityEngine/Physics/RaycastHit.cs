@@ -20,12 +20,6 @@ namespace UnityEngine
             set => m_Normal = value;
         }
 
-        public float distance
-        {
-            get => m_Distance;
-            set => m_Distance = value;
-        }
-
         public Collider collider => m_Collider;
 
         public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;

@@ -37,7 +37,8 @@ namespace UnityEngine
 
         private bool IsRendering => enabled && m_GameObject != null && m_GameObject.IsLive;
 
-        public bool orthographic { get; set; }
+        public bool orthographic { get; set;
+    }
 
         public float orthographicSize { get; set; } = 5f;
 
@@ -47,16 +48,16 @@ namespace UnityEngine
 
         public float farClipPlane { get; set; } = 1000f;
 
-        public float depth { get; set; }
-
-        public int cullingMask { get; set; } = -1;
+        public float depth { get; set;
+    }
 
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
 
         // Normalized viewport rectangle on the target.
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
-        public RenderTexture targetTexture { get; set; }
+        public RenderTexture targetTexture { get; set;
+    }
 
         private int TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
 
@@ -129,21 +130,11 @@ namespace UnityEngine
             return t.position + t.rotation * local;
         }
 
-        private Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect pixels = PixelRect;
-            return new Vector3(pixels.x + position.x * pixels.width, pixels.y + position.y * pixels.height, position.z);
-        }
-
         private Vector3 ScreenToViewportPoint(Vector3 position)
         {
             Rect pixels = PixelRect;
             return new Vector3((position.x - pixels.x) / pixels.width, (position.y - pixels.y) / pixels.height, position.z);
         }
-
-        public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
 
         public Ray ViewportPointToRay(Vector3 position)
         {

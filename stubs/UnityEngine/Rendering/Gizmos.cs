@@ -18,9 +18,5 @@ namespace UnityEngine
         public static void DrawCube(Vector3 center, Vector3 size)
         {
         }
-
-        public static void DrawWireCube(Vector3 center, Vector3 size)
-        {
-        }
     }
 }

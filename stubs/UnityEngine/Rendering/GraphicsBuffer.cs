@@ -12,16 +12,7 @@ namespace UnityEngine
         [Flags]
         public enum Target
         {
-            Vertex = 1,
-            Index = 2,
-            CopySource = 4,
-            CopyDestination = 8,
-            Structured = 16,
-            Raw = 32,
-            Append = 64,
-            Counter = 128,
-            IndirectArguments = 256,
-            Constant = 512
+            Index = 2
         }
     }
 }

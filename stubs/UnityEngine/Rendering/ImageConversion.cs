@@ -9,21 +9,9 @@ namespace UnityEngine
 {
     public static class ImageConversion
     {
-        public static byte[] EncodeToPNG(this Texture2D tex) => Encode(tex.GetPixels(), tex.width, tex.height, HasAlpha(tex.format), false, 0);
-
-        public static byte[] EncodeToJPG(this Texture2D tex) => EncodeToJPG(tex, 75);
-
-        public static byte[] EncodeToJPG(this Texture2D tex, int quality) => Encode(tex.GetPixels(), tex.width, tex.height, false, true, quality);
-
         // The array holds raw pixels in the given format, bottom row first as textures keep them.
         public static byte[] EncodeArrayToJPG(byte[] array, GraphicsFormat format, uint width, uint height, uint rowBytes = 0, int quality = 75)
             => Encode(DecodeArray(array, format, width, height, rowBytes), (int)width, (int)height, false, true, quality);
-
-        public static byte[] EncodeArrayToPNG(byte[] array, GraphicsFormat format, uint width, uint height, uint rowBytes = 0)
-        {
-            Color[] pixels = DecodeArray(array, format, width, height, rowBytes);
-            return Encode(pixels, (int)width, (int)height, PixelLayout.Of(format).Channels.Contains("A"), false, 0);
-        }
 
         // Replaces the texture's size and pixels with the decoded image (PNG, JPG, BMP, TGA...); false when the data isn't an image.
         public static bool LoadImage(this Texture2D tex, byte[] data) => LoadImage(tex, data, false);
@@ -54,8 +42,6 @@ namespace UnityEngine
             tex.Load(image.Width, image.Height, pixels);
             return true;
         }
-
-        private static bool HasAlpha(TextureFormat format) => format != TextureFormat.RGB24 && format != TextureFormat.R8 && format != TextureFormat.RFloat;
 
         private static Color[] DecodeArray(byte[] array, GraphicsFormat format, uint width, uint height, uint rowBytes)
         {

@@ -42,16 +42,6 @@ namespace UnityEngine
             m_Positions[index] = position;
         }
 
-        public Vector3 GetPosition(int index)
-        {
-            if (index < 0 || index >= m_Positions.Count)
-            {
-                Debug.LogError($"Index out of bounds! (index {index}, positionCount {m_Positions.Count})");
-                return Vector3.zero;
-            }
-            return m_Positions[index];
-        }
-
         public void SetPositions(Vector3[] positions)
         {
             for (int i = 0; i < positions.Length && i < m_Positions.Count; i++)

@@ -29,25 +29,13 @@ namespace UnityEngine
             m_RenderQueue = source.m_RenderQueue;
         }
 
-        public Shader shader { get; set; }
+        public Shader shader { get; set;
+    }
 
         public Color color
         {
             get => GetColor("_Color");
             set => SetColor("_Color", value);
-        }
-
-        public Texture mainTexture
-        {
-            get => GetTexture("_MainTex");
-            set => SetTexture("_MainTex", value);
-        }
-
-        // -1 means "the shader's queue": Geometry (2000) for the stand-in's shaders.
-        public int renderQueue
-        {
-            get => m_RenderQueue < 0 ? 2000 : m_RenderQueue;
-            set => m_RenderQueue = value;
         }
 
         // Colours
@@ -59,10 +47,6 @@ namespace UnityEngine
 
         public Color GetColor(int nameID) => m_Colors.TryGetValue(nameID, out Color value) ? value : (m_Vectors.TryGetValue(nameID, out Vector4 v) ? (Color)v : default);
 
-        public bool HasColor(string name) => HasColor(Shader.PropertyToID(name));
-
-        public bool HasColor(int nameID) => m_Colors.ContainsKey(nameID) || m_Vectors.ContainsKey(nameID);
-
         // Floats (Unity keeps SetInt values as floats)
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
 
@@ -72,17 +56,9 @@ namespace UnityEngine
 
         public float GetFloat(int nameID) => m_Floats.TryGetValue(nameID, out float value) ? value : 0f;
 
-        public bool HasFloat(string name) => HasFloat(Shader.PropertyToID(name));
-
-        public bool HasFloat(int nameID) => m_Floats.ContainsKey(nameID);
-
         public void SetInt(string name, int value) => SetFloat(name, value);
 
-        public void SetInt(int nameID, int value) => SetFloat(nameID, value);
-
         public int GetInt(string name) => (int)GetFloat(name);
-
-        public int GetInt(int nameID) => (int)GetFloat(nameID);
 
         // Vectors
         public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
@@ -101,7 +77,6 @@ namespace UnityEngine
         public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
 
         public Texture GetTexture(int nameID) => m_Textures.TryGetValue(nameID, out Texture value) ? value : null;
-
 
         // Any property of that name that the material holds.
         public bool HasProperty(string name) => HasProperty(Shader.PropertyToID(name));

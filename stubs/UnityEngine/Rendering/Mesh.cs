@@ -23,24 +23,10 @@ namespace UnityEngine
             }
         }
 
-        public int vertexCount => m_Vertices.Length;
-
         public Vector3[] vertices
         {
             get => (Vector3[])m_Vertices.Clone();
             set => m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone();
-        }
-
-        public Vector3[] normals
-        {
-            get => (Vector3[])m_Normals.Clone();
-            set => m_Normals = CheckChannel(value);
-        }
-
-        public Color[] colors
-        {
-            get => (Color[])m_Colors.Clone();
-            set => m_Colors = CheckChannel(value);
         }
 
         public Vector2[] uv
@@ -77,22 +63,6 @@ namespace UnityEngine
             }
         }
 
-        public int subMeshCount
-        {
-            get => m_SubMeshes.Count;
-            set
-            {
-                while (m_SubMeshes.Count < value)
-                {
-                    m_SubMeshes.Add(new int[0]);
-                }
-                if (m_SubMeshes.Count > value)
-                {
-                    m_SubMeshes.RemoveRange(value, m_SubMeshes.Count - value);
-                }
-            }
-        }
-
         public Bounds bounds
         {
             get => m_Bounds;
@@ -117,59 +87,6 @@ namespace UnityEngine
                 }
             }
             return (int[])indices.Clone();
-        }
-
-        public int[] GetTriangles(int submesh) => (int[])SubMesh(submesh).Clone();
-
-        public void SetTriangles(int[] triangles, int submesh) => SetTriangles(triangles, submesh, true);
-
-        public void SetTriangles(int[] triangles, int submesh, bool calculateBounds)
-        {
-            SubMesh(submesh);
-            m_SubMeshes[submesh] = CheckIndices(triangles);
-            if (calculateBounds)
-            {
-                RecalculateBounds();
-            }
-        }
-
-        private int[] SubMesh(int submesh)
-        {
-            if (submesh < 0 || submesh >= m_SubMeshes.Count)
-            {
-                throw new IndexOutOfRangeException($"Submesh index {submesh} is out of bounds (subMeshCount is {m_SubMeshes.Count}).");
-            }
-            return m_SubMeshes[submesh];
-        }
-
-        public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
-
-        public void SetVertices(Vector3[] inVertices) => vertices = inVertices;
-
-        public void SetUVs(int channel, List<Vector2> uvs) => SetUVs(channel, uvs.ToArray());
-
-        public void SetUVs(int channel, Vector2[] uvs)
-        {
-            if (channel < 0 || channel >= m_UVs.Length)
-            {
-                throw new ArgumentOutOfRangeException(nameof(channel), "The uv index is invalid. Must be in the range 0 to 7.");
-            }
-            m_UVs[channel] = CheckChannel(uvs);
-        }
-
-        public void Clear() => Clear(true);
-
-        public void Clear(bool keepVertexLayout)
-        {
-            m_Vertices = new Vector3[0];
-            m_Normals = new Vector3[0];
-            m_Colors = new Color[0];
-            for (int i = 0; i < m_UVs.Length; i++)
-            {
-                m_UVs[i] = new Vector2[0];
-            }
-            m_SubMeshes = new List<int[]> { new int[0] };
-            m_Bounds = default;
         }
 
         public void RecalculateBounds()
@@ -209,11 +126,6 @@ namespace UnityEngine
                 result[i] = result[i].normalized;
             }
             m_Normals = result;
-        }
-
-        // Marks the mesh as often changed; no GPU buffers here.
-        public void MarkDynamic()
-        {
         }
 
         internal void CopyFrom(Mesh source)

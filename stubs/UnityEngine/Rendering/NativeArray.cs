@@ -9,24 +9,6 @@ namespace Unity.Collections
     {
         private T[] m_Buffer;
 
-        public NativeArray(int length, Allocator allocator, NativeArrayOptions options = NativeArrayOptions.ClearMemory)
-        {
-            if (length < 0)
-            {
-                throw new ArgumentOutOfRangeException(nameof(length), "Length must be >= 0");
-            }
-            m_Buffer = new T[length];
-        }
-
-        public NativeArray(T[] array, Allocator allocator)
-        {
-            if (array == null)
-            {
-                throw new ArgumentNullException(nameof(array));
-            }
-            m_Buffer = (T[])array.Clone();
-        }
-
         // Wraps an array without copying it (the texture's own data, as GetRawTextureData gives it).
         internal static NativeArray<T> Wrap(T[] array)
         {
@@ -35,15 +17,7 @@ namespace Unity.Collections
             return result;
         }
 
-        public int Length => Buffer.Length;
-
         private T[] Buffer => m_Buffer ?? throw new ObjectDisposedException("The NativeArray has been deallocated, it is not allowed to access it");
-
-        public T this[int index]
-        {
-            get => Buffer[index];
-            set => Buffer[index] = value;
-        }
 
         public T[] ToArray() => (T[])Buffer.Clone();
 
@@ -61,9 +35,5 @@ namespace Unity.Collections
         public override bool Equals(object obj) => obj is NativeArray<T> other && Equals(other);
 
         public override int GetHashCode() => m_Buffer == null ? 0 : m_Buffer.GetHashCode();
-
-        public static bool operator ==(NativeArray<T> left, NativeArray<T> right) => left.Equals(right);
-
-        public static bool operator !=(NativeArray<T> left, NativeArray<T> right) => !left.Equals(right);
     }
 }

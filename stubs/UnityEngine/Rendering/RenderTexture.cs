@@ -30,15 +30,11 @@ namespace UnityEngine
             this.format = format;
         }
 
-        public RenderTexture(int width, int height, int depth, GraphicsFormat format) : this(width, height, depth, RenderTextureFormat.Default)
-        {
-            m_GraphicsFormat = format;
-        }
-
         private GraphicsFormat? m_GraphicsFormat;
 
         // The render target that ReadPixels reads from and Graphics draws to; null is the screen.
-        public static RenderTexture active { get; set; }
+        public static RenderTexture active { get; set;
+    }
 
         public override int width
         {
@@ -60,9 +56,11 @@ namespace UnityEngine
             }
         }
 
-        public int depth { get; set; }
+        public int depth { get; set;
+    }
 
-        public RenderTextureFormat format { get; set; }
+        public RenderTextureFormat format { get; set;
+    }
 
         public override GraphicsFormat graphicsFormat
         {
@@ -95,12 +93,6 @@ namespace UnityEngine
         {
             m_Created = true;
             return true;
-        }
-
-        public void Release()
-        {
-            m_Created = false;
-            Pixels = null;
         }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)

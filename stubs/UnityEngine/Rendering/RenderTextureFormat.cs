@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         ARGB32 = 0,
         Depth = 1,
-        ARGBHalf = 2,
         Default = 7,
         ARGBFloat = 11,
         R8 = 16,

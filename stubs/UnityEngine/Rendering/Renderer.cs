@@ -9,11 +9,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
-
-        // Nothing is culled here: a renderer is seen while it is enabled on an active object.
-        public bool isVisible => enabled && m_GameObject != null && m_GameObject.IsLive;
-
         public Material sharedMaterial
         {
             get => m_Materials.Length > 0 ? m_Materials[0] : null;

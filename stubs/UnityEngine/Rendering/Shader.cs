@@ -42,13 +42,5 @@ namespace UnityEngine
                 return id;
             }
         }
-
-        internal static string PropertyName(int id)
-        {
-            lock (s_PropertyIds)
-            {
-                return id >= 0 && id < s_PropertyNames.Count ? s_PropertyNames[id] : null;
-            }
-        }
     }
 }

@@ -3,31 +3,8 @@ namespace UnityEngine
 {
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set; }
-
-        // Snapshot of the mesh as it is drawn now: the bind pose, as no animation deforms it here.
-        public void BakeMesh(Mesh mesh) => BakeMesh(mesh, false);
-
-        public void BakeMesh(Mesh mesh, bool useScale)
-        {
-            mesh.Clear();
-            if (sharedMesh == null)
-            {
-                return;
-            }
-            mesh.CopyFrom(sharedMesh);
-            if (useScale)
-            {
-                Vector3 scale = transform.lossyScale;
-                Vector3[] vertices = mesh.vertices;
-                for (int i = 0; i < vertices.Length; i++)
-                {
-                    vertices[i] = Vector3.Scale(vertices[i], scale);
-                }
-                mesh.vertices = vertices;
-                mesh.RecalculateBounds();
-            }
-        }
+        public Mesh sharedMesh { get; set;
+    }
 
         internal override Bounds? LocalBounds() => sharedMesh != null ? sharedMesh.bounds : (Bounds?)null;
     }

@@ -78,21 +78,6 @@ namespace UnityEngine
             return Mathf.Clamp(value, 0, size - 1);
         }
 
-        // Copies the pixels of a source texture, scaled to this one's size (nearest pixel).
-        internal void CopyScaledFrom(Texture source, Vector2 scale, Vector2 offset)
-        {
-            Color[] target = Pixels;
-            for (int y = 0; y < m_Height; y++)
-            {
-                for (int x = 0; x < m_Width; x++)
-                {
-                    float u = ((x + 0.5f) / m_Width) * scale.x + offset.x;
-                    float v = ((y + 0.5f) / m_Height) * scale.y + offset.y;
-                    target[y * m_Width + x] = source.PixelAt(Mathf.FloorToInt(u * source.m_Width), Mathf.FloorToInt(v * source.m_Height));
-                }
-            }
-        }
-
         internal void Fill(Color color)
         {
             Color[] pixels = Pixels;

@@ -39,8 +39,6 @@ namespace UnityEngine
             SetSize(width, height);
         }
 
-        public TextureFormat format => m_Format;
-
         public override GraphicsFormat graphicsFormat => PixelLayout.ToGraphicsFormat(m_Format, m_Linear);
 
         public Color GetPixel(int x, int y) => PixelAt(x, y);

@@ -33,9 +33,8 @@ namespace UnityEngine
         private const float k_MinVertexDistance = 0.1f;
 
         // Destroys the object once it has stood still for `time` seconds.
-        public bool autodestruct { get; set; }
-
-        public int positionCount => m_Points.Count;
+        public bool autodestruct { get; set;
+    }
 
         public void Clear()
         {
@@ -60,12 +59,6 @@ namespace UnityEngine
         {
             get => m_Style.EndColor;
             set => m_Style.EndColor = value;
-        }
-
-        public float widthMultiplier
-        {
-            get => m_Style.WidthMultiplier;
-            set => m_Style.WidthMultiplier = value;
         }
 
         private static void UpdateTrails()

@@ -23,16 +23,19 @@ namespace UnityEngine.Playables
 
         public event Action<PlayableDirector> stopped;
 
-        public PlayableAsset playableAsset { get; set; }
+        public PlayableAsset playableAsset { get; set;
+    }
 
         public bool playOnAwake { get; set; } = true;
 
         public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.Hold;
 
-        public PlayState state { get; private set; }
+        public PlayState state { get; private set;
+    }
 
         // Seconds into the asset.
-        public double time { get; set; }
+        public double time { get; set;
+    }
 
         public double duration => playableAsset != null ? playableAsset.duration : 0d;
 
@@ -63,8 +66,6 @@ namespace UnityEngine.Playables
         {
             _bindings[key] = value;
         }
-
-        public Object GetGenericBinding(Object key) => _bindings.TryGetValue(key, out Object value) ? value : null;
 
         // Frame loop: a director set to play on awake starts when it becomes active.
         internal override void OnEngineActivated()

@@ -8,18 +8,11 @@ namespace UnityEngine.Timeline
     {
         private readonly List<TrackAsset> _tracks = new List<TrackAsset>();
 
-        public double fixedDuration { get; set; }
+        public double fixedDuration { get; set;
+    }
 
         public override double duration => fixedDuration;
 
         public IEnumerable<TrackAsset> GetOutputTracks() => _tracks.ToArray();
-
-        public T CreateTrack<T>(string name) where T : TrackAsset, new()
-        {
-            T track = CreateInstance<T>();
-            track.name = name;
-            _tracks.Add(track);
-            return track;
-        }
     }
 }

@@ -9,7 +9,5 @@ namespace UnityEngine.UI
         protected BaseMeshEffect()
         {
         }
-
-        protected Graphic graphic => GetComponent<Graphic>();
     }
 }

@@ -5,8 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
-    {
+    public class Button : Selectable, IPointerClickHandler    {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
@@ -40,11 +39,6 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            Press();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
             Press();
         }
     }

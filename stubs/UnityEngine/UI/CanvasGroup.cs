@@ -10,9 +10,6 @@ namespace UnityEngine
         private bool m_Interactable = true;
 
         [SerializeField]
-        private bool m_BlocksRaycasts = true;
-
-        [SerializeField]
         private bool m_IgnoreParentGroups;
 
         public float alpha
@@ -25,12 +22,6 @@ namespace UnityEngine
         {
             get => m_Interactable;
             set => m_Interactable = value;
-        }
-
-        public bool blocksRaycasts
-        {
-            get => m_BlocksRaycasts;
-            set => m_BlocksRaycasts = value;
         }
 
         public bool ignoreParentGroups

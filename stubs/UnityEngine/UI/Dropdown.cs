@@ -7,8 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
-    {
+    public class Dropdown : Selectable, IPointerClickHandler    {
         [Serializable]
         public class OptionData
         {
@@ -20,22 +19,6 @@ namespace UnityEngine.UI
 
             public OptionData()
             {
-            }
-
-            public OptionData(string text)
-            {
-                m_Text = text;
-            }
-
-            public OptionData(Sprite image)
-            {
-                m_Image = image;
-            }
-
-            public OptionData(string text, Sprite image)
-            {
-                m_Text = text;
-                m_Image = image;
             }
 
             public string text
@@ -78,53 +61,10 @@ namespace UnityEngine.UI
         {
         }
 
-        public Text captionText
-        {
-            get => m_CaptionText;
-            set
-            {
-                m_CaptionText = value;
-                RefreshShownValue();
-            }
-        }
-
-        public Image captionImage
-        {
-            get => m_CaptionImage;
-            set
-            {
-                m_CaptionImage = value;
-                RefreshShownValue();
-            }
-        }
-
-        public List<OptionData> options
-        {
-            get => m_Options;
-            set
-            {
-                m_Options = value;
-                RefreshShownValue();
-            }
-        }
-
-        public DropdownEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
         public int value
         {
             get => m_Value;
             set => Set(value, true);
-        }
-
-        public bool IsExpanded => m_Expanded;
-
-        public void SetValueWithoutNotify(int input)
-        {
-            Set(input, false);
         }
 
         private void Set(int input, bool sendCallback)
@@ -155,37 +95,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void AddOptions(List<OptionData> options)
-        {
-            m_Options.AddRange(options);
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string option in options)
-            {
-                m_Options.Add(new OptionData(option));
-            }
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (Sprite option in options)
-            {
-                m_Options.Add(new OptionData(option));
-            }
-            RefreshShownValue();
-        }
-
-        public void ClearOptions()
-        {
-            m_Options.Clear();
-            m_Value = 0;
-            RefreshShownValue();
-        }
-
         protected override void Start()
         {
             base.Start();
@@ -208,16 +117,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             Show();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Show();
-        }
-
-        public virtual void OnCancel(BaseEventData eventData)
-        {
-            Hide();
         }
 
         protected override void OnDisable()

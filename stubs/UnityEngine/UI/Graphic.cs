@@ -12,9 +12,6 @@ namespace UnityEngine.UI
         protected Color m_Color = Color.white;
 
         [SerializeField]
-        private bool m_RaycastTarget = true;
-
-        [SerializeField]
         protected Material m_Material;
 
         private static Material s_DefaultGraphicMaterial;
@@ -27,12 +24,6 @@ namespace UnityEngine.UI
         {
             get => m_Color;
             set => m_Color = value;
-        }
-
-        public virtual bool raycastTarget
-        {
-            get => m_RaycastTarget;
-            set => m_RaycastTarget = value;
         }
 
         // The material shared by the graphics that have none of their own.
@@ -57,7 +48,5 @@ namespace UnityEngine.UI
         }
 
         public RectTransform rectTransform => transform as RectTransform;
-
-        public Canvas canvas => GetComponentInParent<Canvas>();
     }
 }

@@ -36,16 +36,10 @@ namespace UnityEngine.UI
         private MovementType m_MovementType = MovementType.Elastic;
 
         [SerializeField]
-        private float m_Elasticity = 0.1f;
-
-        [SerializeField]
         private bool m_Inertia = true;
 
         [SerializeField]
         private float m_DecelerationRate = 0.135f;
-
-        [SerializeField]
-        private float m_ScrollSensitivity = 1f;
 
         [SerializeField]
         private RectTransform m_Viewport;
@@ -72,12 +66,6 @@ namespace UnityEngine.UI
             set => m_Content = value;
         }
 
-        public RectTransform viewport
-        {
-            get => m_Viewport;
-            set => m_Viewport = value;
-        }
-
         public bool horizontal
         {
             get => m_Horizontal;
@@ -88,48 +76,6 @@ namespace UnityEngine.UI
         {
             get => m_Vertical;
             set => m_Vertical = value;
-        }
-
-        public MovementType movementType
-        {
-            get => m_MovementType;
-            set => m_MovementType = value;
-        }
-
-        public float elasticity
-        {
-            get => m_Elasticity;
-            set => m_Elasticity = value;
-        }
-
-        public bool inertia
-        {
-            get => m_Inertia;
-            set => m_Inertia = value;
-        }
-
-        public float decelerationRate
-        {
-            get => m_DecelerationRate;
-            set => m_DecelerationRate = value;
-        }
-
-        public float scrollSensitivity
-        {
-            get => m_ScrollSensitivity;
-            set => m_ScrollSensitivity = value;
-        }
-
-        public Vector2 velocity
-        {
-            get => m_Velocity;
-            set => m_Velocity = value;
-        }
-
-        public ScrollRectEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
         }
 
         protected RectTransform viewRect => m_Viewport != null ? m_Viewport : (RectTransform)transform;
@@ -154,11 +100,6 @@ namespace UnityEngine.UI
         {
             get => GetNormalizedPosition(1);
             set => SetNormalizedPosition(value, 1);
-        }
-
-        public virtual void StopMovement()
-        {
-            m_Velocity = Vector2.zero;
         }
 
         // 0 when the content's start (left or bottom) is at the view's start, 1 when its end is at the view's end.

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     [DisallowMultipleComponent]
-    public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
         public enum Transition
         {
@@ -21,9 +21,6 @@ namespace UnityEngine.UI
 
         [SerializeField]
         private Navigation m_Navigation = Navigation.defaultNavigation;
-
-        [SerializeField]
-        private Transition m_Transition = Transition.ColorTint;
 
         [SerializeField]
         private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
@@ -52,33 +49,16 @@ namespace UnityEngine.UI
         {
         }
 
-        // The enabled Selectables.
-        public static Selectable[] allSelectablesArray => s_Selectables.ToArray();
-
-        public static int allSelectableCount => s_Selectables.Count;
-
         public Navigation navigation
         {
             get => m_Navigation;
             set => m_Navigation = value;
         }
 
-        public Transition transition
-        {
-            get => m_Transition;
-            set => m_Transition = value;
-        }
-
         public ColorBlock colors
         {
             get => m_Colors;
             set => m_Colors = value;
-        }
-
-        public Graphic targetGraphic
-        {
-            get => m_TargetGraphic;
-            set => m_TargetGraphic = value;
         }
 
         public Image image
@@ -104,12 +84,6 @@ namespace UnityEngine.UI
                 }
             }
         }
-
-        protected bool hasSelection => m_HasSelection;
-
-        protected bool isPointerInside => m_PointerInside;
-
-        protected bool isPointerDown => m_PointerDown;
 
         // Interactable, and no parent CanvasGroup (up to one that ignores its parents) forbids it.
         public virtual bool IsInteractable()
@@ -162,106 +136,6 @@ namespace UnityEngine.UI
             m_PointerInside = false;
             m_PointerDown = false;
             base.OnDisable();
-        }
-
-        // Navigation
-        public virtual Selectable FindSelectableOnLeft() => FindNeighbour(m_Navigation.selectOnLeft, Navigation.Mode.Horizontal, Vector3.left);
-
-        public virtual Selectable FindSelectableOnRight() => FindNeighbour(m_Navigation.selectOnRight, Navigation.Mode.Horizontal, Vector3.right);
-
-        public virtual Selectable FindSelectableOnUp() => FindNeighbour(m_Navigation.selectOnUp, Navigation.Mode.Vertical, Vector3.up);
-
-        public virtual Selectable FindSelectableOnDown() => FindNeighbour(m_Navigation.selectOnDown, Navigation.Mode.Vertical, Vector3.down);
-
-        private Selectable FindNeighbour(Selectable explicitTarget, Navigation.Mode axis, Vector3 localDirection)
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit)
-            {
-                return explicitTarget;
-            }
-            if ((m_Navigation.mode & axis) != 0)
-            {
-                return FindSelectable(transform.rotation * localDirection);
-            }
-            return null;
-        }
-
-        // The interactable, navigable Selectable that lies most in the direction (world space) and nearest.
-        public Selectable FindSelectable(Vector3 dir)
-        {
-            dir = dir.normalized;
-            Vector3 origin = transform.position;
-            Selectable best = null;
-            float bestScore = float.NegativeInfinity;
-            foreach (Selectable other in s_Selectables)
-            {
-                if (other == this || other == null || !other.IsInteractable() || other.navigation.mode == Navigation.Mode.None)
-                {
-                    continue;
-                }
-                Vector3 toOther = other.transform.position - origin;
-                float along = Vector3.Dot(dir, toOther);
-                if (along <= 0f)
-                {
-                    continue;
-                }
-                float score = along / toOther.sqrMagnitude;
-                if (score > bestScore)
-                {
-                    bestScore = score;
-                    best = other;
-                }
-            }
-            return best;
-        }
-
-        public virtual void OnMove(AxisEventData eventData)
-        {
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Left:
-                    Navigate(eventData, FindSelectableOnLeft());
-                    break;
-                case MoveDirection.Right:
-                    Navigate(eventData, FindSelectableOnRight());
-                    break;
-                case MoveDirection.Up:
-                    Navigate(eventData, FindSelectableOnUp());
-                    break;
-                case MoveDirection.Down:
-                    Navigate(eventData, FindSelectableOnDown());
-                    break;
-            }
-        }
-
-        private static void Navigate(AxisEventData eventData, Selectable target)
-        {
-            if (target != null && target.IsActive())
-            {
-                eventData.selectedObject = target.gameObject;
-            }
-        }
-
-        // Pointer and selection events
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
-            {
-                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            }
-            m_PointerDown = true;
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left)
-            {
-                m_PointerDown = false;
-            }
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData)

@@ -6,12 +6,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private string m_Text = string.Empty;
 
-        [SerializeField]
-        private int m_FontSize = 14;
-
-        [SerializeField]
-        private bool m_RichText = true;
-
         protected Text()
         {
         }
@@ -20,18 +14,6 @@ namespace UnityEngine.UI
         {
             get => m_Text;
             set => m_Text = value ?? string.Empty;
-        }
-
-        public int fontSize
-        {
-            get => m_FontSize;
-            set => m_FontSize = value;
-        }
-
-        public bool supportRichText
-        {
-            get => m_RichText;
-            set => m_RichText = value;
         }
     }
 }

@@ -5,22 +5,16 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
-    {
+    public class Toggle : Selectable, IPointerClickHandler    {
         public enum ToggleTransition
         {
-            None,
-            Fade
+            None
         }
 
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }
-
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
-
-        public Graphic graphic;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -35,11 +29,6 @@ namespace UnityEngine.UI
         {
             get => m_IsOn;
             set => Set(value, true);
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
         }
 
         private void Set(bool value, bool sendCallback)
@@ -70,11 +59,6 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            InternalToggle();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
             InternalToggle();
         }
     }

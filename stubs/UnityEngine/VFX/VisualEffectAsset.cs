@@ -9,16 +9,12 @@ namespace UnityEngine.VFX
     {
         internal readonly Dictionary<string, (Type type, object value)> m_Properties = new Dictionary<string, (Type, object)>();
 
-        public int BurstCount { get; set; }
+        public int BurstCount { get; set;
+    }
 
-        public float SpawnRate { get; set; }
+        public float SpawnRate { get; set;
+    }
 
         public float ParticleLifetime { get; set; } = 1f;
-
-        // Exposes a property of the graph, with its type and default value, as the graph's blackboard would.
-        public void ExposeProperty<T>(string name, T defaultValue)
-        {
-            m_Properties[name] = (typeof(T), defaultValue);
-        }
     }
 }

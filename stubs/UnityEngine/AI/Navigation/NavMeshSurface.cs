@@ -8,20 +8,9 @@ namespace Unity.AI.Navigation
     {
         private NavMeshData m_NavMeshData;
 
-        public NavMeshData navMeshData
-        {
-            get => m_NavMeshData;
-            set => m_NavMeshData = value;
-        }
-
         public void BuildNavMesh()
         {
             m_NavMeshData = new NavMeshData { name = name };
-        }
-
-        public void RemoveData()
-        {
-            m_NavMeshData = null;
         }
     }
 }

@@ -4,7 +4,7 @@ using Stats;
 using UnityEngine;
 
 
-public class Turret : MonoBehaviour, IHaveColor, IHaveStatsContainer, IPowerInstance
+public class Turret : MonoBehaviour, IHaveColor, IHaveColorInfoData, IHaveStatsContainer, IPowerInstance
 {
     [SerializeField] private RangeWeapon _rangeWeapon;
     [SerializeField] private Outlinable _outlinable;
