@@ -13,7 +13,6 @@ namespace UnityEngine.AddressableAssets
     {
         public enum MergeMode
         {
-            None = 0,
             UseFirst = 0,
             Union,
             Intersection

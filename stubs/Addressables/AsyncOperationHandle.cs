@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.ResourceManagement.AsyncOperations.AsyncOperationHandle (Addressables): a handle on a load; yieldable in coroutines.
 using System;
 using System.Collections;
-using System.Threading.Tasks;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations
 {
@@ -13,8 +12,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         {
             m_Operation = operation;
         }
-
-        public AsyncOperationStatus Status => Operation.Status;
 
         public bool IsDone => !IsValid() || Operation.IsDone;
 

@@ -17,22 +17,17 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             DebugName = debugName;
         }
 
-        public string DebugName { get;
-    }
+        public string DebugName { get; }
 
-        public AsyncOperationStatus Status { get; private set;
-    }
+        public AsyncOperationStatus Status { get; private set; }
 
-        public object Result { get; private set;
-    }
+        public object Result { get; private set; }
 
-        public Exception OperationException { get; private set;
-    }
+        public Exception OperationException { get; private set; }
 
         public bool IsDone => Status != AsyncOperationStatus.None;
 
-        public bool Released { get; set;
-    }
+        public bool Released { get; set; }
 
         public float PercentComplete => IsDone ? 1f : (_progress?.Invoke() ?? 0f);
 

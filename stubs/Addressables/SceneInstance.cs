@@ -28,10 +28,8 @@ namespace UnityEngine.ResourceManagement.ResourceProviders
             operation.completed += _ => Scene = SceneManager.GetActiveScene();
         }
 
-        public AsyncOperation Operation { get;
-    }
+        public AsyncOperation Operation { get; }
 
-        public Scene Scene { get; private set;
-    }
+        public Scene Scene { get; private set; }
     }
 }

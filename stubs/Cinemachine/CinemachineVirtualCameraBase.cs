@@ -13,11 +13,9 @@ namespace Cinemachine
         internal int m_ActivationStamp;
         internal readonly List<CinemachineExtension> m_Extensions = new List<CinemachineExtension>();
 
-        public abstract Transform Follow { get; set;
-    }
+        public abstract Transform Follow { get; set; }
 
-        public abstract Transform LookAt { get; set;
-    }
+        public abstract Transform LookAt { get; set; }
 
         public GameObject VirtualCameraGameObject => this == null ? null : gameObject;
 

@@ -7,7 +7,6 @@ namespace EPOOutline
     public enum RenderersAddingMode
     {
         All = -1,
-        None = 0,
         MeshRenderer = 1,
         SkinnedMeshRenderer = 2,
         SpriteRenderer = 4,

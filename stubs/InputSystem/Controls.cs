@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.InputSystem.Controls (Input System): axes, buttons, keys, sticks and 2D vectors of devices.
-using UnityEngine.InputSystem.Utilities;
-
 namespace UnityEngine.InputSystem.Controls
 {
     public class AxisControl : InputControl<float>
@@ -62,11 +60,9 @@ namespace UnityEngine.InputSystem.Controls
             y = AddChild<AxisControl>("y", "Y");
         }
 
-        public AxisControl x { get;
-    }
+        public AxisControl x { get; }
 
-        public AxisControl y { get;
-    }
+        public AxisControl y { get; }
 
         public override Vector2 ReadValue() => new Vector2(x.ReadValue(), y.ReadValue());
 
@@ -87,17 +83,13 @@ namespace UnityEngine.InputSystem.Controls
             right = AddChild<ButtonControl>("right", "Right");
         }
 
-        public ButtonControl up { get;
-    }
+        public ButtonControl up { get; }
 
-        public ButtonControl down { get;
-    }
+        public ButtonControl down { get; }
 
-        public ButtonControl left { get;
-    }
+        public ButtonControl left { get; }
 
-        public ButtonControl right { get;
-    }
+        public ButtonControl right { get; }
 
         public override void SetValue(Vector2 value)
         {

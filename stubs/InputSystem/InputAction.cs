@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.InputSystem.InputAction (Input System): a test or the start drives an action with Start/Perform/Cancel/Press/Release;
+// Stand-in for UnityEngine.InputSystem.InputAction (Input System): a test or the start drives an action with Perform/Cancel/Press/Release;
 // while enabled it takes the value, changes phase and raises started/performed/canceled as the real one does.
 using System;
 using System.Collections.Generic;
@@ -24,20 +24,15 @@ namespace UnityEngine.InputSystem
                 this.startTime = startTime;
             }
 
-            public InputAction action { get;
-        }
+            public InputAction action { get; }
 
-            public InputControl control { get;
-        }
+            public InputControl control { get; }
 
-            public InputActionPhase phase { get;
-        }
+            public InputActionPhase phase { get; }
 
-            public double time { get;
-        }
+            public double time { get; }
 
-            public double startTime { get;
-        }
+            public double startTime { get; }
 
             public override string ToString() => $"{{ action={action} phase={phase} time={time} control={control} value={_value} }}";
         }
@@ -92,8 +87,7 @@ namespace UnityEngine.InputSystem
 
         public ReadOnlyArray<InputBinding> bindings => m_Bindings.ToArray();
 
-        public InputBinding? bindingMask { get; set;
-    }
+        public InputBinding? bindingMask { get; set; }
 
         // The controls of the usable devices that the bindings name.
         public ReadOnlyArray<InputControl> controls
@@ -146,22 +140,6 @@ namespace UnityEngine.InputSystem
 
         // Driving the action (for tests and the start). The control is the one that acted; by default, a control
         // of the first usable device that a binding names (or that device).
-
-        // The action starts (a hold begins, a value leaves its default) without being performed yet.
-        public void Start(object value, InputControl control = null)
-        {
-            if (!Accepts(ref control))
-            {
-                return;
-            }
-            SetValue(value, control);
-            if (phase == InputActionPhase.Waiting)
-            {
-                _startTime = Time.realtimeSinceStartup;
-                phase = InputActionPhase.Started;
-                Raise(started);
-            }
-        }
 
         // The action is performed with the value; it is started first if it was waiting (not for pass-through actions).
         // A value action given its default value (zero) is canceled instead, as the real one is when the control goes back to rest.

@@ -19,11 +19,9 @@ namespace UnityEngine.InputSystem
 
         public IEnumerable<InputBinding> bindings => _actionMaps.SelectMany(m => m.bindings);
 
-        public ReadOnlyArray<InputDevice>? devices { get; set;
-    }
+        public ReadOnlyArray<InputDevice>? devices { get; set; }
 
-        public InputBinding? bindingMask { get; set;
-    }
+        public InputBinding? bindingMask { get; set; }
 
         public static InputActionAsset FromJson(string json)
         {

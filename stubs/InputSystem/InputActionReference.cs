@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.InputSystem.InputActionReference (Input System): an asset that names an action of an InputActionAsset.
-using System;
-
 namespace UnityEngine.InputSystem
 {
     public class InputActionReference : ScriptableObject

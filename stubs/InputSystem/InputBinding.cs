@@ -23,37 +23,27 @@ namespace UnityEngine.InputSystem
             isPartOfComposite = false;
         }
 
-        public string name { get; set;
-    }
+        public string name { get; set; }
 
-        public Guid id { get; set;
-    }
+        public Guid id { get; set; }
 
-        public string path { get; set;
-    }
+        public string path { get; set; }
 
-        public string overridePath { get; set;
-    }
+        public string overridePath { get; set; }
 
         public string effectivePath => overridePath ?? path;
 
-        public string interactions { get; set;
-    }
+        public string interactions { get; set; }
 
-        public string processors { get; set;
-    }
+        public string processors { get; set; }
 
-        public string groups { get; set;
-    }
+        public string groups { get; set; }
 
-        public string action { get; set;
-    }
+        public string action { get; set; }
 
-        public bool isComposite { get; set;
-    }
+        public bool isComposite { get; set; }
 
-        public bool isPartOfComposite { get; set;
-    }
+        public bool isPartOfComposite { get; set; }
 
         public static InputBinding MaskByGroup(string group) => new InputBinding { groups = group };
 
@@ -107,14 +97,11 @@ namespace UnityEngine.InputSystem
         [Serializable]
         public struct DeviceRequirement
         {
-            public string controlPath { get; set;
-        }
+            public string controlPath { get; set; }
 
-            public bool isOptional { get; set;
-        }
+            public bool isOptional { get; set; }
 
-            public bool isOR { get; set;
-        }
+            public bool isOR { get; set; }
         }
 
         public InputControlScheme(string name, DeviceRequirement[] devices = null, string bindingGroup = null)
@@ -124,14 +111,11 @@ namespace UnityEngine.InputSystem
             deviceRequirements = devices ?? new DeviceRequirement[0];
         }
 
-        public string name { get;
-    }
+        public string name { get; }
 
-        public string bindingGroup { get; set;
-    }
+        public string bindingGroup { get; set; }
 
-        public Utilities.ReadOnlyArray<DeviceRequirement> deviceRequirements { get;
-    }
+        public Utilities.ReadOnlyArray<DeviceRequirement> deviceRequirements { get; }
 
         public bool Equals(InputControlScheme other) => string.Equals(name, other.name, StringComparison.OrdinalIgnoreCase);
 

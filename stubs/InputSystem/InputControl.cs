@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
 {
@@ -12,11 +11,9 @@ namespace UnityEngine.InputSystem
         internal readonly List<InputControl> m_Children = new List<InputControl>();
         private string _displayName;
 
-        public string name { get; internal set;
-    }
+        public string name { get; internal set; }
 
-        public string layout { get; internal set;
-    }
+        public string layout { get; internal set; }
 
         public string displayName
         {
@@ -24,8 +21,7 @@ namespace UnityEngine.InputSystem
             internal set => _displayName = value;
         }
 
-        public InputControl parent { get; private set;
-    }
+        public InputControl parent { get; private set; }
 
         public InputDevice device => this as InputDevice ?? parent?.device;
 

@@ -10,11 +10,9 @@ namespace UnityEngine.InputSystem
 
         public int deviceId { get; internal set; } = InvalidDeviceId;
 
-        public InputDeviceDescription description { get; internal set;
-    }
+        public InputDeviceDescription description { get; internal set; }
 
-        public bool added { get; internal set;
-    }
+        public bool added { get; internal set; }
 
         public bool enabled { get; internal set; } = true;
 
@@ -50,26 +48,19 @@ namespace UnityEngine.InputSystem.Layouts
     [Serializable]
     public struct InputDeviceDescription : IEquatable<InputDeviceDescription>
     {
-        public string interfaceName { get; set;
-    }
+        public string interfaceName { get; set; }
 
-        public string deviceClass { get; set;
-    }
+        public string deviceClass { get; set; }
 
-        public string manufacturer { get; set;
-    }
+        public string manufacturer { get; set; }
 
-        public string product { get; set;
-    }
+        public string product { get; set; }
 
-        public string serial { get; set;
-    }
+        public string serial { get; set; }
 
-        public string version { get; set;
-    }
+        public string version { get; set; }
 
-        public string capabilities { get; set;
-    }
+        public string capabilities { get; set; }
 
         public bool Equals(InputDeviceDescription other)
         {

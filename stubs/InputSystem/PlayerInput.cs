@@ -43,8 +43,7 @@ namespace UnityEngine.InputSystem
 
         public int splitScreenIndex { get; private set; } = -1;
 
-        public string currentControlScheme { get; private set;
-    }
+        public string currentControlScheme { get; private set; }
 
         public void ActivateInput()
         {

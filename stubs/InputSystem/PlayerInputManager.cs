@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.InputSystem.PlayerInputManager (Input System): joins players from its prefab and raises onPlayerJoined/onPlayerLeft.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.InputSystem
 {
@@ -16,8 +15,7 @@ namespace UnityEngine.InputSystem
             Engine.ResetDone += () => instance = null;
         }
 
-        public static PlayerInputManager instance { get; private set;
-    }
+        public static PlayerInputManager instance { get; private set; }
 
         [field: NonSerialized]
         public event Action<PlayerInput> onPlayerJoined;

@@ -10,8 +10,6 @@ namespace Steamworks.Data
             _identifier = name;
         }
 
-        public string Name => _identifier;
-
         public bool State => SteamUserStats.IsAchieved(_identifier);
 
         public bool Trigger(bool apply = true)

@@ -5,11 +5,9 @@ namespace Steamworks
 {
     public static class SteamClient
     {
-        public static bool IsValid { get; private set;
-    }
+        public static bool IsValid { get; private set; }
 
-        public static uint AppId { get; private set;
-    }
+        public static uint AppId { get; private set; }
 
         public static SteamId SteamId
         {

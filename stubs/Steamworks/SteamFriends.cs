@@ -4,8 +4,7 @@ namespace Steamworks
     public static class SteamFriends
     {
         // The overlay dialog or page last opened, for tests to read back.
-        public static string LastOpenedOverlay { get; private set;
-    }
+        public static string LastOpenedOverlay { get; private set; }
 
         public static void OpenOverlay(string type)
         {

@@ -13,12 +13,9 @@ namespace Steamworks
         private static readonly Dictionary<string, bool> s_Achievements = new Dictionary<string, bool>();
 
         // How many times the stats were stored, for tests to read back.
-        public static int StoreCount { get; private set;
-    }
+        public static int StoreCount { get; private set; }
 
         public static event Action<Achievement> OnAchievementProgress;
-
-        public static IEnumerable<Achievement> Achievements => s_Achievements.Keys.ToArray().Select(id => new Achievement(id));
 
         public static bool AddStat(string name, int amount = 1)
         {

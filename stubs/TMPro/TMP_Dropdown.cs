@@ -9,7 +9,8 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_Dropdown : Selectable, IPointerClickHandler    {
+    public class TMP_Dropdown : Selectable, IPointerClickHandler
+    {
         [Serializable]
         public class OptionData
         {

@@ -8,7 +8,8 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_InputField : Selectable    {
+    public class TMP_InputField : Selectable
+    {
         [Serializable]
         public class SubmitEvent : UnityEvent<string>
         {

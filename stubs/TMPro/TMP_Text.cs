@@ -1,7 +1,5 @@
-// Stand-in for TMPro.TMP_Text (TextMeshPro): the base of TextMeshPro texts; holds the text and how it is styled, formats
-// SetText's numbers as TMP does, and counts what is shown (textInfo) from the text with its rich-text tags parsed.
-using System.Globalization;
-using System.Text;
+// Stand-in for TMPro.TMP_Text (TextMeshPro): the base of TextMeshPro texts; holds the text and how it is styled,
+// and counts what is shown (textInfo) from the text with its rich-text tags parsed.
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;

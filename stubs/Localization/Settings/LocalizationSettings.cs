@@ -82,8 +82,7 @@ namespace UnityEngine.Localization.Settings
 
     public interface ILocalesProvider
     {
-        List<Locale> Locales { get;
-    }
+        List<Locale> Locales { get; }
     }
 
     [Serializable]

@@ -9,16 +9,14 @@ namespace UnityEngine.Localization.SmartFormat.Core.Extensions
 
     public interface IFormattingInfo
     {
-        object CurrentValue { get;
-    }
+        object CurrentValue { get; }
 
         void Write(string text);
     }
 
     public interface IFormatter
     {
-        string[] Names { get; set;
-    }
+        string[] Names { get; set; }
 
         bool TryEvaluateFormat(IFormattingInfo formattingInfo);
     }
@@ -28,8 +26,7 @@ namespace UnityEngine.Localization.SmartFormat.Core.Extensions
     {
         [SerializeField] private string[] m_Names;
 
-        public abstract string[] DefaultNames { get;
-    }
+        public abstract string[] DefaultNames { get; }
 
         public string[] Names
         {

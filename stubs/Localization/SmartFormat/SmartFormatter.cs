@@ -209,11 +209,9 @@ namespace UnityEngine.Localization.SmartFormat
                 FormatterOptions = formatterOptions;
             }
 
-            public object CurrentValue { get;
-        }
+            public object CurrentValue { get; }
 
-            public string FormatterOptions { get;
-        }
+            public string FormatterOptions { get; }
 
             public string Output => _output.ToString();
 

@@ -12,12 +12,6 @@ namespace UnityEngine.AI
             NavMesh.Register(this);
         }
 
-        public Vector3 size
-        {
-            get => m_Size;
-            set => m_Size = value;
-        }
-
         internal bool Carves => IsAlive(this) && m_Carving && isActiveAndEnabled && !gameObject.transform.root.gameObject.m_IsPrefab;
 
         internal Bounds WorldBounds

@@ -39,11 +39,9 @@ namespace UnityEngine
             set => _controller = value;
         }
 
-        public Avatar avatar { get; set;
-    }
+        public Avatar avatar { get; set; }
 
-        public bool keepAnimatorStateOnDisable { get; set;
-    }
+        public bool keepAnimatorStateOnDisable { get; set; }
 
         public float speed { get; set; } = 1f;
 

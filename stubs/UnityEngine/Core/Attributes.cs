@@ -58,11 +58,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
-        public string fileName { get; set;
-    }
+        public string fileName { get; set; }
 
-        public string menuName { get; set;
-    }
+        public string menuName { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -122,7 +120,6 @@ namespace UnityEngine
             this.loadType = loadType;
         }
 
-        public RuntimeInitializeLoadType loadType { get;
-    }
+        public RuntimeInitializeLoadType loadType { get; }
     }
 }

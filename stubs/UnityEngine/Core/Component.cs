@@ -1,7 +1,4 @@
 // Stand-in for UnityEngine.Component (Unity engine).
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Component : Object

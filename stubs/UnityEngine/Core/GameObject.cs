@@ -51,8 +51,7 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public int layer { get; set;
-    }
+        public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";
 

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Object (Unity engine): identity, names, Instantiate, Destroy, Find.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -113,16 +112,5 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
             => Engine.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
-    }
-
-    public enum FindObjectsSortMode
-    {
-        None
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0
     }
 }

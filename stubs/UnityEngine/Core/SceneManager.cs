@@ -18,11 +18,9 @@ namespace UnityEngine.SceneManagement
             this.handle = handle;
         }
 
-        public string name { get;
-    }
+        public string name { get; }
 
-        public int handle { get;
-    }
+        public int handle { get; }
 
         public GameObject[] GetRootGameObjects()
         {

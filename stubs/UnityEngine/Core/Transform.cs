@@ -33,8 +33,7 @@ namespace UnityEngine
             }
         }
 
-        public bool hasChanged { get; set;
-    }
+        public bool hasChanged { get; set; }
 
         public Vector3 localPosition
         {

@@ -16,14 +16,6 @@ namespace UnityEngine
             "StaticObstacle", "OnlyEnemyTeam",
         };
 
-        private int m_Mask;
-
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
-
         // -1 for an unknown name.
         public static int NameToLayer(string layerName)
         {

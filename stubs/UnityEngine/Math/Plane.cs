@@ -22,8 +22,7 @@ namespace UnityEngine
             m_Distance = d;
         }
 
-        public Vector3 normal { get => m_Normal; set => m_Normal = value;
-    }
+        public Vector3 normal { get => m_Normal; set => m_Normal = value; }
 
         public bool GetSide(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance > 0f;
 

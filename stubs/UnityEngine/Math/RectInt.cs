@@ -24,29 +24,23 @@ namespace UnityEngine
         {
         }
 
-        public int x { get => m_XMin; set => m_XMin = value;
-    }
-        public int y { get => m_YMin; set => m_YMin = value;
-    }
-        public int width { get => m_Width; set => m_Width = value;
-    }
-        public int height { get => m_Height; set => m_Height = value;
-    }
+        public int x { get => m_XMin; set => m_XMin = value; }
+        public int y { get => m_YMin; set => m_YMin = value; }
+        public int width { get => m_Width; set => m_Width = value; }
+        public int height { get => m_Height; set => m_Height = value; }
 
         public Vector2 center => new Vector2(x + m_Width / 2f, y + m_Height / 2f);
 
         public Vector2Int position
         {
             get => new Vector2Int(m_XMin, m_YMin);
-            set { m_XMin = value.x; m_YMin = value.y;
-        }
+            set { m_XMin = value.x; m_YMin = value.y; }
         }
 
         public Vector2Int size
         {
             get => new Vector2Int(m_Width, m_Height);
-            set { m_Width = value.x; m_Height = value.y;
-        }
+            set { m_Width = value.x; m_Height = value.y; }
         }
 
         public static bool operator ==(RectInt lhs, RectInt rhs)

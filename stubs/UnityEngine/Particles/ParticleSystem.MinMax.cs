@@ -12,14 +12,11 @@ namespace UnityEngine
                 constantMax = constant;
             }
 
-            public ParticleSystemCurveMode mode { get; set;
-        }
+            public ParticleSystemCurveMode mode { get; set; }
 
-            public float constantMin { get; set;
-        }
+            public float constantMin { get; set; }
 
-            public float constantMax { get; set;
-        }
+            public float constantMax { get; set; }
 
             // A value of the curve: the constant, or one picked in the range.
             internal float Pick() => mode == ParticleSystemCurveMode.TwoConstants ? Random.Range(constantMin, constantMax) : constantMax;
@@ -49,23 +46,13 @@ namespace UnityEngine
                 gradientMax = gradient;
             }
 
-            public ParticleSystemGradientMode mode { get; set;
-        }
+            public ParticleSystemGradientMode mode { get; set; }
 
-            public Color colorMin { get; set;
-        }
+            public Color colorMin { get; set; }
 
-            public Color colorMax { get; set;
-        }
+            public Color colorMax { get; set; }
 
-            public Color color
-            {
-                get => colorMax;
-                set => colorMax = value;
-            }
-
-            public Gradient gradientMax { get; set;
-        }
+            public Gradient gradientMax { get; set; }
 
             public Gradient gradient
             {

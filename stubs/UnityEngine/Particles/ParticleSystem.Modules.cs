@@ -79,23 +79,18 @@ namespace UnityEngine
             }
 
             // Seconds after the start of the cycle.
-            public float time { get; set;
-        }
+            public float time { get; set; }
 
-            public MinMaxCurve count { get; set;
-        }
+            public MinMaxCurve count { get; set; }
 
-            public int cycleCount { get; set;
-        }
+            public int cycleCount { get; set; }
 
-            public float repeatInterval { get; set;
-        }
+            public float repeatInterval { get; set; }
         }
 
         public struct EmitParams
         {
-            public Vector3 position { get; set;
-        }
+            public Vector3 position { get; set; }
         }
 
         public struct ColorOverLifetimeModule

@@ -37,8 +37,7 @@ namespace UnityEngine
 
         private bool IsRendering => enabled && m_GameObject != null && m_GameObject.IsLive;
 
-        public bool orthographic { get; set;
-    }
+        public bool orthographic { get; set; }
 
         public float orthographicSize { get; set; } = 5f;
 
@@ -48,16 +47,14 @@ namespace UnityEngine
 
         public float farClipPlane { get; set; } = 1000f;
 
-        public float depth { get; set;
-    }
+        public float depth { get; set; }
 
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
 
         // Normalized viewport rectangle on the target.
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
-        public RenderTexture targetTexture { get; set;
-    }
+        public RenderTexture targetTexture { get; set; }
 
         private int TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
 

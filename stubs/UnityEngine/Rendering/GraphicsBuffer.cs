@@ -1,18 +1,10 @@
-// Stand-in for UnityEngine.GraphicsBuffer (Unity engine): a GPU buffer; the game only imports its members (`using static`), so only its Target kinds are here.
-using System;
-
+// Stand-in for UnityEngine.GraphicsBuffer (Unity engine): a GPU buffer; the game only imports its members (`using static`) and names none of them.
 namespace UnityEngine
 {
     public sealed class GraphicsBuffer
     {
         private GraphicsBuffer()
         {
-        }
-
-        [Flags]
-        public enum Target
-        {
-            Index = 2
         }
     }
 }

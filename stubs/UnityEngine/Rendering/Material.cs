@@ -29,8 +29,7 @@ namespace UnityEngine
             m_RenderQueue = source.m_RenderQueue;
         }
 
-        public Shader shader { get; set;
-    }
+        public Shader shader { get; set; }
 
         public Color color
         {

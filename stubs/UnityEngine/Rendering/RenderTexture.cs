@@ -33,8 +33,7 @@ namespace UnityEngine
         private GraphicsFormat? m_GraphicsFormat;
 
         // The render target that ReadPixels reads from and Graphics draws to; null is the screen.
-        public static RenderTexture active { get; set;
-    }
+        public static RenderTexture active { get; set; }
 
         public override int width
         {
@@ -56,11 +55,9 @@ namespace UnityEngine
             }
         }
 
-        public int depth { get; set;
-    }
+        public int depth { get; set; }
 
-        public RenderTextureFormat format { get; set;
-    }
+        public RenderTextureFormat format { get; set; }
 
         public override GraphicsFormat graphicsFormat
         {

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Renderer (Unity engine): materials (with Unity's per-renderer copy on `material`), enabled state, bounds.
-using UnityEngine.Rendering;
-
 namespace UnityEngine
 {
     public class Renderer : Component

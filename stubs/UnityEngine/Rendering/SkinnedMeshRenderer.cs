@@ -3,8 +3,7 @@ namespace UnityEngine
 {
     public class SkinnedMeshRenderer : Renderer
     {
-        public Mesh sharedMesh { get; set;
-    }
+        public Mesh sharedMesh { get; set; }
 
         internal override Bounds? LocalBounds() => sharedMesh != null ? sharedMesh.bounds : (Bounds?)null;
     }

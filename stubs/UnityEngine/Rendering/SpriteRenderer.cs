@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
 
-        public Color color { get; set; } = Color.white;
-
         // The drawn size: the sprite's own size (simple draw mode).
         public Vector2 size => sprite != null ? (Vector2)sprite.bounds.size : Vector2.zero;
 

@@ -33,8 +33,7 @@ namespace UnityEngine
         private const float k_MinVertexDistance = 0.1f;
 
         // Destroys the object once it has stood still for `time` seconds.
-        public bool autodestruct { get; set;
-    }
+        public bool autodestruct { get; set; }
 
         public void Clear()
         {

@@ -23,19 +23,16 @@ namespace UnityEngine.Playables
 
         public event Action<PlayableDirector> stopped;
 
-        public PlayableAsset playableAsset { get; set;
-    }
+        public PlayableAsset playableAsset { get; set; }
 
         public bool playOnAwake { get; set; } = true;
 
         public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.Hold;
 
-        public PlayState state { get; private set;
-    }
+        public PlayState state { get; private set; }
 
         // Seconds into the asset.
-        public double time { get; set;
-    }
+        public double time { get; set; }
 
         public double duration => playableAsset != null ? playableAsset.duration : 0d;
 

@@ -8,8 +8,7 @@ namespace UnityEngine.Timeline
     {
         private readonly List<TrackAsset> _tracks = new List<TrackAsset>();
 
-        public double fixedDuration { get; set;
-    }
+        public double fixedDuration { get; set; }
 
         public override double duration => fixedDuration;
 

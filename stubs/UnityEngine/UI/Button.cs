@@ -1,11 +1,12 @@
-// Stand-in for UnityEngine.UI.Button (Unity UI): a click (pointer click or submit) invokes onClick when it is interactable.
+// Stand-in for UnityEngine.UI.Button (Unity UI): a pointer click invokes onClick when it is interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler    {
+    public class Button : Selectable, IPointerClickHandler
+    {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
         {

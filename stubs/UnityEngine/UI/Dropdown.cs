@@ -2,12 +2,12 @@
 // and the caption shows the chosen option. No list of items is drawn.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Dropdown : Selectable, IPointerClickHandler    {
+    public class Dropdown : Selectable, IPointerClickHandler
+    {
         [Serializable]
         public class OptionData
         {
@@ -34,11 +34,6 @@ namespace UnityEngine.UI
             }
         }
 
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int>
-        {
-        }
-
         [SerializeField]
         private Text m_CaptionText;
 
@@ -51,34 +46,11 @@ namespace UnityEngine.UI
         [SerializeField]
         private List<OptionData> m_Options = new List<OptionData>();
 
-        [SerializeField]
-        private DropdownEvent m_OnValueChanged = new DropdownEvent();
-
         [NonSerialized]
         private bool m_Expanded;
 
         protected Dropdown()
         {
-        }
-
-        public int value
-        {
-            get => m_Value;
-            set => Set(value, true);
-        }
-
-        private void Set(int input, bool sendCallback)
-        {
-            if (input == m_Value || m_Options.Count == 0)
-            {
-                return;
-            }
-            m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
-            RefreshShownValue();
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(m_Value);
-            }
         }
 
         public void RefreshShownValue()

@@ -3,12 +3,6 @@ namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced
-        }
-
         [SerializeField]
         private Sprite m_Sprite;
 

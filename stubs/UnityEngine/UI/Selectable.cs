@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI.Selectable (Unity UI): a UI element that can be selected through EventSystem.current,
-// with its interactable state (and that of its CanvasGroups), colours and navigation to its neighbours.
+// with its interactable state (and that of its CanvasGroups), colours and navigation mode.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -9,14 +9,6 @@ namespace UnityEngine.UI
     [DisallowMultipleComponent]
     public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition
-        {
-            None,
-            ColorTint,
-            SpriteSwap,
-            Animation
-        }
-
         private static readonly List<Selectable> s_Selectables = new List<Selectable>();
 
         [SerializeField]

@@ -1,8 +1,7 @@
 // Stand-in for UnityEngine.UI.Slider (Unity UI): a value kept between minValue and maxValue (whole numbers if asked);
-// changes raise onValueChanged, and moving left/right (or up/down) along its axis steps the value.
+// changes raise onValueChanged.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {

@@ -1,16 +1,12 @@
-// Stand-in for UnityEngine.UI.Toggle (Unity UI): an on/off switch; a click or submit flips isOn, and changes raise onValueChanged.
+// Stand-in for UnityEngine.UI.Toggle (Unity UI): an on/off switch; a click flips isOn, and changes raise onValueChanged.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable, IPointerClickHandler    {
-        public enum ToggleTransition
-        {
-            None
-        }
-
+    public class Toggle : Selectable, IPointerClickHandler
+    {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {

@@ -9,11 +9,9 @@ namespace UnityEngine.VFX
     {
         internal readonly Dictionary<string, (Type type, object value)> m_Properties = new Dictionary<string, (Type, object)>();
 
-        public int BurstCount { get; set;
-    }
+        public int BurstCount { get; set; }
 
-        public float SpawnRate { get; set;
-    }
+        public float SpawnRate { get; set; }
 
         public float ParticleLifetime { get; set; } = 1f;
     }
