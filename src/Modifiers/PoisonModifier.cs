@@ -53,7 +53,7 @@ public class PoisonModifier : EntityModifier {
 
     protected override bool ShouldReplace(EntityModifier existingModifier) {
 		PoisonModifier existingPoinModifer = (PoisonModifier)existingModifier;
-		return existingPoinModifer.DamagePerSecond > this.DamagePerSecond;
+		return this.DamagePerSecond > existingPoinModifer.DamagePerSecond;
     }
 
     protected override void OnReapply(EntityModifier entityModifierPrefab) {

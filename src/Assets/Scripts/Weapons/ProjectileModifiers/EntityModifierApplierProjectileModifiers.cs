@@ -3,7 +3,7 @@ using UnityEngine;
 public class EntityModifierApplierProjectileModifier : ProjectileModifier
 {
     [SerializeField]
-    private GameObject _entityModifierPrefab;
+    protected GameObject _entityModifierPrefab;
 
     protected virtual EntityModifier ApplyModifier(GameObject other, float damageDealt, bool letalBullet)
     {

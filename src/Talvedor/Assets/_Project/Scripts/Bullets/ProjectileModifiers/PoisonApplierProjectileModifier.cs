@@ -21,6 +21,7 @@ public class PoisonApplierProjectileModifier : EntityModifierApplierProjectileMo
 
     protected override EntityModifier ApplyModifier(GameObject other, float damageDealt, bool letalBullet)
     {
+        _entityModifierPrefab.GetComponent<PoisonModifier>().SetDamagePerSeconds(GetEntityModifierDamagePerSecond()); // what ShouldReplace compares
         PoisonModifier poison = (PoisonModifier)base.ApplyModifier(other, damageDealt, letalBullet);
 
         if (poison)
