@@ -68,29 +68,18 @@ public class Fight2Tests : EngineTest
 
     // An enemy prefab: it finds the closest hero, wakes up when it comes close and goes to it; it may drop something.
     private static GameObject NewGoblin(float health = 20, GameObject drop = null, Action<GameObject> setUp = null)
-    {
-        GameObject go = Engine.NewPrefab("Goblin");
-        go.layer = Globals.EnemyLayer;
-        go.AddComponent<BoxCollider>().isTrigger = true;
-        go.AddComponent<HaveTeam>().Set("_team", Team.Enemy);
-        go.AddComponent<Health>().Set("_maxHealth", health);
-        go.AddComponent<Movable>();
-        go.AddComponent<Rotationable>();
-        go.AddComponent<UnityEngine.AI.NavMeshAgent>();
-        go.AddComponent<ColorInfo>().Data = ScriptableObject.CreateInstance<ColorInfoData>();
-        go.AddComponent<Enemy>().Set("_maxSpeed", 1f).Set("_outlinable", go.AddComponent<EPOOutline.Outlinable>());
-        var find = go.AddComponent<FindTargetAI>().Set("_onSleeping", true).Set("_onAwake", true);
-        go.AddComponent<WakeUpIfCloseAI>().Set("_findTargetAI", find).Set("_wakeUpRadius", 4.5f);
-        go.AddComponent<GoToTargetAI>().Set("_findTargetAI", find).Set("_withMovementPrediction", false);
-        if (drop)
+        => Fight3Tests.NewEnemy(health, (go, find) =>
         {
-            go.AddComponent<DropOnDeath>().Set("_canDropPrefabs", new List<DropOnDeath.CanDropPrefab> { new() { Prefab = drop } });
-        }
-        setUp?.Invoke(go);
-        return go;
-    }
+            go.name = "Goblin";
+            go.AddComponent<GoToTargetAI>().Set("_findTargetAI", find).Set("_withMovementPrediction", false);
+            if (drop)
+            {
+                go.AddComponent<DropOnDeath>().Set("_canDropPrefabs", new List<DropOnDeath.CanDropPrefab> { new() { Prefab = drop } });
+            }
+            setUp?.Invoke(go);
+        });
 
-    private static EnemyPrefabs Enemies(params (int level, GameObject prefab)[] enemies)
+    internal static EnemyPrefabs Enemies(params (int level, GameObject prefab)[] enemies)
     {
         Type entry = typeof(EnemyPrefabs).GetNestedType("EnemyLevelPrefab", System.Reflection.BindingFlags.NonPublic);
         object[] entries = enemies.Select(e => Serialized(entry, ("Level", e.level), ("Prefab", e.prefab))).ToArray();

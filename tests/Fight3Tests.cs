@@ -39,7 +39,7 @@ public class Fight3Tests : EngineTest
     }
 
     // An enemy prefab that finds the closest hero and wakes up when it comes close.
-    private static GameObject NewEnemy(float health = 20, Action<GameObject, FindTargetAI> setUp = null)
+    internal static GameObject NewEnemy(float health = 20, Action<GameObject, FindTargetAI> setUp = null)
     {
         GameObject go = Engine.NewPrefab("Enemy");
         go.layer = Globals.EnemyLayer;
@@ -127,14 +127,7 @@ public class Fight3Tests : EngineTest
         NoErrors();
     }
 
-    private static EnemyPrefabs Enemies(GameObject prefab)
-    {
-        Type entry = typeof(EnemyPrefabs).GetNestedType("EnemyLevelPrefab", System.Reflection.BindingFlags.NonPublic);
-        object level1 = Activator.CreateInstance(entry).Set("Level", 1).Set("Prefab", prefab);
-        Array entries = Array.CreateInstance(entry, 1);
-        entries.SetValue(level1, 0);
-        return ScriptableObject.CreateInstance<EnemyPrefabs>().Set("_enemyPrefabs", entries);
-    }
+    private static EnemyPrefabs Enemies(GameObject prefab) => Fight2Tests.Enemies((1, prefab));
 
     private static void TwoPlayersChose() => new GameObject("Hero selection").AddComponent<HeroSelectionSave>()
         .SetSelection(new[] { 0, 1 }.Select(i => new HeroSelectionSave.SelectionInfo { PlayerId = i, InputDevices = new UnityEngine.InputSystem.InputDevice[0] }));
