@@ -157,23 +157,26 @@ public class MetaTests : EngineTest
     public void CheatCodesTypedInTheOptionsAreAppliedOnceAndSavedAndAnUnknownOneChangesNothing()
     {
         MenuScene();
-        HeroUnlockable[] heroes = { Unlockable<HeroUnlockable>(300).Set("_heroInfo", Hero(1)), Unlockable<HeroUnlockable>(300).Set("_heroInfo", Hero(2)) };
+        HeroUnlockable[] heroes = { Unlockable<HeroUnlockable>(250).Set("_heroInfo", Hero(1)), Unlockable<HeroUnlockable>(400).Set("_heroInfo", Hero(2)) };
+        HeroSkinInfo skin = ScriptableObject.CreateInstance<HeroSkinInfo>().Set("_internalName", "Gold");
         GameObject go = new GameObject("CheatCodes");
         go.SetActive(false);
         TMP_InputField field = go.AddComponent<TMP_InputField>();
-        go.AddComponent<CheatCodeHandler>().Set("_codeInput", field).Set("_heroes", heroes.ToList<Unlockable>());
+        go.AddComponent<CheatCodeHandler>().Set("_codeInput", field).Set("_heroes", heroes.ToList<Unlockable>())
+            .Set("_skins", new List<Unlockable> { Unlockable<SkinUnlockable>(300).Set("_skinInfo", skin) });
         go.SetActive(true);
 
         Type(field, "nothing");
+        Type(field, "avengers"); // a cheat code unlocks for free, on a save without the crystals
+        Type(field, "mode");
         Assert.Equal(0, SavedInfo.Instance.Crystals);
+        Assert.Equal("", field.text);
         Type(field, "Robin Hood");
         Type(field, "robin hood");
-        Type(field, "avengers");
         NewProcess();
 
-        Assert.Equal(10000 - 600, SavedInfo.Instance.Crystals);
-        Assert.True(SavedInfo.Instance.IsHeroUnlock(1) && SavedInfo.Instance.IsHeroUnlock(2));
-        Assert.Equal("", field.text);
+        Assert.Equal(10000, SavedInfo.Instance.Crystals);
+        Assert.True(SavedInfo.Instance.IsHeroUnlock(1) && SavedInfo.Instance.IsHeroUnlock(2) && SavedInfo.Instance.IsSkinUnlocked(skin));
         Assert.Empty(Engine.Errors);
     }
 

@@ -87,11 +87,11 @@ public class RecordTests : EngineTest
     [Fact]
     public void AnEnemyWokenOutOfItsRoomIsStillRecordedWhenTheRoomIsHidden()
     {
-        // As the level holds them: its tracker, the generator's tracker over the rooms, the parent of the awake enemies.
+        // The level's tracker over a wing's tracker over a room's: the enemy leaves for a parent that is not its room's.
         GameRecorder recorder = NewRecorder();
         GameObject level = Tracked(new GameObject("Level"), parentTracker: true);
-        GameObject generator = Tracked(Child(level, "Generator"), parentTracker: true);
-        GameObject room = Child(generator, "Room");
+        GameObject wing = Tracked(Child(level, "Wing"), parentTracker: true);
+        GameObject room = Tracked(Child(wing, "Room"), parentTracker: true);
         GameObject enemy = Tracked(Child(room, "Enemy"));
         GameObject awakeEnemies = Child(level, "Awake Enemies");
         recorder.AddInitialGameObject(level);
@@ -99,7 +99,7 @@ public class RecordTests : EngineTest
         Engine.Step(10);
 
         enemy.transform.SetParentTriggerRecordEvent(awakeEnemies.transform); // Enemy.WakeUp
-        room.SetActive(false); // the heroes left the room: its RoomActiver hides it
+        wing.SetActive(false); // the heroes left the wing: its RoomActiver hides it
         for (int frame = 0; frame < 30; frame++)
         {
             enemy.transform.position += new Vector3(0.1f, 0, 0);
@@ -110,7 +110,7 @@ public class RecordTests : EngineTest
         GameRecordPlayer player = new GameObject("Replay").AddComponent<GameRecordPlayer>();
         player.Play(recorder.GetClonedCurrentRecord());
         while (!player.IsFinished) Engine.Step();
-        Transform replayedEnemy = Clone(Clone(Clone(Clone(player.transform.GetChild(0), "Level"), "Generator"), "Room"), "Enemy");
+        Transform replayedEnemy = Clone(Clone(Clone(Clone(player.transform.GetChild(0), "Level"), "Wing"), "Room"), "Enemy");
         Assert.Equal(enemy.transform.position, replayedEnemy.position);
         Assert.Empty(Engine.Errors);
     }

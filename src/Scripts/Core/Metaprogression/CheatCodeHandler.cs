@@ -43,12 +43,12 @@ public class CheatCodeHandler : MonoBehaviour
         {
 			case "avengers":
 				foreach (var unlockable in _heroes)
-					unlockable.Unlock(giveCrystals: true);
+					unlockable.Unlock(force: true, payTheCost: false);
 				break;
             
             case "mode":
                 foreach (var unlockable in _skins)
-                    unlockable.Unlock(giveCrystals: true);
+                    unlockable.Unlock(force: true, payTheCost: false);
                 break;
             case "robin hood":
                 SavedInfo.Instance.AddCrystals(10000);
@@ -58,7 +58,7 @@ public class CheatCodeHandler : MonoBehaviour
 				break;
 			case "kmdo":
 				foreach (var unlockable in _heroes)
-					unlockable.Unlock(giveCrystals: true);
+					unlockable.Unlock(force: true, payTheCost: false);
 
                 var xps = Globals.Instance.HeroPrefabs.Select(h => h.GetComponent<Hero>().HeroInfo);
                 foreach (var xp in xps)
@@ -70,11 +70,11 @@ public class CheatCodeHandler : MonoBehaviour
 				break;
 			case "nikoballz":
 				foreach (var unlockable in _nikoballzSkinUnlockables)
-					unlockable.Unlock(giveCrystals: true);
+					unlockable.Unlock(force: true, payTheCost: false);
 				break;
             case "crozeur":
                 foreach (var unlockable in _crozeurSkinUnlockables)
-                    unlockable.Unlock(giveCrystals: true);
+                    unlockable.Unlock(force: true, payTheCost: false);
                 break;
             default:
                 isKnownCode = false;

@@ -143,11 +143,11 @@ namespace GameRecorders
             var parentId = trackMyStates.ParentTrackId;
             var parent = _recordersById[parentId];
 
-            var oldParentTracker = e.OldParent.GetComponent<ParentTracker>();
+            var oldParentTracker = e.NewParent.GetComponent<ParentTracker>();
             if (oldParentTracker == null)
-                oldParentTracker = e.OldParent.gameObject.GetComponentInParent<ParentTracker>();
+                oldParentTracker = e.NewParent.gameObject.GetComponentInParent<ParentTracker>();
 
-            int oldParentId = oldParentTracker.ParentTrackId;
+            int oldParentId = oldParentTracker.GetTrackId();
             var oldParent = _recordersById[oldParentId];
 
             trackMyStates.SetParentTrackId(oldParentId);

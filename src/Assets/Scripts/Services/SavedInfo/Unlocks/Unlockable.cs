@@ -72,7 +72,7 @@ public abstract class Unlockable : ScriptableObject
 
 
     public bool LockedAndCanUnlock() => !IsUnlocked() && CanUnlock();
-    public void Unlock(bool force = false, bool giveCrystals = true)
+    public void Unlock(bool force = false, bool payTheCost = true)
     {
         if (IsUnlocked())
         {
@@ -92,7 +92,7 @@ public abstract class Unlockable : ScriptableObject
             if (_linkedAchievement != null && _linkedAchievement)
                 _linkedAchievement!.Unlock();
 
-            if (giveCrystals)
+            if (payTheCost)
                 SavedInfo.Instance.AddCrystals(-_cost);
 
             InternalOnUnlock();
