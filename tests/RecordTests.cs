@@ -1,8 +1,7 @@
-// Game recording and replay (GameRecorder, GameRecordPlayer) and the highlights built on them (issue 18).
+// Game recording and replay (GameRecorder, GameRecordPlayer) (issue 18); the highlights built on them run in Run3Tests.
 using System.Collections.Generic;
 using System.Linq;
 using GameRecorders;
-using Highlights;
 using UnityEngine;
 using Xunit;
 
@@ -112,44 +111,6 @@ public class RecordTests : EngineTest
         while (!player.IsFinished) Engine.Step();
         Transform replayedEnemy = Clone(Clone(Clone(Clone(player.transform.GetChild(0), "Level"), "Wing"), "Room"), "Enemy");
         Assert.Equal(enemy.transform.position, replayedEnemy.position);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void HighlightsKeepTheBestScoredClipsUpToTheirCountAndThePlayerPlaysThemAll()
-    {
-        GameRecorder recorder = NewRecorder();
-        recorder.AddInitialGameObject(Tracked(new GameObject("Hero")));
-        GameObject managerObject = new GameObject("Highlights");
-        managerObject.SetActive(false);
-        HighlightManager highlights = managerObject.AddComponent<HighlightManager>().Set("_toKeepCount", 2);
-        managerObject.SetActive(true);
-        highlights.SetGameRecorder(recorder);
-        highlights.StartRecord();
-        Health enemy = new GameObject("Enemy").AddComponent<Health>();
-        enemy.SetMaximumHealth(1000);
-
-        foreach (int damage in new[] { 10, 20, 5, 30 })
-        {
-            enemy.RemoveLife(damage);
-            Engine.StepSeconds(6); // a clip lasts 5 s: each hit gets its own
-        }
-
-        Assert.Equal(new[] { 20, 30 }, highlights.GetHighlights().Select(h => h.Points).OrderBy(p => p));
-        Assert.All(highlights.GetHighlights(), h => Assert.Equal(5f, h.GameRecord.EndTime - h.GameRecord.StartTime, 1));
-
-        GameObject playerObject = new GameObject("Highlight Player");
-        playerObject.SetActive(false);
-        MultipleGameRecordPlayer clips = playerObject.AddComponent<MultipleGameRecordPlayer>()
-            .Set("_gameRecordPlayer", playerObject.AddComponent<GameRecordPlayer>());
-        GameObject skip = new GameObject("Press To Skip");
-        skip.SetActive(false);
-        HighlightPlayer player = playerObject.AddComponent<HighlightPlayer>().Set("_gameRecordPlayer", clips).Set("_pressToSkip", skip.AddComponent<PressToSkip>());
-        player.Enable(highlights);
-        Engine.StepSeconds(9);
-        Assert.False(player.IsFinished);
-        Engine.StepSeconds(2);
-        Assert.True(player.IsFinished);
         Assert.Empty(Engine.Errors);
     }
 

@@ -316,6 +316,14 @@ public class Run3Tests : EngineTest
             .Set("_gameDoneCamera", VirtualCamera(screen, "Camera")).Set("_victoryMusic", Music("Victory")).Set("_defeatMusic", Music("Defeat"));
     }
 
+    // The highlights shown after the status screen: the clips' player and its skip.
+    private static Highlights.HighlightPlayer HighlightsScreen()
+    {
+        var clips = New<GameRecorders.MultipleGameRecordPlayer>("Highlights");
+        clips.Set("_gameRecordPlayer", clips.gameObject.AddComponent<GameRecorders.GameRecordPlayer>());
+        return clips.gameObject.AddComponent<Highlights.HighlightPlayer>().Set("_gameRecordPlayer", clips).Set("_pressToSkip", RunTests.MakePressToSkip(clips.transform));
+    }
+
     // The screen shown when every hero is dead and a continue is left: Continue, or Surrender asked for confirmation.
     private static DefeatContinueUI DefeatContinue()
     {
@@ -345,7 +353,7 @@ public class Run3Tests : EngineTest
             levelUp.Set("_levelUpParticles", Child<ParticleSystem>(levelUp, "Level up")); // the heroes level up with the debrief's XP
             levelUp.GetComponent<HeroLevelPanel>().Get<GameObject>("_rewardPrefab").AddComponent<RectTransform>();
         }
-        game.Set("_defeatContinueUI", DefeatContinue()).Set("_gameDoneStateScreen", StatusScreen())
+        game.Set("_defeatContinueUI", DefeatContinue()).Set("_gameDoneStateScreen", StatusScreen()).Set("_highlightPlayer", HighlightsScreen())
             .Set("_pointsToCrystalsScene", RunTests.MakePointToCrystalsScene()).Set("_gameOverScene", gameOver);
         Engine.Step(2);
         game.gameObject.SetActive(true);
@@ -362,11 +370,19 @@ public class Run3Tests : EngineTest
         Engine.Step(2);
     }
 
-    // The status screen's 3 s, the debrief until each player validates twice, the points to crystals until skipped.
-    private static void StatusDebriefAndCrystals(Game game, string status)
+    // The status screen's 3 s, the highlights until skipped (none: straight on), the debrief until each player validates
+    // twice, the points to crystals until skipped.
+    private static void StatusDebriefAndCrystals(Game game, string status, bool highlights)
     {
         Assert.Equal(status, game.Get<GameDoneStateScreen>("_gameDoneStateScreen").Get<TMP_Text>("_text").text);
         Engine.StepSeconds(3.2f);
+        var highlightPlayer = game.Get<Highlights.HighlightPlayer>("_highlightPlayer");
+        Assert.Equal(highlights, highlightPlayer.gameObject.activeSelf);
+        if (highlights)
+        {
+            highlightPlayer.Get<PressToSkip>("_pressToSkip").Get<InputAction>("_skipAction").Press();
+            Engine.Step(2);
+        }
         DebriefHandler debrief = game.LevelsManager.CurrentLevel.DebriefRoom;
         Assert.True(debrief.gameObject.activeSelf);
         Engine.StepSeconds(3.5f);
@@ -421,7 +437,7 @@ public class Run3Tests : EngineTest
         Click(defeat, "Surrender");
         Click(defeat, "Ok");
         Assert.False(defeat.gameObject.activeSelf);
-        StatusDebriefAndCrystals(game, "DEFEAT");
+        StatusDebriefAndCrystals(game, "DEFEAT", highlights: true);
 
         LootTests.NoErrors();
         Assert.False(game.gameObject.activeSelf);
@@ -447,7 +463,7 @@ public class Run3Tests : EngineTest
             hero.transform.position = first.GetComponentInChildren<GoToNextRoom>().transform.position;
             Engine.StepSeconds(0.5f);
         }
-        StatusDebriefAndCrystals(game, "VICTORY");
+        StatusDebriefAndCrystals(game, "VICTORY", highlights: false);
         WaitForLevel(levels, first);
 
         LootTests.NoErrors();
@@ -459,5 +475,37 @@ public class Run3Tests : EngineTest
         SavedInfo saved = SavedInfo.Load();
         Assert.Equal(0, saved.LastFinishedLevelIndex);
         Assert.Equal(saved.Crystals + " <sprite=8 tint>", CrystalsShown(game));
+    }
+
+    [Fact]
+    public void HighlightsOfALevelKeepTheBestClipsUpToTheirCountAndArePlayedAfterTheStatusScreenBeforeTheDebrief()
+    {
+        GlobalSettings.GameDifficulty = Difficulty(curses: 0);
+        Game game = Run(levelCount: 1);
+        Highlights.HighlightManager highlights = game.LevelsManager.HighlightManager.Set("_toKeepCount", 2);
+        Health enemy = game.LevelsManager.InitialEnemyCrownCarrier.GetComponent<Health>();
+        enemy.SetMaximumHealth(1000);
+
+        foreach (int damage in new[] { 10, 20, 5, 30 })
+        {
+            enemy.RemoveLife(damage);
+            Engine.StepSeconds(6); // a clip lasts 5 s: each hit gets its own
+        }
+        foreach (Hero hero in Globals.Instance.GetAllHeroes())
+        {
+            hero.Health.RemoveLife(9999f);
+        }
+        Engine.StepSeconds(3.2f); // the status screen
+
+        Assert.Equal(new[] { Highlights.HighlightKind.LastHeroKilled, Highlights.HighlightKind.Damage }, highlights.GetHighlights().Select(h => h.HighlightKind).OrderBy(k => k));
+        Assert.Equal(30, highlights.GetHighlights().Single(h => h.HighlightKind == Highlights.HighlightKind.Damage).Points);
+        Assert.All(highlights.GetHighlights(), h => Assert.Equal(5f, h.GameRecord.EndTime - h.GameRecord.StartTime, 1));
+        DebriefHandler debrief = game.LevelsManager.CurrentLevel.DebriefRoom;
+        Engine.StepSeconds(9);
+        Assert.False(debrief.gameObject.activeSelf);
+        Engine.StepSeconds(2);
+        Assert.True(debrief.gameObject.activeSelf);
+        Assert.False(game.Get<Highlights.HighlightPlayer>("_highlightPlayer").gameObject.activeSelf);
+        LootTests.NoErrors();
     }
 }

@@ -11,6 +11,7 @@ public class Game : MonoBehaviour
         None,
         Play,
         Status,
+        Highlights,
         Debrief,
         PointsToCrystals,
     }
@@ -19,6 +20,7 @@ public class Game : MonoBehaviour
     [SerializeField] private LevelsManager _levelsManager;
     [SerializeField] private DebriefHandler _debriefHandler => _levelsManager.CurrentLevel.DebriefRoom;
     [SerializeField] private GameDoneStateScreen _gameDoneStateScreen;
+    [SerializeField] private Highlights.HighlightPlayer _highlightPlayer;
     [SerializeField] private PointToCrystalsScene _pointsToCrystalsScene;
     
     [SerializeField] private GameOverScene _gameOverScene;
@@ -40,6 +42,9 @@ public class Game : MonoBehaviour
                 _gameDoneStateScreen.Disable();
                 _levelsManager.Disable();
                 _levelsManager.gameObject.SetActive(false);
+                break;
+            case State.Highlights:
+                _highlightPlayer.Disable();
                 break;
             case State.Debrief:
                 _debriefHandler.Disable();
@@ -87,6 +92,9 @@ public class Game : MonoBehaviour
                     OnDefeat?.Invoke();
                 }
                 _gameDoneStateScreen.Enable(kind);
+                break;
+            case State.Highlights:
+                _highlightPlayer.Enable(_levelsManager.HighlightManager);
                 break;
             case State.Debrief:
                 _debriefHandler.Enable();
@@ -141,6 +149,12 @@ public class Game : MonoBehaviour
                 break;
             case State.Status:
                 if (_gameDoneStateScreen.IsFinished)
+                {
+                    GoToNextState();
+                }
+                break;
+            case State.Highlights:
+                if (_highlightPlayer.IsFinished)
                 {
                     GoToNextState();
                 }

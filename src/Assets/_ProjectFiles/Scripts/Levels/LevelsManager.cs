@@ -278,6 +278,9 @@ public class LevelsManager : MonoBehaviour
         foreach (var hero in _heroes)
             hero.gameObject.SetActive(true);
 
+        if (CurrentLevel.GameRecorder)
+            _highlightManager.StartRecord();
+
         _heroes.TakeOneRandom().GetComponent<Hero>().HeroSoundsPlayer.PlayStart();
 
         CurrentLevel.DisableProgressionPanel();
