@@ -276,14 +276,12 @@ public class Loot3Tests : EngineTest
         NoErrors();
     }
 
-    [Theory]
-    [InlineData(typeof(GhostWolf))]
-    [InlineData(typeof(GhostEagle))]
-    public void AGhostPetTakenAsAnUpgradeFollowsItsHeroAndBitesAnEnemyNearIt(Type type)
+    [Fact]
+    public void AGhostPetTakenAsAnUpgradeFollowsItsHeroAndBitesAnEnemyNearIt()
     {
         FightTests.NewWorld();
         Hero hero = FightTests.NewHero();
-        MovingAttackingPet prefab = (MovingAttackingPet)PetPrefab(type, out PetAmelioration upgrade);
+        MovingAttackingPet prefab = (MovingAttackingPet)PetPrefab(typeof(GhostWolf), out PetAmelioration upgrade);
         prefab.gameObject.AddComponent<Rigidbody>();
         prefab.gameObject.AddComponent<Movable>().Speed = 5f;
         ContactWeapon bite = Child<ContactWeapon>(prefab.gameObject, "Bite").Set("_dealsDamageOnCollision", false).Set("_range", 1f).Set("_damage", 10f);

@@ -7,8 +7,6 @@ namespace Steamworks
     {
         public static bool IsValid { get; private set; }
 
-        public static uint AppId { get; private set; }
-
         public static SteamId SteamId
         {
             get
@@ -39,7 +37,6 @@ namespace Steamworks
             string id = Environment.GetEnvironmentVariable("GAME_STEAM_ID");
             s_SteamId = string.IsNullOrEmpty(id) ? 1UL : ulong.Parse(id);
             s_Name = Environment.GetEnvironmentVariable("USER") ?? "";
-            AppId = appid;
             IsValid = true;
         }
 

@@ -1,8 +1,6 @@
 // Stand-in for Steamworks.SteamUserStats (Facepunch.Steamworks): user stats and achievements kept in memory for the process.
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using Steamworks.Data;
 
 namespace Steamworks
 {
@@ -14,8 +12,6 @@ namespace Steamworks
 
         // How many times the stats were stored, for tests to read back.
         public static int StoreCount { get; private set; }
-
-        public static event Action<Achievement> OnAchievementProgress;
 
         public static bool AddStat(string name, int amount = 1)
         {
@@ -84,10 +80,6 @@ namespace Steamworks
         {
             SteamClient.ThrowIfNotValid();
             s_Achievements[identifier] = achieved;
-            if (achieved)
-            {
-                OnAchievementProgress?.Invoke(new Achievement(identifier));
-            }
         }
     }
 }

@@ -5,11 +5,8 @@ namespace GameRecorders
     /// </summary>
     public class ProfilerMarkerDictionary
     {
-        private readonly string _name;
-
         public ProfilerMarkerDictionary(string name)
         {
-            _name = name;
         }
     }
 }

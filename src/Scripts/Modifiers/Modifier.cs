@@ -24,8 +24,6 @@ namespace Modifiers
     {
         public class Args
         {
-            public T Value;
-            public T InitialValue;
         }
 
         internal ModifierStack<T> _modifierStack;

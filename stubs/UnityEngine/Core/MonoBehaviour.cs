@@ -37,15 +37,5 @@ namespace UnityEngine
         {
             m_Invokes.Add(new Engine.InvokeCall(methodName, Time.time + time, repeatRate));
         }
-
-        public void CancelInvoke()
-        {
-            m_Invokes.Clear();
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            m_Invokes.RemoveAll(i => i.MethodName == methodName);
-        }
     }
 }

@@ -16,11 +16,6 @@ namespace MapGenerator
 
         public Grid2D(Vector2Int size, Vector2Int offset)
         {
-            if (size.x < 0 || size.y < 0)
-            {
-                throw new ArgumentOutOfRangeException(nameof(size), $"Negative grid size {size}.");
-            }
-
             _size = size;
             _offset = offset;
             _data = new T[size.x * size.y];
