@@ -60,6 +60,7 @@ public class DealDamageOnCollision : MonoBehaviour
         else
         {
             health.RemoveLife(this, _noTeamDamage);
+            _targets.Add(new TargetWithTime(){Target=other, Time=time});
         }
     }
     
