@@ -9,6 +9,6 @@ public class MinibulletsIncreaseDamageAmelioration : HeroAmelioration
 
     protected override void InternalApplyOn(Hero hero)
     {
-        hero.GetRangeWeapon().MinibulletDamageModifier.AddMultiply(_addRatio);
+        hero.GetRangeWeapon().MinibulletDamageModifier.AddMultiply(1f + _addRatio);
     }
 }
