@@ -80,7 +80,7 @@ public class PowerChest : Chest
         _power.RemoveUsage(used);
         if (_power.GetUsageCount() <= 0)
         {
-            Destroy(_power);
+            Destroy(_power.gameObject);
             SetNoPower();
         }
         return used > 0;
