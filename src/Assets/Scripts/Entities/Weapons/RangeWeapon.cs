@@ -1288,7 +1288,7 @@ public abstract class RangeWeapon : Weapon
                 Projectile projectile;
                 if (miniProjectile)
                 {
-                    projectile = this.InstantiateMiniProjectile(rotation);
+                    projectile = this.InstantiateMiniProjectile(projectileSpawnPosition, rotation);
                 }
                 else
                 {
