@@ -24,6 +24,8 @@ public class FinalRoomTimelineManager : MonoBehaviour
             Globals.Instance.CurrentLevel.OnLevelGenerated -= OnLevelGenerated;
         }
 
+        Globals.Instance.Game.LevelsManager.OnLevelChanged -= OnLevelGenerated;
+
         if (_mainTimeline)
         {
             _mainTimeline.stopped -= OnStopped;
