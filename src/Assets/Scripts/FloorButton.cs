@@ -132,7 +132,7 @@ public class FloorButton : MonoBehaviour
 
     public void SetState(State state)
     {
-        if (_state == state)
+        if (_state == state && _createdMaterials != null)
         {
             return;
         }
