@@ -26,6 +26,7 @@ namespace GameRecorders
                 return;
             }
 
+            lineRenderer.positionCount = _positions.Length;
             lineRenderer.SetPositions(_positions);
         }
 
