@@ -34,6 +34,9 @@ public class ParabolicShooterAI : EnemyAI
 
 		GameObject target = _targetFinder.Target;
 
+		if (target == null)
+			return;
+
 		if (_isThrowing)
 		{
 			_enemy.StopMoving();
