@@ -143,7 +143,7 @@ namespace HeroGlobalLevels
 
             int rewardUnlockedLevel = level - 1;
 
-            if (rewardUnlockedLevel >= 0 && rewardUnlockedLevel <= _rewardsTexts.Count)
+            if (rewardUnlockedLevel >= 0 && rewardUnlockedLevel < _rewardsTexts.Count)
             {
                 for (int i = 0; i <= rewardUnlockedLevel; i++)
                 {
@@ -193,7 +193,8 @@ namespace HeroGlobalLevels
         public void EnableEmpty()
         {
             _mainPanel.gameObject.SetActive(false);
-            _levelsUpAnimation.enabled = false;
+            if (_levelsUpAnimation)
+                _levelsUpAnimation.enabled = false;
             enabled = false;
         }
 
