@@ -38,4 +38,18 @@ public class AttackSpeedIncreaseWhenHitModifier : HeroModifier
         _modifiers.ClearAllInstantiated();
         _modifiers = null;
     }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (_hero != null && _hero.Health != null)
+        {
+            _hero.Health.OnLifeRemoved -= OnLifeRemoved;
+        }
+
+        if (_modifiers != null)
+        {
+            RemoveModifier();
+        }
+    }
 }
