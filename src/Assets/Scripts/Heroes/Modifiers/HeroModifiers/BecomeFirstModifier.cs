@@ -18,6 +18,10 @@ public class BecomeFirstModifier : HeroModifier
 
     protected override void OnDestroy()
     {
+        if (_hero != null)
+        {
+            _hero.HeroRank.OnRankChanged -= OnRankChanged;
+        }
         base.OnDestroy();
         if(_attackSpeedModifier != null)
         {
