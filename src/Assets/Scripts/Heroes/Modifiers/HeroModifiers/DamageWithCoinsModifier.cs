@@ -30,4 +30,14 @@ public class DamageWithCoinsModifier : HeroModifier
 
     public float GetCurrentModifierValue() => _damageModifier.GetValue();
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (_hero != null)
+            _hero.HeroStats.EventCoin -= OnCoinTaken;
+
+        if (_damageModifier != null)
+            _damageModifier.Set(0f);
+    }
+
 }
