@@ -23,6 +23,7 @@ public class DamageWithSucceededObjectiveRoomModifier : HeroModifier
     {
         base.OnDestroy();
         ObjectiveRoom.AllOnSucceed -= OnSucceedObjectiveRoom;
+        _damageModifier?.Set(0f);
     }
 
     internal float GetCurrentModifierValue() => _damageModifier.GetValue();
