@@ -139,11 +139,15 @@ public class BossRoom : MonoBehaviour
                 _introTransitionCamera.enabled = false;
             }
             _bossIntroVirtualCamera.enabled = false;
-            foreach (Hero hero in Globals.Instance.GetAllHeroes())
-            {
-                hero.GetComponent<StayOnCamera>().ActiveModifiers.RemoveAll("BossIntroCamera");
-            }
             Camera.main.orthographic = true;
+        }
+        if (_beforeIntroVirtualCamera)
+        {
+            _beforeIntroVirtualCamera.enabled = false;
+        }
+        foreach (Hero hero in Globals.Instance.GetAllHeroes())
+        {
+            hero.GetComponent<StayOnCamera>().ActiveModifiers.RemoveAll("BossIntroCamera");
         }
 
         StartBossFightCamera();
