@@ -28,6 +28,7 @@ public class AnnouncerPlayer : MonoBehaviour
     void OnDestroy()
     {
         Globals.OnInstanceChanged -= OnGlobalsInstanceChanged;
+        GlobalSettings.OnAnnouncerVolumeChanged -= OnAnnouncerVolumeChanged;
     }
 
     void OnGlobalsInstanceChanged()
@@ -68,6 +69,8 @@ public class AnnouncerPlayer : MonoBehaviour
 
     void UpdateSourceVolume()
     {
+        if (!CurrentAnnouncerSoundData)
+            return;
         _source.volume = CurrentAnnouncerSoundData.Volume * GlobalSettings.AnnouncerVolume * GlobalSettings.AllVolume;
     }
 
