@@ -58,7 +58,7 @@ public class SpawnRandomProps : MonoBehaviour
             return;
         }
 
-        int count = random.Next(_countMin, _countMax);
+        int count = random.Next(_countMin, _countMax + 1);
         Bounds boundPosition = GetTransformedPositionBoundsLimitation();
         
         for (int i = 0; i < count; i++)
