@@ -22,7 +22,7 @@ public class SpawnWhenWalk : MonoBehaviour
         if (!_spawnParent)
         {
             _spawnParent = new GameObject().transform;
-            _spawnParent.name = "SpawnWhenWalk Parent For " + transform.parent.name;
+            _spawnParent.name = "SpawnWhenWalk Parent For " + (transform.parent ? transform.parent.name : name);
             _spawnParent.transform.SetParent(Globals.Instance.CurrentLevel.NoRoomParent);
         }
     }
