@@ -40,7 +40,7 @@ public class PopTextFactory : MonoBehaviour
     public void Cleanup()
     {
         foreach (var item in _instances)
-            Object.Destroy(item);
+            Object.Destroy(item.gameObject);
 
         _instances.Clear();
     }
