@@ -20,6 +20,8 @@ namespace UnityEngine
             set => m_Normal = value;
         }
 
+        public float distance => m_Distance;
+
         public Collider collider => m_Collider;
 
         public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;

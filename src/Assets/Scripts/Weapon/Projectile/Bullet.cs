@@ -80,7 +80,7 @@ public class Bullet : Projectile
         //  There is collisions
         using (_profileHandleCollision.Auto())
         {
-            foreach (var hit in result.Take(nbHit).OrderBy(h => (transform.position - h.point).magnitude))
+            foreach (var hit in result.Take(nbHit).OrderBy(h => h.distance))
             {
                 if (IsDead)
                 {
