@@ -450,6 +450,7 @@ public abstract class Projectile : MonoBehaviour, IHaveColorInfoData, IHaveColor
             }
 
             _damage *= setWeaponArgs.DamageRatio;
+            SetExplosable(_explosable);
 
             if (!setWeaponArgs.OnStartEffect)
             {
