@@ -69,7 +69,10 @@ public abstract class WeaponAI : MovementAI
             if (overlappedProp)
             {
                 targetAttacked = false;
-                rotationable.LookAt(overlappedProp.transform.position);
+                if (rotationable != null)
+                {
+                    rotationable.LookAt(overlappedProp.transform.position);
+                }
                 Attack(target);
             }
         }
