@@ -92,7 +92,7 @@ public class EnemySpawner : MonoBehaviour
             Debug.LogError($"{name}: No Enemy prefabs so can't spawn");
             return new List<GameObject>();
         }
-        var randomLevel = _minLevel == _maxLevel ? _minLevel : random.Next(_minLevel, _maxLevel);
+        var randomLevel = _minLevel == _maxLevel ? _minLevel : random.Next(_minLevel, _maxLevel + 1);
         List<GameObject> enemiesPrefabsSpawned;
         if (_balanceWithPlayerCount)
         {
@@ -124,7 +124,14 @@ public class EnemySpawner : MonoBehaviour
 
         if (_destroyThisGameObjectAfterSpawn)
         {
-            GameObjectFactory.Destroy(gameObject);
+            if (_invocationDelay > 0)
+            {
+                StartCoroutine(DestroyAfterDelay(_invocationDelay));
+            }
+            else
+            {
+                GameObjectFactory.Destroy(gameObject);
+            }
         }
 
         return enemiesSpawned;
@@ -225,6 +232,13 @@ public class EnemySpawner : MonoBehaviour
         InvokeEnemy(enemyPrefab, position, rotation);
 
         yield return 0;
+    }
+
+    private IEnumerator DestroyAfterDelay(float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        yield return null;
+        GameObjectFactory.Destroy(gameObject);
     }
 
     private void OnDrawGizmos()
