@@ -49,7 +49,7 @@ public class ProjectileImpactHandler : MonoBehaviour
 
             if (_onHitRenderersToModify.Length == 0)
             {
-                _onHitRenderersToModify = GetComponentsInChildren<Renderer>(true).Where(r => !r.transform.parent.name.Contains("sliceds")).ToArray();
+                _onHitRenderersToModify = GetComponentsInChildren<Renderer>(true).Where(r => r.transform.parent == null || !r.transform.parent.name.Contains("sliceds")).ToArray();
                 if (_onHitRenderersToModify.Length >= 3)
                 {
                     Debug.LogWarning($"In gameobject {this.name} you have {_onHitRenderersToModify.Length} renderers on which you want to modify the value. That will takes too much time. Try to specify what you want yourself on the {nameof(_onHitRenderersToModify)} property. Found renderers: {_onHitRenderersToModify.Select(r => r.name).ToStringWithSeparator(',')}");
