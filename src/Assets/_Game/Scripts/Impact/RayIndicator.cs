@@ -106,9 +106,9 @@ public class RayIndicator : MonoBehaviour
         if (_alphaFalloff)
         {
             alphaKeys = new GradientAlphaKey[] {
-               new GradientAlphaKey(0.75f, color.a * 0f),
-               new GradientAlphaKey(0.5f, color.a * 0.25f),
-               new GradientAlphaKey(0f, color.a * 1f)
+               new GradientAlphaKey(color.a * 0f, 0.75f),
+               new GradientAlphaKey(color.a * 0.25f, 0.5f),
+               new GradientAlphaKey(color.a * 1f, 0f)
             };
         }
         else
