@@ -78,6 +78,7 @@ public class Lightning : MonoBehaviour
         _segmentCount = segmentCount;
         _start = null;
         _lastStartPosition = startPosition;
+        _end = null;
         _lastEndPosition = endPosition;
         _timeBetweenGeneration = timeBetweenGeneration;
     }
