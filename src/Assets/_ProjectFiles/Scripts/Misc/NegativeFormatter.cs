@@ -9,7 +9,10 @@ public class NegativeFormatter : FormatterBase
 
     public override bool TryEvaluateFormat(IFormattingInfo formattingInfo)
     {
-        var value = (float) formattingInfo.CurrentValue;
+        var current = formattingInfo.CurrentValue;
+        if (!(current is float || current is int || current is long || current is double))
+            return false;
+        var value = System.Convert.ToSingle(current);
 
         // Override the old text and replace it with the evaluated version
         formattingInfo.Write((value * -1).ToString());
