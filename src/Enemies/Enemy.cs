@@ -104,7 +104,7 @@ public class Enemy : MonoBehaviour, IAnimatorDetainer, IHaveColorInfo, IHaveColo
 			movable.Speed = speed;
         }
         if (_navMeshAgent) {
-			_navMeshAgent.speed = movable.GetSpeedModifiedValue();
+			_navMeshAgent.speed = movable ? movable.GetSpeedModifiedValue() : speed;
 		}
 	}
 
