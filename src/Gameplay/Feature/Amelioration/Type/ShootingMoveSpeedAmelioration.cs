@@ -4,7 +4,7 @@ using UnityEngine;
 [CreateAssetMenuAttribute(fileName = "ShootingMoveSpeed", menuName = "ScriptableObjects/Ameliorations/ShootingMoveSpeed")]
 public class ShootingMoveSpeedAmelioration : RangeWeaponAmelioration
 {
-    [SerializeReference] private float _ratioToSet = 1f;
+    [SerializeField] private float _ratioToSet = 1f;
     public float RatioToSet => _ratioToSet;
  
     protected override void InternalApplyOnRangeWeapon(Hero hero, RangeWeapon weapon)
