@@ -39,7 +39,7 @@ public class TextProgressiveDisplayEffect : MonoBehaviour
 		{
             _text = GetComponent<TMP_Text>();
 		}
-        SetText(_text.text);
+        SetText(_text.text, true);
     }
 
     private void OnEnable()
