@@ -193,7 +193,7 @@ namespace CameraRecorders {
 
         void BasicRecordFrame() {
             using var p = _profileSaveFrame.Auto();
-            if (_renderTextures != null) {
+            if (_renderTextures != null && _renderTextures.Count > 0) {
                 SaveRenderTextureIntoFrame(_renderTextures[_currentlyActiveRenderTexture]);
             }
             else if (_camera != null) {
