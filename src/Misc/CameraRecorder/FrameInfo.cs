@@ -57,6 +57,7 @@ namespace CameraRecorders {
         GraphicsFormat _graphicsFormat;
 
         bool _disposed;
+        readonly object _lock = new object();
 
         public bool Disposed { get => _disposed; }
         public int Width { get => _width; }
@@ -103,39 +104,47 @@ namespace CameraRecorders {
         }
 
         internal void __TryDoEncodeToPng() {
-            try {
-                _encodedBytes = GetEncodedBytes();
-                _rawData = null;
-                _rawDataArray = null;
-                if (_texture != null) {
-                    Globals.Instance.ObjectsToDestroyOnMainThread.Add(_texture);
-                    _texture = null;
+            lock (_lock) {
+                if (_disposed)
+                    return;
+                try {
+                    _encodedBytes = GetEncodedBytes();
+                    _rawData = null;
+                    _rawDataArray = null;
+                    if (_texture != null) {
+                        Globals.Instance.ObjectsToDestroyOnMainThread.Add(_texture);
+                        _texture = null;
+                    }
                 }
-            }
-            catch(System.Exception e) {
-                _encodeToPngException = e;
+                catch(System.Exception e) {
+                    _encodeToPngException = e;
+                }
             }
         }
         public byte[] GetEncodedBytes() {
-            if(_encodedBytes != null)
-                return _encodedBytes;
+            lock (_lock) {
+                if(_encodedBytes != null)
+                    return _encodedBytes;
 
-            var data = _rawDataArray;
-            if (data == null)
-                data = _rawData.Value.ToArray();
+                var data = _rawDataArray;
+                if (data == null)
+                    data = _rawData.Value.ToArray();
 
-            return ImageConversion.EncodeArrayToJPG(data, _graphicsFormat, (uint)_width, (uint)_height, 0, 20);
+                return ImageConversion.EncodeArrayToJPG(data, _graphicsFormat, (uint)_width, (uint)_height, 0, 20);
+            }
         }
 
         static readonly ProfilerMarker _profileConstructor = new ProfilerMarker("FrameInfo.Constructor");
         static readonly ProfilerMarker _profileCreateTask = new ProfilerMarker("FrameInfo.CreateTask");
         static readonly ProfilerMarker _profileGetRawData = new ProfilerMarker("FrameInfo.GetRawData");
         public void DisposeIfLastReference() {
-            _referenceCount--;
-            if(_referenceCount <= 0) {
-                _disposed = true;
-                if (_texture)
-                    GameObjectFactory.Destroy(_texture, 0);
+            lock (_lock) {
+                _referenceCount--;
+                if(_referenceCount <= 0) {
+                    _disposed = true;
+                    if (_texture)
+                        GameObjectFactory.Destroy(_texture, 0);
+                }
             }
         }
 
