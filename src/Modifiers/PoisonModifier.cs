@@ -21,7 +21,6 @@ public class PoisonModifier : EntityModifier {
 	private float _aliveTime;
 
 	protected override void InternalInitializeOn(GameObject target) {
-		GameObjectFactory.Destroy(gameObject, _duration);
 
 		_time = 0;
 		_aliveTime = 0;
