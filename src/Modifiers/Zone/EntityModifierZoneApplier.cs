@@ -43,8 +43,8 @@ public class EntityModifierZoneApplier : MonoBehaviour {
 		entityModifier.CloneAndInitializeOnIfPossible(gameObject);
 	}
 
-	void Update() {
-		_time += Time.deltaTime;
+	void FixedUpdate() {
+		_time += Time.fixedDeltaTime;
 		if (_time > 1f / _applyRate) {
 			_applyEffects = true;
 			_time = 0f;
