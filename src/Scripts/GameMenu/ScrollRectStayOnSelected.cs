@@ -113,6 +113,11 @@ public class ScrollRectStayOnSelected : MonoBehaviour
     private void ProgressiveScrollToSelected()
     {
         var content = _scrollRect.content;
+        if (!EventSystem.current.currentSelectedGameObject)
+        {
+            _needScrolling = false;
+            return;
+        }
         
         GetTopAndBottomPos(out var topPos, out var bottomPos);
         Canvas.ForceUpdateCanvases();
