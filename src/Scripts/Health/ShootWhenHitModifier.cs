@@ -58,7 +58,7 @@ public class ShootWhenHitModifier : HealthModifier
                 return;
             }
 
-            while (_lastLifeStepSeen - _lifeStep.Value > currentHealth)
+            while (_lastLifeStepSeen - _lifeStep.Value >= currentHealth)
             {
                 _lastLifeStepSeen -= _lifeStep.Value;
             }
