@@ -141,6 +141,11 @@ public class WerewolfRunAttackAI : BossAttackAI<WerewolfBoss>
 
     private void OnCollisionStay(Collision collision)
     {
+        if (!_running)
+        {
+            return;
+        }
+
         if (collision.gameObject.tag == "Hero")
         {
             if (!_boss.Weapon.CanAttack())
