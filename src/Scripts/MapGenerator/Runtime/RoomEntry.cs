@@ -195,7 +195,10 @@ namespace MapGenerator
             IEnumerable<Collider> colliders = GetComponentsInChildren<Collider>(false);      
 
             if (!colliders.Any())
-                Debug.LogWarning($"No colliders on {gameObject.name}. Think about using FakeCenterBoundPos and uncheck UseBoundsCenterPosForCenter. State {(CloseObjects.First().activeInHierarchy ? "Close" : "Open")}.");
+            {
+                Debug.LogWarning($"No colliders on {gameObject.name}. Think about using FakeCenterBoundPos and uncheck UseBoundsCenterPosForCenter. State {(CloseObjects.Any() && CloseObjects.First().activeInHierarchy ? "Close" : "Open")}.");
+                return GetFakeCenterBoundPos();
+            }
 
             Bounds bounds = colliders.First().bounds;
             foreach (Collider collider in GetComponentsInChildren<Collider>().Skip(1))
