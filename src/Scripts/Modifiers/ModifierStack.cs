@@ -181,7 +181,7 @@ namespace Modifiers
         {
             _linkedWith.Add(other);
             other.OnStackChanged += OnLinkStackChanged;
-            if(other._stack.Any())
+            if(other.GetModifiers().Any())
             {
                 NotifyStackChanged(new LinkChangedAction());
             }
@@ -191,7 +191,7 @@ namespace Modifiers
         {
             other.OnStackChanged -= OnLinkStackChanged;
             _linkedWith.Remove(other);
-            if (other._stack.Any())
+            if (other.GetModifiers().Any())
             {
                 NotifyStackChanged(new LinkChangedAction());
             }
