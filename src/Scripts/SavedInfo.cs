@@ -509,7 +509,7 @@ public class SavedInfo
 
     static SavedInfo()
     {
-        Instance = Load();
+        Instance = TryLoad();
     }
 
     public bool IsIndicatorUnlocked(IndicatorImage indicatorImage)
