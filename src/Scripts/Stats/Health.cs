@@ -346,8 +346,9 @@ public class Health : MonoBehaviour
     {
         float ratio = GetRatio();
 
-        _currentHealth = maximumHealth * ratio;
         _maxHealth = maximumHealth;
+        _currentHealth = GetComputedMaxHealth() * ratio;
+        OnLifeChanged?.Invoke(this, _currentHealth);
         OnMaxChanged?.Invoke(this, GetComputedMaxHealth());
     }
 
