@@ -59,6 +59,11 @@ namespace GameRecorders
         public void StartRecord()
         {
             GameRecorderLogger.Info("Starting record...");
+            if (_recordersById != null)
+            {
+                _started = true;
+                return;
+            }
             _initialGameObjectsParent = GameObjectFactory.Instantiate("GameRecorder: Initial Gameobjects");
             _initialGameObjectsParent.SetActive(false);
 
