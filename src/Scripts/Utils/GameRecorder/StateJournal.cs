@@ -155,7 +155,7 @@ namespace GameRecorders
             }
 
             var newState = new TStateRecord();
-            newState.Initialize(time, _gameObject, parameters ?? _additionalsParams); // Set initial gameObject. Maybe wrong but is not supposed to change 
+            newState.Initialize(time, _gameObject, (parameters != null && parameters.Length > 0) ? parameters : _additionalsParams); // Set initial gameObject. Maybe wrong but is not supposed to change 
 
             if (KeepInitialState && _initialState == null)
             {
