@@ -13,7 +13,10 @@ public class SlowWhenCantAttack : WeaponModifier
         base.Initialize(weapon);
         Movable movable = _weapon.GetParent().GetComponent<Movable>();
         if (!movable)
+        {
             Debug.LogWarning("No movable to be attached to");
+            return;
+        }
 
         _movespeedModifier = movable.MoveSpeedModifierStack.AddMultiply(1, null, 3);
     }
@@ -21,11 +24,14 @@ public class SlowWhenCantAttack : WeaponModifier
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        _movespeedModifier.RemoveFromStack();
+        if (_movespeedModifier != null)
+            _movespeedModifier.RemoveFromStack();
     }
 
     void Update()
     {
+        if (_movespeedModifier == null)
+            return;
         float currentValue = _movespeedModifier.Get();
         float goal;
         if (_weapon.CanAttack())
