@@ -32,7 +32,9 @@ public class SetableParticleSystemColor : MonoBehaviour
                     mainModule.startColor = color;
                     break;
                 case ParticleSystemGradientMode.Gradient:
-                    MultiplyGradientPerColor(mainModule.startColor.gradient, color);
+                    Gradient startGradient = mainModule.startColor.gradient;
+                    MultiplyGradientPerColor(startGradient, color);
+                    mainModule.startColor = new ParticleSystem.MinMaxGradient(startGradient);
                     break;
                 case ParticleSystemGradientMode.TwoColors:
                     mainModule.startColor = new ParticleSystem.MinMaxGradient(color.Darken(0.2f), color.Darken(0.5f));
