@@ -85,7 +85,7 @@ public static class SpriteUtils
             }
             scaleFactors = new Vector2(ratio, ratio);
         }
-        transform.localScale = transform.localScale * scaleFactors;
+        transform.localScale = Vector3.Scale(transform.localScale, new Vector3(scaleFactors.x, scaleFactors.y, 1));
     }
 
     public static void ScaleSpriteRendererToHaveThisSize(SpriteRenderer spriteRenderer, Vector2 size, ScaleKind scaleKind = ScaleKind.KeepRatioMin)
