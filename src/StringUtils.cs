@@ -5,7 +5,7 @@ public static class StringUtils
     public static string GetFirstStringBetweenChars(this string str, char a, char b)
     {
         int indexOfA = str.IndexOf(a);
-        int indexOfB = str.IndexOf(b);
+        int indexOfB = str.IndexOf(b, indexOfA + 1);
         if (indexOfA < 0 || indexOfB < 0)
         {
             return null;
