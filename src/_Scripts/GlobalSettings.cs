@@ -231,17 +231,20 @@ public static class GlobalSettings
     }
 
     public static string[] GetPossibleLocalesText() => LocalizationSettings.AvailableLocales.Locales.Where(l => l.LocaleName != "pseudo").Select(l => l.name).ToArray();
-    public static int GetCurrentLocaleTextIndex() => LocalizationSettings.AvailableLocales.Locales.IndexOf(LocalizationSettings.SelectedLocale);
+    public static int GetCurrentLocaleTextIndex() => GetSelectableLocales().IndexOf(LocalizationSettings.SelectedLocale);
+
+    private static System.Collections.Generic.List<Locale> GetSelectableLocales() => LocalizationSettings.AvailableLocales.Locales.Where(l => l.LocaleName != "pseudo").ToList();
 
     public static void SetLocaleText(int index)
     {
-        if (index >= LocalizationSettings.AvailableLocales.Locales.Count())
+        var selectableLocales = GetSelectableLocales();
+        if (index >= selectableLocales.Count())
         {
             Debug.LogError($"Locale at index [{index}] no longer exist?");
             return;
         }
 
-        LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[index];
+        LocalizationSettings.SelectedLocale = selectableLocales[index];
     }
 
     private static void OnSaveResetted(SavedInfo info)
