@@ -121,13 +121,14 @@ public class ContinuesManager : MonoBehaviour
         else
             throw new InvalidOperationException("No continue ? Check HaveContinueAvailable first.");
 
-        Vector3 targetPosition = Globals.Instance.GetAllHeroes().FirstOrDefault(h => h.GetComponent<StayOnCamera>().CurrentPositionIsValid()).transform.position;
+        Hero validHero = Globals.Instance.GetAllHeroes().FirstOrDefault(h => h.TryGetComponent<StayOnCamera>(out StayOnCamera validStay) && validStay.CurrentPositionIsValid());
+        Vector3 targetPosition = validHero != null ? validHero.transform.position : Vector3.zero;
 
         foreach (Hero hero in Globals.Instance.GetAllHeroes())
         {
             hero.Health.AddLife(9999f, evenIfDead: true);
 
-            if (hero.TryGetComponent<StayOnCamera>(out StayOnCamera stayOnCamera) && !stayOnCamera.CurrentPositionIsValid())
+            if (validHero != null && hero.TryGetComponent<StayOnCamera>(out StayOnCamera stayOnCamera) && !stayOnCamera.CurrentPositionIsValid())
             {
                 hero.transform.position = targetPosition;
                 hero.TeleportTo(targetPosition);
