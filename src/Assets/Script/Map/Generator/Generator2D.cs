@@ -1067,7 +1067,7 @@ public class Generator2D : MonoBehaviour
 
         _logger.Verbose($"Found {unusedEntries.Count()} not used entries.");
         int wantedPlacedRoomNumber =
-            _randoms.GenerationRandom.Next(_data.HiddenRoomMinCount, _data.HiddenRoomMaxCount);
+            _randoms.GenerationRandom.Next(_data.HiddenRoomMinCount, _data.HiddenRoomMaxCount + 1);
         int placedRoomNumber = 0;
         int globalAttempt = 0;
         _logger.Verbose($"Want to put {wantedPlacedRoomNumber} hidden rooms");
