@@ -9,7 +9,7 @@ public class SmallFloatFormatter : FormatterBase
 
     public override bool TryEvaluateFormat(IFormattingInfo formattingInfo)
     {
-        var value = (float) formattingInfo.CurrentValue;
+        var value = System.Convert.ToSingle(formattingInfo.CurrentValue);
 
         // Override the old text and replace it with the evaluated version
         formattingInfo.Write(value.ToString("0.#"));

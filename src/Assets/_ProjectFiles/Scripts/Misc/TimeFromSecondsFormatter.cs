@@ -9,7 +9,7 @@ public class TimeFromSecondsFormatter : FormatterBase
 
     public override bool TryEvaluateFormat(IFormattingInfo formattingInfo)
     {
-        var value = (float) formattingInfo.CurrentValue;
+        var value = System.Convert.ToSingle(formattingInfo.CurrentValue);
 
         formattingInfo.Write(value.FormatSecondsToHHMMSS());
 
