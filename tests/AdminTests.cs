@@ -1,4 +1,4 @@
-// The admin tools of editor and debug builds (issue 18): the admin panel and what it holds.
+// The admin tools of editor and debug builds: the admin panel and what it holds.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The boss room's UI and the Dragun boss with its attacks (issue 17), in the scene of BossTests' BossScene.
+// The boss room's UI and the Dragun boss with its attacks, in the scene of BossTests' BossScene.
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;

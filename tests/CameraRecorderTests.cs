@@ -1,4 +1,4 @@
-// Camera recording (issue 18): CameraRecorder keeps the last seconds of frames and saves them as JPG files or a zip.
+// Camera recording: CameraRecorder keeps the last seconds of frames and saves them as JPG files or a zip.
 using System.IO;
 using System.IO.Compression;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Fights, enemies and traps (issue 15): traps, explosions, enemies and their spawners, death and revive, and the
+// Fights, enemies and traps: traps, explosions, enemies and their spawners, death and revive, and the
 // slips of that area. The world and hero builders are FightTests'.
 using System;
 using System.Collections.Generic;

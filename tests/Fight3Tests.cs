@@ -1,4 +1,4 @@
-// Fights and enemies (issue 15), the rest: contact weapons, auto-shoot, enemy waves and invocations, gems on death,
+// Fights and enemies, the rest: contact weapons, auto-shoot, enemy waves and invocations, gems on death,
 // projectile modifiers and entity modifiers. The world and hero builders are FightTests'.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Fights and enemies (issue 15), continued: continuous enemy spawns, electrical and poison bullets; the fire column
-// curse (issue 16). The world and hero builders are FightTests'.
+// Fights and enemies, continued: continuous enemy spawns, electrical and poison bullets; the fire column
+// curse. The world and hero builders are FightTests'.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Controlling a hero, fighting, enemies and traps (issue 15), and a stat going through the modifiers (issue 7).
+// Controlling a hero, fighting, enemies and traps, and a stat going through the modifiers.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The dungeon generator (issue 8): a level generated through Generator2D from a seed, as Level.Generate does.
+// The dungeon generator: a level generated through Generator2D from a seed, as Level.Generate does.
 using System.Collections.Generic;
 using System.Linq;
 using GameRecorders;

@@ -1,4 +1,4 @@
-// The in-game HUD (issue 19, job 2): the hero's panel and the canvas's coins, continues, time and notification panels,
+// The in-game HUD: the hero's panel and the canvas's coins, continues, time and notification panels,
 // with the health and ammo shown over the hero, follow the game's events.
 using System.Linq;
 using TMPro;

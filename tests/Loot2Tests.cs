@@ -1,4 +1,4 @@
-// Chests, objective rooms, powers, curses, pets, teleporters and continues (issue 16), on the heroes and globals of LootTests.
+// Chests, objective rooms, powers, curses, pets, teleporters and continues, on the heroes and globals of LootTests.
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Teleporters and minimap, pets, the other objective rooms, power chests and powers, continues UI (issue 16),
+// Teleporters and minimap, pets, the other objective rooms, power chests and powers, continues UI,
 // on the heroes and globals of LootTests and Loot2Tests.
 using System;
 using System.Linq;

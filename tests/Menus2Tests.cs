@@ -1,4 +1,4 @@
-// Issue 19 (second part): scene loading and the intro menu, sound, camera and rumble, the HUD, localized dictionaries.
+// Scene loading and the intro menu, sound, camera and rumble, the HUD, localized dictionaries.
 using System.Collections.Generic;
 using Cinemachine;
 using System.Linq;

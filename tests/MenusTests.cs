@@ -1,4 +1,4 @@
-// Issue 19: menus and scene loading, pause and in-game UI, tutorial, sound, camera and rumble, UI effects, mesh splitting, text formatting.
+// Menus and scene loading, pause and in-game UI, tutorial, sound, camera and rumble, UI effects, mesh splitting, text formatting.
 using System;
 using System.Linq;
 using System.Reflection;

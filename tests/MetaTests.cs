@@ -1,4 +1,4 @@
-// Issue 13: save and load, shop, cheat codes, options, hero global levels, global stats, achievements.
+// Save and load, shop, cheat codes, options, hero global levels, global stats, achievements.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

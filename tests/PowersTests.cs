@@ -1,4 +1,4 @@
-// Powers (issue 16, job 2): Power.Apply with its usage count, the PowerInstantiate of a Decoy, a Turret and a
+// Powers: Power.Apply with its usage count, the PowerInstantiate of a Decoy, a Turret and a
 // CircleFence with its electrical PowerModifier, and the PowerChest that gives a power. On the heroes and globals of
 // LootTests, the gamepad of Loot2Tests.
 using System.Linq;

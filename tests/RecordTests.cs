@@ -1,4 +1,4 @@
-// Game recording and replay (GameRecorder, GameRecordPlayer) (issue 18); the highlights built on them run in Run3Tests.
+// Game recording and replay (GameRecorder, GameRecordPlayer); the highlights built on them run in Run3Tests.
 using System.Collections.Generic;
 using System.Linq;
 using GameRecorders;

@@ -1,5 +1,4 @@
-// A run from hero selection to game over (issue 14), the jobs RunTests.cs leaves: hero selection (job 1) and game over
-// (job 7).
+// A run from hero selection to game over, the jobs RunTests.cs leaves: hero selection and game over.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
-// A run (issue 14): starting a level (job 2) and the run's state machine, to game over or to the next level (job 3);
-// a hero at a level reward's level gets it when spawned (issue 13, job 5).
+// A run: starting a level and the run's state machine, to game over or to the next level;
+// a hero at a level reward's level gets it when spawned.
 using System.Collections.Generic;
 using System.Linq;
 using Cinemachine;

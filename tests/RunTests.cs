@@ -1,4 +1,4 @@
-// A run from hero selection to game over (issue 14): hero selection, starting a level, the run's state machine,
+// A run from hero selection to game over: hero selection, starting a level, the run's state machine,
 // leaving a level, debrief, points to crystals, game over.
 using System;
 using System.Linq;
