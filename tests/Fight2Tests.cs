@@ -252,6 +252,21 @@ public class Fight2Tests : EngineTest
     }
 
     [Fact]
+    public void AHeroShootingOnEachLifeStepShootsOnLosingExactlyOneStepButNotOnTheNextSmallHit()
+    {
+        Level level = World();
+        Hero hero = Target(setUp: h => Child<ShootWhenHitModifier>(h, "Shoot when hit").Set("_miniProjectile", true).Set("_bulletCount", 1)
+            .Set("_lifeStep", (SN<float>)25f));
+
+        hero.Health.RemoveLife(25); // 100 to 75: one step
+        Assert.Single(level.BulletsParent.GetComponentsInChildren<Projectile>());
+        hero.Health.RemoveLife(1);
+
+        Assert.Single(level.BulletsParent.GetComponentsInChildren<Projectile>());
+        NoErrors();
+    }
+
+    [Fact]
     public void AlliesHealsAlsoHealTheHeroOnlyWhileItHasTheModifier()
     {
         World();

@@ -55,6 +55,25 @@ public class Fight4Tests : EngineTest
         NoErrors();
     }
 
+    [Fact]
+    public void ASpawnerWithAnInvocationDelaySpawnsItsEnemyAfterTheDelayThenGoes()
+    {
+        Level level = NewWorld();
+        var spawner = New<EnemySpawner>("Spawner").Set("_spawnAt", EnemySpawner.SpawnAt.Start).Set("_radius", 0f)
+            .Set("_enemyPrefabsOverride", Enemies(NewEnemy())).Set("_minLevel", 1).Set("_maxLevel", 1).Set("_balanceWithPlayerCount", false)
+            .Set("_invocationDelay", 1f) // and it destroys itself after its spawn, as by default
+            .Set("_parentKind", Enum.Parse(typeof(EnemySpawner).GetNestedType("ParentKind", System.Reflection.BindingFlags.NonPublic), "NoRoomParent"));
+        spawner.gameObject.SetActive(true);
+
+        Engine.StepSeconds(0.8f);
+        Assert.Equal(0, level.NoRoomParent.childCount);
+        Engine.StepSeconds(0.4f);
+
+        Assert.Single(level.NoRoomParent.GetComponentsInChildren<Enemy>());
+        Assert.False(spawner, "the spawner goes once its enemy has come");
+        NoErrors();
+    }
+
     // A gun whose bullets carry a projectile modifier.
     private static NoAnimationGun GunWith<T>(Action<T> setUp) where T : ProjectileModifier
     {
@@ -174,6 +193,24 @@ public class Fight4Tests : EngineTest
         Engine.StepSeconds(0.6f);
         Assert.Equal(40, enemy.GetComponentInChildren<PoisonModifier>().DamagePerSecond); // and stays
         Assert.Single(enemy.GetComponentsInChildren<PoisonModifier>());
+        NoErrors();
+    }
+
+    [Fact]
+    public void APoisonedEnemyHitAgainLateInThePoisonStaysPoisonedForTheFullDurationFromThatHit()
+    {
+        NewWorld();
+        Hero hero = Poisoner();
+        Health enemy = NewTarget("Enemy", new Vector3(0, 0, 2), 200);
+
+        ShootOnce(hero);
+        Engine.StepSeconds(2f);
+        ShootOnce(hero); // the same poison again: it lasts its 3 s from this hit
+        Engine.StepSeconds(2f);
+        Assert.NotNull(enemy.GetComponentInChildren<PoisonModifier>());
+        Engine.StepSeconds(1.5f);
+
+        Assert.Null(enemy.GetComponentInChildren<PoisonModifier>());
         NoErrors();
     }
 

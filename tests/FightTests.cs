@@ -265,6 +265,23 @@ public class FightTests : EngineTest
     }
 
     [Fact]
+    public void AFastBulletCrossingAnEnemyAndTheWallJustBehindItInOneFrameHitsTheEnemy()
+    {
+        NewWorld();
+        Hero hero = NewHero(weapon: NewGun().Set("_speed", 150f)); // 2.5 m a frame
+        Health enemy = NewTarget("Enemy", new Vector3(0, 0, 1.5f), 25);
+        var wall = new GameObject("Wall") { layer = Globals.WallLayer };
+        wall.transform.position = new Vector3(0, 0, 2.1f);
+        wall.AddComponent<BoxCollider>().size = new Vector3(6, 2, 0.2f);
+        Engine.Step(1);
+
+        Shoot(hero);
+
+        Assert.Equal(15, enemy.CurrentHealth);
+        Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+    }
+
+    [Fact]
     public void HealWithKillHealsTheHeroOnItsNthKill()
     {
         NewWorld();
