@@ -252,6 +252,19 @@ public class Fight2Tests : EngineTest
     }
 
     [Fact]
+    public void TheMinibulletsAmeliorationRaisesTheDamageOfTheMiniBulletsAHitHeroShoots()
+    {
+        Level level = World();
+        Hero hero = Target(setUp: h => Child<ShootWhenHitModifier>(h, "Shoot when hit").Set("_miniProjectile", true).Set("_bulletCount", 1));
+        FightTests.Amelioration<MinibulletsIncreaseDamageAmelioration>().ApplyOn(hero);
+
+        hero.Health.RemoveLife(10);
+
+        Assert.Equal(1.25f, level.BulletsParent.GetComponentInChildren<Projectile>().GetDamage()); // a quarter more than a mini bullet's 1
+        NoErrors();
+    }
+
+    [Fact]
     public void AHeroShootingOnEachLifeStepShootsOnLosingExactlyOneStepButNotOnTheNextSmallHit()
     {
         Level level = World();

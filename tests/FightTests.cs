@@ -131,7 +131,7 @@ public class FightTests : EngineTest
             .Set("_reloadTimeMax", reloadTime).Set("_attackSpeed", 10f).Set("_range", 10f).Set("_speed", 10f).Set("_damage", 10f);
     }
 
-    private static T Amelioration<T>() where T : HeroAmelioration
+    internal static T Amelioration<T>() where T : HeroAmelioration
         => ScriptableObject.CreateInstance<T>().Set("_name", typeof(T).Name).Set("_defaultSynergy", ScriptableObject.CreateInstance<SynergyInfo>());
 
     internal static PlayerActions.HeroActions Actions(Hero hero) => hero.PlayerInputHandler.Get<PlayerActions>("_playerActions").Hero;
