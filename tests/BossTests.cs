@@ -213,6 +213,9 @@ public class BossTests : EngineTest
         Engine.StepSeconds(3.5f);
         Assert.Equal("Attacking", boss.Get<object>("_state").ToString());
         Assert.Equal(1f, Time.timeScale);
+        var stayOnCamera = BossScene.Hero.GetComponent<StayOnCamera>(); // no intro camera here: the hero is held on camera again
+        Assert.Empty(stayOnCamera.ActiveModifiers.GetModifiersWithKey("BossIntroCamera"));
+        Assert.True(stayOnCamera.ActiveModifiers.Compute(true));
         Engine.StepSeconds(30f); // the fight; a hero says a line at most every 30 s
         Assert.Equal(BossScene.HeroVoices, BossScene.Hero.HeroSoundsPlayer.CurrentData.StartBoss);
         boss.Health.RemoveLife(BossScene.Hero, 1000);

@@ -283,4 +283,25 @@ public class PowersTests : EngineTest
         Assert.Equal("POWER_DECOY\r\n<size=30><sprite index=0 tint=0></size>", chest.GetComponentInChildren<PowerChestUI>().Get<TMPro.TMP_Text>("_text").text);
         NoErrors();
     }
+
+    [Fact]
+    public void APowerChestOfTheHerosOwnRefillingPowerWhoseUsagesTheHeroAllTakesIsLeftEmptyWithoutItsPowerObject()
+    {
+        (Hero hero, PlayerActions.HeroActions actions) = NewPlayer(Vector3.zero);
+        hero.CanTakeItemCount = 3;
+        Power decoy = Instantiate(PowerPrefab("Decoy", usages: 1).Set("_automaticUsageRefill", true)); // a power that refills is not destroyed when used up
+        hero.ReplacePower(decoy);
+        PowerChest chest = NewPowerChest(hero, PowerPrefab("Decoy", usages: 2).Set("_automaticUsageRefill", true));
+        GameObject shown = chest.Power.gameObject; // the power spawned in the chest
+        Engine.StepSeconds(0.5f);
+
+        Take(actions);
+        Take(actions);
+
+        Assert.Equal(3, decoy.GetUsageCount());
+        Assert.True(chest.IsEmpty);
+        Assert.Null(chest.Power);
+        Assert.False(shown); // destroyed
+        NoErrors();
+    }
 }

@@ -449,6 +449,30 @@ public class Run3Tests : EngineTest
     }
 
     [Fact]
+    public void AContinueUsedWhileEveryDeadHeroIsOffCameraRevivesThemAllWhereTheyLie()
+    {
+        GlobalSettings.GameDifficulty = Difficulty(curses: 0);
+        SavedInfo.Instance.SetGlobalContinueUnlockedCount(1);
+        Game game = Run(levelCount: 1);
+        DefeatContinueUI defeat = game.Get<DefeatContinueUI>("_defeatContinueUI");
+        Hero[] heroes = Globals.Instance.GetAllHeroes().ToArray();
+        foreach (Hero hero in heroes)
+        {
+            hero.transform.position = new Vector3(100, 0, 100); // far out of the camera's view
+            hero.Health.RemoveLife(9999f);
+        }
+        Engine.Step(2);
+        Assert.True(defeat.gameObject.activeSelf);
+        Assert.All(heroes, h => Assert.False(h.GetComponent<StayOnCamera>().CurrentPositionIsValid()));
+
+        Click(defeat, "Continue");
+
+        Assert.Equal(0, Globals.Instance.ContinuesManager.GlobalContinueCount);
+        Assert.All(heroes, h => Assert.False(h.IsDead()));
+        LootTests.NoErrors();
+    }
+
+    [Fact]
     public void HeroesTakingTheStairsWinTheLevelAndTheRunGoesOnToTheNextLevelSavingTheFinishedOne()
     {
         GlobalSettings.GameDifficulty = Difficulty(curses: 0);
