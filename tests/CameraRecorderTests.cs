@@ -39,6 +39,23 @@ public class CameraRecorderTests : EngineTest
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void ACameraOnlyRecorderWithoutRenderTexturesRecordsItsFramesThroughTheCamera()
+    {
+        typeof(UnityThread).GetMethod("InitializeMainThread", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        GameObject go = new GameObject("Main Camera");
+        go.SetActive(false);
+        // No render texture generated nor assigned: each frame is rendered from the camera into a temporary one.
+        CameraRecorder recorder = go.AddComponent<CameraRecorder>().Set("_camera", go.AddComponent<Camera>())
+            .Set("_textureWidth", 64).Set("_recordSecondCount", 1f).Set("_usePartTextureRead", false);
+        go.SetActive(true);
+
+        Engine.StepSeconds(2);
+
+        Assert.InRange(recorder.GetReadOnlyLastSecondsRecord().GetFrameCount(), 20, 31);
+        Assert.Empty(Engine.Errors);
+    }
+
     private static void AssertImageOfRecordedSize(byte[] bytes, Camera camera)
     {
         Texture2D image = new Texture2D(1, 1);

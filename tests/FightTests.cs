@@ -314,4 +314,21 @@ public class FightTests : EngineTest
         Assert.Equal(0, health.RemoveLife(3));
         Assert.Equal(new[] { 5f }, dealt);
     }
+
+    [Fact]
+    public void ADamageOnCollisionBodyHurtsATeamlessHealthTouchingItOncePerTickNotEveryPhysicsStep()
+    {
+        // An enemy whose body hurts what it touches, as its prefab carries it, against a teamless object in its way.
+        DealDamageOnCollision body = New<DealDamageOnCollision>("Enemy").Set("_noTeamDamage", 1).Set("_tickPerSecond", 1f);
+        body.gameObject.AddComponent<HaveTeam>().Set("_team", Team.Enemy);
+        body.gameObject.AddComponent<Rigidbody>();
+        body.gameObject.AddComponent<BoxCollider>();
+        body.gameObject.SetActive(true);
+        Health crate = NewTarget("Default", new Vector3(0.5f, 0, 0), 1000);
+
+        Engine.StepSeconds(2.5f);
+
+        Assert.Equal(997, crate.CurrentHealth); // a hit at contact, then one a second
+        Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+    }
 }

@@ -532,4 +532,21 @@ public class Run3Tests : EngineTest
         Assert.False(game.Get<Highlights.HighlightPlayer>("_highlightPlayer").gameObject.activeSelf);
         LootTests.NoErrors();
     }
+
+    [Fact]
+    public void TheCrownedEnemyGivenANewMaximumHealthStaysAtFullLifeOfItsCrownRaisedMaximum()
+    {
+        GlobalSettings.GameDifficulty = Difficulty(curses: 0);
+        Game game = Run(levelCount: 1);
+        Health enemy = game.LevelsManager.InitialEnemyCrownCarrier.GetComponent<Health>();
+        float lifeShown = 0;
+        enemy.OnLifeChanged += (_, life) => lifeShown = life;
+
+        enemy.SetMaximumHealth(1000); // the crown's +300% still applies on the new maximum
+
+        Assert.Equal(4000f, enemy.MaxHealth);
+        Assert.Equal(4000f, enemy.CurrentHealth);
+        Assert.Equal(4000f, lifeShown);
+        LootTests.NoErrors();
+    }
 }
