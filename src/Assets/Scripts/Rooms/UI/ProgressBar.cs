@@ -74,7 +74,7 @@ public class ProgressBar : MonoBehaviour
 
         if (_lastChangeTime == null)
         {
-            return false;
+            return true;
         }
 
         return Time.time - _lastChangeTime > _timeBeforeTransparentIfNotChange;
