@@ -184,6 +184,7 @@ public class ContactWeapon : Weapon
         _isAttacking = true;
         _seenEnemies = new List<GameObject>();
         _damagedEnemiesCount = 0;
+        EnableMoveSpeedFactorIfWanted();
 
         if (!_animator)
         {
@@ -195,7 +196,6 @@ public class ContactWeapon : Weapon
             _animator.SetFloat("ShootAnimationSpeedMultiplier", _animationSpeedMultiplier);
             _animator.SetTrigger(_attackTriggerName, true); //  For horn
         }
-        EnableMoveSpeedFactorIfWanted();
 
         _nextAttackTime = Time.time + (_attackSpeed == 0 ? 0 : (1f / _attackSpeed));
     }
