@@ -40,8 +40,8 @@ public class ElectricalProjectileModifier : ProjectileModifier
         if (_parentWeapon)
         {
             instance.StatsContainer = _parentWeapon.StatsContainer;
+            instance.SetDamage(_parentWeapon.GetDamageModifiedValue() * _damageRatio);
         }
-        instance.SetDamage(_parentWeapon.GetDamageModifiedValue() * _damageRatio);
         instance.SetColor(_color);
         instance.ApplyOn(transform.position, other, _teamTarget);
     }
