@@ -155,6 +155,10 @@ public class RayIndicator : MonoBehaviour
                 colorToUse = Color.white;
                 materialToUse = colorData.TransparentMaterial;
                 break;
+            case ColorToTake.NormalMaterial:
+                colorToUse = Color.white;
+                materialToUse = colorData.NormalMaterial;
+                break;
             case ColorToTake.LightenMaterial:
                 colorToUse = Color.white;
                 materialToUse = colorData.LightenMaterial;
