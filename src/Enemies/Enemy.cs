@@ -169,7 +169,7 @@ public class Enemy : MonoBehaviour, IAnimatorDetainer, IHaveColorInfo, IHaveColo
             transform.SetParentTriggerRecordEvent(parent);
         }
 
-        _wakeOthers = wakeOther;
+        _wakeOthers &= wakeOther;
 
         WakeUpArround();
 
