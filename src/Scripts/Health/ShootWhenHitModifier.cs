@@ -43,6 +43,15 @@ public class ShootWhenHitModifier : HealthModifier
         _lastProcTime = 0;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (_health)
+        {
+            _health.OnLifeRemoved -= OnLifeLost;
+        }
+    }
+
     private void OnLifeLost(Health health, Health.TakeDamageEventArgs _)
     {
         if (_timeBetweenProc.HasValue && Time.time - _lastProcTime < (float?)_timeBetweenProc) 
