@@ -265,6 +265,20 @@ public class Fight2Tests : EngineTest
     }
 
     [Fact]
+    public void AHeroWhoseShootWhenHitModifierIsGoneNoLongerShootsWhenHit()
+    {
+        Level level = World();
+        Hero hero = Target(setUp: h => Child<ShootWhenHitModifier>(h, "Shoot when hit").Set("_miniProjectile", true).Set("_bulletCount", 1));
+        UnityEngine.Object.Destroy(hero.GetComponentInChildren<ShootWhenHitModifier>().gameObject);
+        Engine.Step(1);
+
+        hero.Health.RemoveLife(10);
+
+        Assert.Empty(level.BulletsParent.GetComponentsInChildren<Projectile>());
+        NoErrors();
+    }
+
+    [Fact]
     public void AHeroShootingOnEachLifeStepShootsOnLosingExactlyOneStepButNotOnTheNextSmallHit()
     {
         Level level = World();

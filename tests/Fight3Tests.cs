@@ -71,15 +71,35 @@ public class Fight3Tests : EngineTest
             reach.SetParent(claws.transform, false);
             reach.localPosition = new Vector3(0, 0, 0.8f);
             var weapon = claws.AddComponent<ContactWeapon>().Set("_dealsDamageOnCollision", false).Set("_range", 0.6f)
-                .Set("_takeRangeFrom", reach).Set("_damage", 15f).Set("_attackSpeed", 1f);
+                .Set("_takeRangeFrom", reach).Set("_damage", 15f).Set("_attackSpeed", 1f).Set("_movespeedFactor", 0.5f);
             go.AddComponent<ContactAI>().Set("_weapon", weapon).Set("_findTargetAI", find).Set("_range", (SN<float>)1.5f);
         });
-        UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 2), Quaternion.Euler(0, 180, 0), level.NoRoomParent);
+        GameObject enemy = UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 2), Quaternion.Euler(0, 180, 0), level.NoRoomParent);
 
         Engine.StepSeconds(1.5f);
 
         Assert.Equal(70, front.Health.CurrentHealth);
         Assert.Equal(100, behind.Health.CurrentHealth);
+        Assert.Equal(1f, enemy.GetComponent<Movable>().MoveSpeedModifierStack.Compute(1f, false)); // slowed only while it attacks
+        NoErrors();
+    }
+
+    [Fact]
+    public void AnEnemySetNotToWakeOthersLeavesItsSleepingNeighbourAsleepWhenWoken()
+    {
+        Level level = World();
+        Target();
+        GameObject prefab = NewEnemy(setUp: (go, _) => go.GetComponent<WakeUpIfCloseAI>().Set("_wakeUpRadius", 0f));
+        Enemy loner = UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 3), Quaternion.identity, level.NoRoomParent).GetComponent<Enemy>();
+        loner.Set("_wakeOthers", false);
+        Enemy neighbour = UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 4), Quaternion.identity, level.NoRoomParent).GetComponent<Enemy>();
+        Engine.Step(1);
+
+        loner.WakeUp();
+        Engine.StepSeconds(1f);
+
+        Assert.True(loner.IsAwake);
+        Assert.False(neighbour.IsAwake);
         NoErrors();
     }
 

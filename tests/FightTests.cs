@@ -282,6 +282,18 @@ public class FightTests : EngineTest
     }
 
     [Fact]
+    public void AHerosRaySetToItsColorsNormalMaterialShowsIt()
+    {
+        NewWorld();
+        var normal = Globals.Instance.GetColorDataForPlayer(0).NormalMaterial = new Material((Shader)null); // the player's color
+        Hero hero = NewHero(setUp: h => h.GetComponentInChildren<RayIndicator>(true).Set("_colorToTake", RayIndicator.ColorToTake.NormalMaterial));
+        Engine.Step(1);
+
+        Assert.Same(normal, hero.GetComponent<LineRenderer>().sharedMaterial);
+        Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
+    }
+
+    [Fact]
     public void HealWithKillHealsTheHeroOnItsNthKill()
     {
         NewWorld();

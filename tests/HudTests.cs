@@ -141,4 +141,21 @@ public class HudTests : EngineTest
         Assert.Equal("00:00:01", Text(hud, "Current time"));
         Assert.True(Engine.Errors.Count == 0, string.Join("\n", Engine.Errors));
     }
+
+    [Fact]
+    public void ABarLeftUnchangedLongerThanItsIdleTimeShowsItsIdleAlpha()
+    {
+        var canvas = new GameObject("Canvas");
+        canvas.SetActive(false);
+        ProgressBar bar = Bar(canvas, "Bar").Set("_timeBeforeTransparentIfNotChange", 1f);
+        canvas.SetActive(true);
+        CanvasGroup group = bar.GetComponent<CanvasGroup>();
+        Assert.Equal(0.7f, group.alpha); // it starts with no change
+
+        bar.SetValue(0.5f);
+        Assert.Equal(1f, group.alpha);
+        Engine.StepSeconds(1.5f);
+
+        Assert.Equal(0.7f, group.alpha);
+    }
 }
